@@ -1,0 +1,6 @@
+namespace Teradata.Net.Security.Mechanisms
+{
+    public class AlgorithmElement : NamedElementToObjectMap
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Reflection;
+
+namespace Teradata.Net.Security
+{
+    public static class PridevikVersion
+    {
+        public static readonly Version Version = Assembly.GetExecutingAssembly().GetName().Version;        
+    }
+}
