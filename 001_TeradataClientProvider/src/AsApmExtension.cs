@@ -28,5 +28,22 @@ namespace Teradata.Client.Provider
 
             return tcs.Task;
         }
+
+        /// <summary>
+        /// Completes an operation AsApm handed out and rethrows its error, unwrapped and with its
+        /// original stack trace.
+        /// </summary>
+        public static void EndApm(this IAsyncResult asyncResult)
+        {
+            Task task = (Task)asyncResult;
+            try
+            {
+                task.GetAwaiter().GetResult();
+            }
+            catch (AggregateException ae) when (ae.InnerExceptions.Count == 1)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ae.InnerException).Throw();
+            }
+        }
     }
 }

@@ -265,6 +265,7 @@ namespace Teradata.Client.Provider
         StatementInfoEnd = 0xaa,
         ResultSet = 0xac,
         ClientAttribute = 0xbd,
+        LogonData = 0xbe,
         StatementError = 0xc0,
         SessionStatusResponse = 0xc3,
         ContinueContext = 0xc4,
@@ -283,6 +284,24 @@ namespace Teradata.Client.Provider
         SlobData = 0xdd,
         SlobDataEnd = 0xde,
         OAuthTokens = 0xe4,
+
+        // Other names the parcel classes use for the flavors above
+        ABORT = Abort,
+        CANCEL = Cancel,
+        UCABORT = UcAbort,
+        ConfigParcelReturn = ConfigResponse,
+        PreparedStatementInfo = PrepInfo,
+        AssignParcelReturn = AssignResp,
+        PreparedStatementInfoX = PrepInfoX,
+        SPOptions = SpOptions,
+        SsoAuthMechReq = SsoAuthReq,
+        SsoAuthResponse = SsoAuthResp,
+        SsoResponse = SsoResp,
+        AuthenticationMechanism = AuthMechanism,
+        ContinueRequest = ContinueContext,
+        AckResponse = AcknowledgementRequested,
+        MergeBlockRequest = SecurityPolicy,
+        RecoverableNPDecimal = RecoverableNPSupported,
     }
 
     /// <summary>

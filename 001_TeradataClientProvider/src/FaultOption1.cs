@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Teradata.Framework.ExceptionExtensions;
+using Teradata.Client.Provider;
 
 namespace Teradata.Client.Provider
 {
@@ -38,6 +38,11 @@ namespace Teradata.Client.Provider
       _sendOrReceiveThreshold = 5;
     }
 
+    public Dictionary<int, bool> ErrorTable
+    {
+      get { return _errorTable; }
+    }
+
     public bool IsRetryable(int error)
     {
       bool retryable;
@@ -66,6 +71,19 @@ namespace Teradata.Client.Provider
         _errorTable.TryGetValue((int) inner, out reconnectError);
 
       return reconnectError;
+    }
+
+    public bool MustWaitBeforeRetrying(int error)
+    {
+      return true;
+    }
+
+    /// <summary>
+    /// Starts the send/receive failure count again, so the threshold applies to each new attempt.
+    /// </summary>
+    public void Reset()
+    {
+      _reconnectErrorCount = 0;
     }
 
     public bool IsRedriveError(int error)

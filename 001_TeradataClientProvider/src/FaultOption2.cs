@@ -33,6 +33,11 @@ namespace Teradata.Client.Provider
       _sendOrReceiveThreshold = 10;
     }
 
+    public Dictionary<int, bool> ErrorTable
+    {
+      get { return _errorTable; }
+    }
+
     public bool IsRetryable(int error)
     {
       bool retryable;
@@ -62,6 +67,19 @@ namespace Teradata.Client.Provider
         _errorTable.TryGetValue((int) inner, out reconnectError);
 
       return reconnectError;
+    }
+
+    public bool MustWaitBeforeRetrying(int error)
+    {
+      return true;
+    }
+
+    /// <summary>
+    /// Starts the send/receive failure count again, so the threshold applies to each new attempt.
+    /// </summary>
+    public void Reset()
+    {
+      _reconnectErrorCount = 0;
     }
 
     /// <summary>

@@ -21,6 +21,11 @@ namespace Teradata.Client.Provider
       };
     }
         
+    public Dictionary<int, bool> ErrorTable
+    {
+      get { return _errorTable; }
+    }
+
     public bool IsRetryable(int error)
     {
       bool retryable;
@@ -43,6 +48,15 @@ namespace Teradata.Client.Provider
     public bool IsRedriveError(int error)
     {
       return false;
+    }
+
+    public bool MustWaitBeforeRetrying(int error)
+    {
+      return true;
+    }
+
+    public void Reset()
+    {
     }
   }
 }

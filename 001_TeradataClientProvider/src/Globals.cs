@@ -41,6 +41,9 @@ namespace Teradata.Client.Provider
         IdentityColumn = 67,
         AllColumns     = 82,
         None = 0,
+        // 'D', as WpLanHeader.WpTxMode.Default: the request follows the session's transaction
+        // mode. Sent with the segments of a multi-segment (stored procedure) request.
+        TransactionMode = 68,
 
     }
 }

@@ -75,6 +75,9 @@ namespace Teradata.Client.Provider
         [Conditional("LOGGER")]
         public abstract void LogTraceCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1, object arg2);
 
+        [Conditional("LOGGER")]
+        public abstract void LogTraceCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId);
+
         /// <summary>
         /// This overload takes an already formatted string rather than a format plus arguments.
         /// </summary>
@@ -92,6 +95,22 @@ namespace Teradata.Client.Provider
 
         [Conditional("LOGGER")]
         public abstract void LogTraceCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1, object arg2);
+
+        /// <summary>
+        /// Generic trace line; traceMode tells whether it is a method entry or exit. The
+        /// formatted overloads format argumentFormat with the arguments.
+        /// </summary>
+        [Conditional("LOGGER")]
+        public abstract void LogTrace(string traceMode, LogComponent lc, string className, string memberSignature, int objectId);
+
+        [Conditional("LOGGER")]
+        public abstract void LogTrace(string traceMode, LogComponent lc, string className, string memberSignature, int objectId, string message);
+
+        [Conditional("LOGGER")]
+        public abstract void LogTrace(string traceMode, LogComponent lc, string className, string memberSignature, int objectId, string argumentFormat, params object[] args);
+
+        [Conditional("LOGGER")]
+        public abstract void LogTrace(string traceMode, LogComponent lc, string className, string memberSignature, int objectId, string argumentFormat, object arg0);
 
         /// <summary>
         /// Free-form trace line tied to a class name and object instance rather than to a call

@@ -38,7 +38,10 @@ namespace Teradata.Client.Provider
             CharacterSetCode = 8,
             MaxNumberOfCharacters = 9,
             TemporalType = 10,
-            ServerDataType = 11
+            ServerDataType = 11,
+            // The date, time or interval type PclPrepInfoX derives from a CHAR column's format;
+            // DataType keeps the type the server sent.
+            TeraType = 12
         }
 
         public enum SessionOptionProperty

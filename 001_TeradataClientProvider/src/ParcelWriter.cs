@@ -139,7 +139,7 @@ namespace Teradata.Client.Provider
 
     public uint WriteBytes(byte[] value, int index, int count)
     {
-      Buffer.BlockCopy(value, index, _buffer, _position, count);
+      System.Buffer.BlockCopy(value, index, _buffer, _position, count);
       _position += count;
       return (uint)count;
     }

@@ -31,10 +31,18 @@ namespace Teradata.Client.Provider
         }
 
         List<PclSelfDefining> _features;
+        readonly ParcelFlavor _flavor;
 
         // empty constructor used for custom clients
         internal PclClientAttribute()
+            : this(ParcelFlavor.ClientAttribute)
         {
+        }
+
+        // For another parcel that is a list of self-defining items (PclClientConfig).
+        protected PclClientAttribute(ParcelFlavor flavor)
+        {
+            _flavor = flavor;
             // Features are written in list order, so callers control the order they reach the
             // server.
             _features = new List<PclSelfDefining>(0);
@@ -51,7 +59,7 @@ namespace Teradata.Client.Provider
 
             // The body length is left as 0 here; EndWrite closes the parcel once the feature bytes
             // are written.
-            Parcel parcel = new Parcel(ParcelHeader.Standard, ParcelFlavor.ClientAttribute, 0);
+            Parcel parcel = new Parcel(ParcelHeader.Standard, _flavor, 0);
 
             parcel.BeginWrite(writer);
 

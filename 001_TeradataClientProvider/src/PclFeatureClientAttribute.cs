@@ -24,15 +24,16 @@ namespace Teradata.Client.Provider
             _featureLength = 4 + _bodyLength;
         }
 
-        public override void Write(ParcelWriter writer)
+        public override UInt32 Write(ParcelWriter writer)
         {
-            base.Write(writer);
+            UInt32 length = base.Write(writer);
             if (_bodyLength > 0)
             {
                 // The charset marker goes first and is written only when there is content.
-                writer.WriteByte(_charset);
-                writer.WriteBytes(_featureBody, 0, _featureBody.Length);
+                length += writer.WriteByte(_charset);
+                length += writer.WriteBytes(_featureBody, 0, _featureBody.Length);
             }
+            return length;
         }
 
         public override UInt32 GetMaxLength(ParcelWriter writer)

@@ -61,7 +61,7 @@ namespace Teradata.Client.Provider
 				if (tokenSets != null)
 				{
 					// Do OpenId Connect first, adding it to the token collection and tokenSetCollection.
-					if ((cs.OAuthLevel & OauthLevel.OpenidConnect) != 0)
+					if ((cs.OAuthLevel & OAuthConfigLevel.OpenidConnect) != 0)
 					{
 						OidcTokenSet tk = tokenSets[tm.OidcScope];
 						string jwt = useIdtoken ? tk.Identity : tk.Access;
@@ -74,7 +74,7 @@ namespace Teradata.Client.Provider
 					}
 
 					// Do OAuth second.
-					if ((cs.OAuthLevel & OauthLevel.Scopes) != 0 &&
+					if ((cs.OAuthLevel & OAuthConfigLevel.Scopes) != 0 &&
 						!string.IsNullOrEmpty(tm.OAuthScopes))
 					{
 						foreach (string scope in KeyValuePairs.ParseOAuthScopes(tm.OAuthScopes, true))

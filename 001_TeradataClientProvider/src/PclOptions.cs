@@ -201,6 +201,7 @@ namespace Teradata.Client.Provider
         /// </summary>
         public enum PclOptionFlags
         {
+            None = 0,
             APHResponse = 1,
             EnhancedSchemaTable = 2,
             DynamicResultSet = 4,
@@ -223,7 +224,8 @@ namespace Teradata.Client.Provider
         {
             PrepareAndExecute = 66,
             Prepare = 83,
-            Execute = 69
+            Execute = 69,
+            Multistatement = 77
         }
 
         public enum LobResponseMode : sbyte

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using Logger = Teradata.Client.Provider.LogFacility.Logger;
+using Logger = Teradata.Client.Provider.Logger;
 
 namespace Teradata.Client.Provider
 {
@@ -572,7 +572,7 @@ namespace Teradata.Client.Provider
                         else
                         if (itemFull.ItemContentType == ItemContentType.Summary)
                         {
-                            throw UtlTrace.TraceException(new TdException(nameof(Properties.Resources.TdDataReaderInvalidResponseSequenceWithClause)));
+                            throw UtlTrace.TraceException(new TdException(StringTable.SKEY_TdDataReaderInvalidResponseSequenceWithClause));
                         }
 
                         break;
@@ -590,7 +590,7 @@ namespace Teradata.Client.Provider
                         // The following statement should never hit--just protection for unknown future.
                         if (itemFull.ItemContentType == ItemContentType.Summary)
                         {
-                            throw UtlTrace.TraceException(new TdException(nameof(Properties.Resources.TdDataReaderInvalidResponseSequenceWithClause)));
+                            throw UtlTrace.TraceException(new TdException(StringTable.SKEY_TdDataReaderInvalidResponseSequenceWithClause));
                         }
                         break;
                 }

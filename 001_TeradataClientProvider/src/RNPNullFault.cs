@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Teradata.Client.Provider
 {
   /// <summary>
@@ -5,6 +7,16 @@ namespace Teradata.Client.Provider
   /// </summary>
   internal class RNPNullFault : IFault
   {
+    private static readonly Dictionary<int, bool> _errorTable = new Dictionary<int, bool>();
+
+    /// <summary>
+    /// Empty: no error is known, so nothing is retried or reconnected.
+    /// </summary>
+    public Dictionary<int, bool> ErrorTable
+    {
+      get { return _errorTable; }
+    }
+
     public bool IsRetryable(int error)
     {
       return false;
@@ -24,6 +36,15 @@ namespace Teradata.Client.Provider
     public bool IsRedriveError(int error)
     {
       return false;
+    }
+
+    public bool MustWaitBeforeRetrying(int error)
+    {
+      return false;
+    }
+
+    public void Reset()
+    {
     }
   }
 }

@@ -881,7 +881,7 @@ namespace Teradata.Client.Provider
         {
             if (Logger.Instance!=null) Logger.Instance.LogTraceCallEnter(LogComponent.Session, "Request", "PclOAuthTokens GetOAuthTokens()", ObjectId);
             PclOAuthTokens oAuthTokens = null;
-            StartupParameters p = _session.ConnectionString;
+            UtlConnectionString p = _session.ConnectionString;
             if (p.OAuthLevel != OAuthConfigLevel.None)
             { // get oauth tokens
                 oAuthTokens = new PclOAuthTokens(_session, RequestTimeout);

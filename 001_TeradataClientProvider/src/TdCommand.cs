@@ -11,8 +11,6 @@ namespace Teradata.Client.Provider
     using System.Data.Common;
     using System.Text;
     using System.Linq;
-    using Teradata.Client.Provider.WorkerParcel;
-    using Teradata.Client.Provider.WorkerParcel.Parcels;
     using static Teradata.Client.Provider.Logger;
     using ExceptionDispatchInfo = System.Runtime.ExceptionServices.ExceptionDispatchInfo;
 
@@ -1572,7 +1570,7 @@ namespace Teradata.Client.Provider
             if (null != _connection)
             {
                 _connectionStateChangingEventHandler = new EventHandler<StateChangingEventArgs>(this.OnConnectionStateChanging);
-                _connection.AddStateChangingEvent(_connectionStateChangingEventHandler, StateChangingEventArgsFilter.ApiCli);
+                _connection.AddStateChangingEvent(_connectionStateChangingEventHandler, (short)StateChangingEventArgsFilter.ApiCli);
             }
 
             Logger.Instance?.LogTraceCallReturn(LogComponent.Command, "TdCommand", "void RegisterForConnectionStateChangingEvent()", this.ObjectId, string.Empty);

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.Common;
 using System.ComponentModel;
 using System.Collections.Generic;
-using Teradata.Client.Provider.ErrorMessages;
 using System.Security;
 
 namespace Teradata.Client.Provider

@@ -48,6 +48,12 @@ namespace Teradata.Client.Provider
         public const Int32 MAX_SCALE = 6;
         public const Int32 MIN_SCALE = 0;
 
+        // Microsecond range and scale constants
+        public const Int32 MAX_MSECOND = 999999;
+        public const Int32 MIN_MSECOND = 0;
+        public const Int32 MAX_MSECOND_SCALE = 6;
+        public const Int32 TICKSPERMICROSECOND = 10;
+
         public const String SUBSECOND_SEPARATOR = ".";
         public const String DEFAULT_DATE_FORMAT = "yyyy-MM-dd";
         private const long MAX_FRACTION = 999999;

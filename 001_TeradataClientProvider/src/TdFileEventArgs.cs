@@ -35,7 +35,7 @@ namespace Teradata.Client.Provider
             // undefined enum member. For example, 2 becomes (FileType)2 while 7 becomes UNKNOWN.
             if (elicitFile.FileType < 0 || elicitFile.FileType > 3)
             {
-                _fileType = FileType.UNKNOWN;
+                _fileType = FileType.Unknown;
             }
             else
             {
@@ -46,7 +46,7 @@ namespace Teradata.Client.Provider
             // code becomes SourceLanguage.UNKNOWN rather than an unnamed enum value.
             if (elicitFile.SourceLanguage < 0 || elicitFile.SourceLanguage > 3)
             {
-                _sourceLanguage = SourceLanguage.UNKNOWN;
+                _sourceLanguage = SourceLanguage.Unknown;
             }
             else
             {

@@ -6,8 +6,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using Teradata.Client.Provider;
-using Teradata.Client.Provider.Internal;
-using Teradata.Client.Provider.Properties;
 
 namespace Teradata.Client.Provider
 {

@@ -2934,10 +2934,10 @@ namespace Teradata.Client.Provider
             // The five 32-bit words are folded in from most significant to least, each step
             // multiplying by 2^32. This gives the integer mantissa as a double.
             Double ret = (Double)canonicalComponents.Data5;
-            ret = ret * ((Double)UtlConst.TWO_POW_32) + (Double) canonicalComponents.Data4;
-            ret = ret * ((Double)UtlConst.TWO_POW_32) + (Double) canonicalComponents.Data3;
-            ret = ret * ((Double)UtlConst.TWO_POW_32) + (Double) canonicalComponents.Data2;
-            ret = ret * ((Double)UtlConst.TWO_POW_32) + (Double) canonicalComponents.Data1;
+            ret = ret * ((Double)UtlConstants.TWO_POW_32) + (Double) canonicalComponents.Data4;
+            ret = ret * ((Double)UtlConstants.TWO_POW_32) + (Double) canonicalComponents.Data3;
+            ret = ret * ((Double)UtlConstants.TWO_POW_32) + (Double) canonicalComponents.Data2;
+            ret = ret * ((Double)UtlConstants.TWO_POW_32) + (Double) canonicalComponents.Data1;
 
             Int32 expandedExponent = input.ExpandExponent();
             // The integer mantissa is scaled by 10 to the units exponent. For example, 15 × 10^-1
@@ -3005,7 +3005,7 @@ namespace Teradata.Client.Provider
             }
 
             // Negative values are rejected before the upper bound is checked.
-            if (!numeric.IsPositive || numeric.CompareTo((TeraInt160)UInt16.MaxValue) == 1)
+            if (!numeric.IsPositive || numeric.CompareTo((TeraInt160)(long)UInt16.MaxValue) == 1)
             {
                 throw UtlTrace.TraceException(new OverflowException(StringTable.Instance.GetString("TdNumericsBadConversion", "UInt16")));
             }
@@ -3032,7 +3032,7 @@ namespace Teradata.Client.Provider
                 numeric = TeraInt160.AdjustNumber(numeric, -precision, MaxPrecision,false);
             }
 
-            if (numeric.CompareTo((TeraInt160)Int32.MaxValue) == 1 || numeric.CompareTo((TeraInt160)Int32.MinValue) == -1)
+            if (numeric.CompareTo((TeraInt160)(long)Int32.MaxValue) == 1 || numeric.CompareTo((TeraInt160)(long)Int32.MinValue) == -1)
             {
                 throw UtlTrace.TraceException(new OverflowException(StringTable.Instance.GetString("TdNumericsBadConversion", "Int32")));
             }
@@ -3060,7 +3060,7 @@ namespace Teradata.Client.Provider
                 numeric = TeraInt160.AdjustNumber(numeric, -precision, MaxPrecision,false);
             }
 
-            if (!numeric.IsPositive || numeric.CompareTo((TeraInt160)UInt32.MaxValue) == 1)
+            if (!numeric.IsPositive || numeric.CompareTo((TeraInt160)(long)UInt32.MaxValue) == 1)
             {
                 throw UtlTrace.TraceException(new OverflowException(StringTable.Instance.GetString("TdNumericsBadConversion", "UInt32")));
             }
@@ -3119,7 +3119,7 @@ namespace Teradata.Client.Provider
                 numeric = TeraInt160.AdjustNumber(numeric, -precision, MaxPrecision,false);
             }
 
-            if (!numeric.IsPositive || numeric.CompareTo((TeraInt160)Byte.MaxValue) == 1)
+            if (!numeric.IsPositive || numeric.CompareTo((TeraInt160)(long)Byte.MaxValue) == 1)
             {
                 throw UtlTrace.TraceException(new OverflowException(StringTable.Instance.GetString("TdNumericsBadConversion", "Byte")));
             }

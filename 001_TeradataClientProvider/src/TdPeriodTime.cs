@@ -4,8 +4,6 @@ using System.Globalization;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
-using Teradata.Client.Provider.TdProfile;
-using Teradata.Client.Provider.Utils;
 
 namespace Teradata.Client.Provider
 {

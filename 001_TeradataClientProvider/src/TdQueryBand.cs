@@ -240,7 +240,7 @@ namespace Teradata.Client.Provider
         /// <summary>
         /// Creates a new <see cref="TdQueryBand"/> object that is a copy of the current instance.
         /// </summary>
-        object ICloneable.Clone()
+        public object Clone()
         {
             // The copy round-trips through the external string. Reserved keys are re-converted to
             // their typed values. Other keys come back as the parser's strings, and their keys

@@ -72,7 +72,7 @@ namespace Teradata.Client.Provider
         _submittedCommandIndexToBatchCommandIndex.Clear ();
 
         while ((currentCommand < _commandCtxs.Count) 
-                && _commandCtxs[currentCommand].CommandStatus != TeraCommandStatus.NotSubmitted)
+                && _commandCtxs[currentCommand].CommandStatus != TeraCommandStatus.NotExecuted)
         {
           currentCommand ++;
         }

@@ -89,6 +89,12 @@ namespace Teradata.Client.Provider
             SortedList<TeraType, List<TeraFourWayTypeMapping>> teraIndex = new SortedList<TeraType, List<TeraFourWayTypeMapping>>();
             foreach (TeraType teraType in Enum.GetValues(typeof(TeraType)))
             {
+                // TeraType names most codes twice (CHAR is Char), and GetValues returns a code
+                // once per name; index each code once.
+                if (teraIndex.ContainsKey(teraType))
+                {
+                    continue;
+                }
                 List<TeraFourWayTypeMapping> list = new List<TeraFourWayTypeMapping>();
                 foreach (TeraFourWayTypeMapping mapping in TeraFourWayTypeMapping.AllSupportedTypes)
                 {

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
-using Teradata.Net.Security.Pridevik;
+using Teradata.Net.Security;
 using System.Xml;
 namespace Teradata.Client.Provider
 {

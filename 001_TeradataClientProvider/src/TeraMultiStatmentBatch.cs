@@ -35,7 +35,7 @@ namespace Teradata.Client.Provider
       {
         ++currentCommand;
         // Commands that are already decided are stepped over but not counted in the size.
-        if (_commandCtxs[currentCommand].CommandStatus == TeraCommandStatus.NotSubmitted)
+        if (_commandCtxs[currentCommand].CommandStatus == TeraCommandStatus.NotExecuted)
         {
           _calculator.AddCommand(this._commandCtxs[currentCommand].Command);
         }
@@ -56,7 +56,7 @@ namespace Teradata.Client.Provider
 
       TdCommand exeCmd = null;
 
-      while ((start <= end) && (commandCtxs[start].CommandStatus != TeraCommandStatus.NotSubmitted))
+      while ((start <= end) && (commandCtxs[start].CommandStatus != TeraCommandStatus.NotExecuted))
       {
         ++start;
       }
@@ -78,7 +78,7 @@ namespace Teradata.Client.Provider
 
         for (int i = start; i <= end; i++)
         {
-          if (commandCtxs[i].CommandStatus == TeraCommandStatus.NotSubmitted)
+          if (commandCtxs[i].CommandStatus == TeraCommandStatus.NotExecuted)
           {
             // The position in savedIndex is the statement's order in the request, used to map
             // server statuses back to rows.

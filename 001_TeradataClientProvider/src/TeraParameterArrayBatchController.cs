@@ -145,7 +145,7 @@ namespace Teradata.Client.Provider
                     UpdateStatusRollback(_parameterArrayCommandCtxs[i]);
             }
 
-            Logger.Instance?.LogTraceCallReturn(LogComponent.DataAdapter, "TeraCommandBatchControllerParameterArray", "void RollbackStatus(object sender, TeraRollbackEventArgs args)", GetHashCode());
+            Logger.Instance?.LogTraceCallReturn(LogComponent.DataAdapter, "TeraCommandBatchControllerParameterArray", "void RollbackStatus(object sender, TeraRollbackEventArgs args)", GetHashCode(), string.Empty);
         }
 
         // -----------------------------------------------------------------
@@ -193,7 +193,7 @@ namespace Teradata.Client.Provider
                     i = j;
                 }
             }
-            Logger.Instance?.LogTraceCallReturn(LogComponent.DataAdapter, "TeraCommandBatchControllerParameterArray", "void DispatchCommands", GetHashCode());
+            Logger.Instance?.LogTraceCallReturn(LogComponent.DataAdapter, "TeraCommandBatchControllerParameterArray", "void DispatchCommands", GetHashCode(), string.Empty);
         }
 
         // -----------------------------------------------------------------
@@ -245,7 +245,7 @@ namespace Teradata.Client.Provider
 
             _sortedCommandCtxs.Sort(0, _sortedCommandCtxs.Count, new CommandComparator());
 
-            Logger.Instance?.LogTraceCallReturn(LogComponent.DataAdapter, "TeraCommandBatchControllerParameterArray", "void SortCommandByText", GetHashCode());
+            Logger.Instance?.LogTraceCallReturn(LogComponent.DataAdapter, "TeraCommandBatchControllerParameterArray", "void SortCommandByText", GetHashCode(), string.Empty);
         }
 
         // **********************************************************************

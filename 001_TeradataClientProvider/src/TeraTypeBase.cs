@@ -14,6 +14,18 @@ namespace Teradata.Client.Provider
         #region Fields
 
         /// <summary>
+        /// The largest LOB value, in bytes; also the largest length an inline LOB length field
+        /// may carry (ParcelWriter.WriteInLineLOBLength). Declared here, and not in TeraTypeLob,
+        /// because the deferred and wrapper LOB types size themselves with it too.
+        /// </summary>
+        internal const long MaxLobByteSize = 2097088000;
+
+        /// <summary>
+        /// Size of the length field in front of LOB data.
+        /// </summary>
+        internal const int LobFieldSize = 8;
+
+        /// <summary>
         /// Total byte length of the current value, which can be more than fits in one parcel;
         /// CurrentOffset and the read bindings are derived from it.
         /// </summary>
@@ -47,6 +59,7 @@ namespace Teradata.Client.Provider
         /// A '\0' here means no high surrogate is being held back between parcels.
         /// </summary>
         char _savedHighSurrogate = '\0';
+        WpSessionContext _sessionContext;
 
         internal enum LobOptimization
         {
@@ -73,7 +86,25 @@ namespace Teradata.Client.Provider
             /// <summary>
             /// The parameter is LOB datatype and will be sent as deferred and using Lob Locators
             /// </summary>
-            Locator
+            Locator,
+
+            // The names the LOB wrapper types use for the two inline choices: each wrapper accepts
+            // Deferred and these two in SetLobOptimization. Blob and Clob wrappers call them
+            // DirectInline and AttachmentInline, the Json wrapper None and Import, and the Xml
+            // wrapper Inline and Mixed.
+
+            /// <summary>
+            /// Inline: the LOB value goes inside the parameter row.
+            /// </summary>
+            DirectInline = Inline,
+            None = Inline,
+
+            /// <summary>
+            /// Slob: the LOB value goes after the row, in SlobData parcels.
+            /// </summary>
+            AttachmentInline = Slob,
+            Import = Slob,
+            Mixed = Slob
         }
 
         #endregion
@@ -380,6 +411,25 @@ namespace Teradata.Client.Provider
         {
             get { return _lobOptimizationSetting; }
             set { _lobOptimizationSetting = value; }
+        }
+
+        /// <summary>
+        /// Gets/sets the session whose limits a LOB type sizes its parcels with. The LOB wrappers
+        /// hand theirs to the LOB they wrap.
+        /// </summary>
+        public WpSessionContext SessionContext
+        {
+            get { return _sessionContext; }
+            set { _sessionContext = value; }
+        }
+
+        /// <summary>
+        /// How far the value has been sent. Only a deferred LOB sends its data after the row;
+        /// every other type is complete once the row is written.
+        /// </summary>
+        internal virtual TeraTypeDeferred.LOB_STATE State
+        {
+            get { return TeraTypeDeferred.LOB_STATE.NO_MORE_DATA; }
         }
 
         #endregion

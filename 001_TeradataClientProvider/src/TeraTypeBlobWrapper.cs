@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 
-using Teradata.Client.Provider.Logging;
+using Teradata.Client.Provider;
 
 namespace Teradata.Client.Provider
 {

@@ -299,12 +299,6 @@ namespace Teradata.Client.Provider
         /// the header.
         /// </summary>
         private uint PossibleBytesToBuffer { get { return MaxBytesCanBeWritten - (uint)(_firstParcel ? 8 : 0); } }
-        private WpSessionContext _sessionContext;
-        public WpSessionContext SessionContext
-        {
-            get { return _sessionContext; }
-            set { _sessionContext = value; }
-        }
 
 
         #region Private Methods

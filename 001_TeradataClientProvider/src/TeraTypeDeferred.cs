@@ -153,7 +153,7 @@ namespace Teradata.Client.Provider
         /// <summary>
         /// Returns the TeraTypeLob's current state
         /// </summary>
-        internal LOB_STATE State { get { return _state; } }
+        internal override LOB_STATE State { get { return _state; } }
 
         /// <summary>
         /// For deferred lobs, the maximum number of bytes that can be written in the current parcel.  This is determined

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Teradata.Common;
+using Teradata.Client.Provider;
 
 namespace Teradata.Client.Provider
 {

@@ -1,6 +1,5 @@
 using System;
-using Teradata.Client.Provider.WrapperStreams;
-using Teradata.Common;
+using Teradata.Client.Provider;
 
 namespace Teradata.Client.Provider
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
-using Teradata.Common;
+using Teradata.Client.Provider;
 
 namespace Teradata.Client.Provider
 {

@@ -13,8 +13,6 @@ namespace Teradata.Client.Provider
     abstract class TeraTypeLob : TeraTypeBase
     {
         #region Fields
-        private WpSessionContext _sessionContext;
-
         /// <summary>
         /// Gets/sets whether the current parcel is the first parcel(either send or receive) for this lob datatype
         /// </summary>
@@ -69,16 +67,6 @@ namespace Teradata.Client.Provider
             {
                 return true;
             }
-        }
-
-        /// <summary>
-        /// Gets/sets the min/max values of the used/unused limits for the current session
-        /// </summary>
-        public WpSessionContext SessionContext
-        {
-            get { return _sessionContext; }
-
-            set { _sessionContext = value; }
         }
 
         /// <summary>

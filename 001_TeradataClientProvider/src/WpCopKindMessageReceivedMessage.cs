@@ -1,4 +1,4 @@
-using Teradata.Net.Pal;
+using Teradata.Client.Provider;
 
 namespace Teradata.Client.Provider {
     /// <summary>

@@ -119,7 +119,7 @@ namespace Teradata.Client.Provider
             if (this._asynchronous)
             {
                 this._asyncResult = new TdAsyncResult(this._callback, null, LogComponent.Session);
-                this.BeginReceive(new AsyncCallback(this.OnConnectComplete));
+                this.BeginReceive(new AsyncCallback(this.OnConnectComplete), null);
             }
             else
             {

@@ -13,6 +13,10 @@ namespace Teradata.Client.Provider {
         /// </summary>
         private byte[] _authMethods;
         /// <summary>
+        /// The mechanism last chosen, whose code GetMechCode returns.
+        /// </summary>
+        private PridevikMechanism _selectedMech;
+        /// <summary>
         /// WpMechSelector_TD51 constructor
         /// </summary>
         /// <param name="authMethods">
@@ -34,7 +38,11 @@ namespace Teradata.Client.Provider {
         /// The code for the selected mechanism from within the logon authorization table
         /// of the Teradata SQL Engine.
         /// </returns>
-        public override WpAuthMethodTypes GetMechCode(PridevikMechanism mech) {
+        public override WpAuthMethodTypes GetMechCode() {
+            return _selectedMech == null ? WpAuthMethodTypes.AuthNotSpecified : GetMechCode(_selectedMech);
+        }
+
+        public WpAuthMethodTypes GetMechCode(PridevikMechanism mech) {
             WpAuthMethodTypes rc = WpAuthMethodTypes.AuthNotSpecified;
             // Names are trimmed of trailing blanks and compared ignoring case, so "TD2 " style
             // padded names still match.
@@ -105,14 +113,15 @@ namespace Teradata.Client.Provider {
         /// <returns>
         /// The server default mechanism.
         /// </returns>
-        protected override PridevikMechanism GetServerDefault() {
+        protected override WpMech GetServerDefault() {
             // GetMechByName already throws when the mechanism is missing, so this null check is a
             // second guard for the same case.
             PridevikMechanism mech = GetMechByName(MECH_TD1);
             if (mech == null) {
                 throw UtlTrace.TraceException(new TdException("WpSessionMechErrDefaultErr"));
             }
-            return mech;
+            _selectedMech = mech;
+            return new WpMech { PridevikMechanism = mech };
         }
  
         /// <summary>
@@ -121,7 +130,7 @@ namespace Teradata.Client.Provider {
         /// <returns>
         /// The security mechanism to use for integrated Windows security.
         /// </returns>
-        protected override PridevikMechanism GetIntegratedSecurityMechanism() {
+        protected override WpMech GetIntegratedSecurityMechanism() {
             PridevikMechanism mech = null;
             // The server's list order decides preference: the first listed method with a known,
             // enabled mechanism wins; later entries are not examined.
@@ -146,9 +155,23 @@ namespace Teradata.Client.Provider {
             if (mech == null) {
                 throw UtlTrace.TraceException(new TdException("WpSessionMechErrDefaultErr"));
             }
-            return mech;
+            _selectedMech = mech;
+            return new WpMech { PridevikMechanism = mech };
         }
-        protected override bool ServerSupport(PridevikMechanism mech) {
+
+        /// <summary>
+        /// TD 5.1 has no mechanism negotiation, so there is no negotiating default.
+        /// </summary>
+        protected override PridevikMechanism GetClientDefaultNegotiating() {
+            return null;
+        }
+
+        protected override WpMech GetServerDefaultNegotiating() {
+            return new WpMech();
+        }
+
+        protected override bool IsSupportedOnServer(WpMech wpMech) {
+            PridevikMechanism mech = wpMech.PridevikMechanism;
             bool rc = false;
             // A name GetMechCode does not recognise yields AuthNotSpecified, which matches only if
             // the server list contains that code.
@@ -156,6 +179,7 @@ namespace Teradata.Client.Provider {
             foreach (byte meth in _authMethods) {
                 if (((WpAuthMethodTypes)meth) == servMech) {
                     rc = true;
+                    _selectedMech = mech;
                     break;
                 }
             }

@@ -60,7 +60,7 @@ namespace Teradata.Client.Provider {
             PclOptions.PclOptionFlags optionMask = PclOptions.PclOptionFlags.None;
 
             if (sessionCtx[WpSessionContext.DbsFeatures.AphResponse]) {
-                optionMask |= PclOptions.PclOptionFlags.AphResponse;
+                optionMask |= PclOptions.PclOptionFlags.APHResponse;
             }
             if (sessionCtx[WpSessionContext.DbsFeatures.ExtendedObjectNames]) {
                 optionMask |= PclOptions.PclOptionFlags.ExtendedObjectNames;

@@ -63,6 +63,17 @@ namespace Teradata.Client.Provider
     internal abstract class WpMechSelector
     {
         /// <summary>
+        /// Mechanism names of the TD 5.1 logon methods; the names ending in C are the client-style
+        /// Windows mechanisms the older names map to.
+        /// </summary>
+        protected const string MECH_TD1 = "TD1";
+        protected const string MECH_TD2 = "TD2";
+        protected const string MECH_NTLM = "NTLM";
+        protected const string MECH_NTLMC = "NTLMC";
+        protected const string MECH_KRB5 = "KRB5";
+        protected const string MECH_KRB5C = "KRB5C";
+
+        /// <summary>
         /// Given a mechanism name or an indicator that the caller requests sso or SPNEGO,
         /// this methods selects the mechanism to use. Throws if the mech won't work
         /// </summary>

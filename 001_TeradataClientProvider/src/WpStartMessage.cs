@@ -168,13 +168,13 @@ namespace Teradata.Client.Provider {
             PclOptions.PclOptionFlags optionMask = PclOptions.PclOptionFlags.None;
 
             if (sessionCtx[WpSessionContext.DbsFeatures.AphResponse]) {
-                optionMask |= PclOptions.PclOptionFlags.AphResponse;
+                optionMask |= PclOptions.PclOptionFlags.APHResponse;
             }
             if (sessionCtx[WpSessionContext.DbsFeatures.DynamicResultSets]) {
-                optionMask |= PclOptions.PclOptionFlags.DynamicResultSets;
+                optionMask |= PclOptions.PclOptionFlags.DynamicResultSet;
             }
             if (sessionCtx[WpSessionContext.SessionOptions.UseEnhancedSchemaTable]) {
-                optionMask |= PclOptions.PclOptionFlags.EnhancedSchemaInformation;
+                optionMask |= PclOptions.PclOptionFlags.EnhancedSchemaTable;
             }
             if (sessionCtx[WpSessionContext.DbsFeatures.TrustedSession]) {
                 optionMask |= PclOptions.PclOptionFlags.TrustedSession;
@@ -186,12 +186,12 @@ namespace Teradata.Client.Provider {
                 optionMask |= PclOptions.PclOptionFlags.ExtendedObjectNames;
             }
             if (_enableStatementIndependence) {
-                optionMask |= PclOptions.PclOptionFlags.EnableStatementIndependence;
+                optionMask |= PclOptions.PclOptionFlags.StatementIndependence;
             }            
             // Enhanced catalog objects need the session option and server open-table-format
             // support together.
             if (sessionCtx[WpSessionContext.SessionOptions.UseLocalCatalog] && (sessionCtx[WpSessionContext.DbsFeatures.OpenTableFormat] && openTableFormat)) {
-                optionMask |= PclOptions.PclOptionFlags.EnhancedCatalogObjects;
+                optionMask |= PclOptions.PclOptionFlags.IncludeCatalogName;
             }
 
             AddParcel(new PclOptions(responseMode, _executionMode, lobResponseMode, ParcelHeader,

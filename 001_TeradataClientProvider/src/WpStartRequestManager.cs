@@ -501,7 +501,7 @@ namespace Teradata.Client.Provider
 			}
 
 			// Send the message.
-			SendRequestMessage(wpStartRequestMessage: wpStartMessage);
+			SendRequestMessage(wpStartMessage);
 						
 			// After the send, deferred entries that are smart LOBs are removed from the list; only
 			// the remaining ones can be asked for by an ElicitData reply.
@@ -782,19 +782,19 @@ namespace Teradata.Client.Provider
                         // and the loop goes on to receive the server's reply.
                         if (_request.CancelRequest)
                         {
-                            _reqMgr.AbortRequest(asyncRequest: true);
+                            _reqMgr.SendAsyncAbort(invokedByTimer: false);
                         }
                         else
                         {
                             try
                             {
                                 CreateElicitResponseMessage();
-								_reqMgr.SendRequestMessage(wpStartRequestMessage: _elicitDataResponseMessage);
+								_reqMgr.SendRequestMessage(_elicitDataResponseMessage);
 
 								// The last chunk has been sent: the external file is closed and,
 								// in async mode, the final response is received by the owning
 								// manager.
-								if(_lobWrapper.Lob.State == TeraTypeDeferred.LOB_STATE.NO_MORE_DATA)
+								if(((TeraTypeDeferred)_lobWrapper.Lob).State == TeraTypeDeferred.LOB_STATE.NO_MORE_DATA)
 								{
 	                                if (_lastProcessedArgs != null)
 	                                {
@@ -1104,7 +1104,7 @@ namespace Teradata.Client.Provider
 				_elicitDataResponseMessage = new WpElicitDataResponseMessage(_reqMgr.ParcelHeaderType, 
 					_request.RequestNumber, 
 					_lobWrapper,
-					maxRequestSize:_reqMgr.SessionContext[WpSessionContext.SessionLimits.MaxBytesRequest],
+					maxRequestMessageSize:_reqMgr.SessionContext[WpSessionContext.SessionLimits.MaxBytesRequest],
                     maxDataParcelSize: _reqMgr.SessionContext[WpSessionContext.SessionLimits.MaxDataParcelSize]);
 				
                 Logger.Instance?.LogTraceCallReturn(LogComponent.Session, "WpElicitDataManager", "private void CreateElicitFileMessage()", _reqMgr.ObjectId, "void");
@@ -1131,7 +1131,7 @@ namespace Teradata.Client.Provider
 				}
 
 				_elicitDataResponseMessage = new WpElicitDataResponseMessage(_reqMgr.ParcelHeaderType, _request.RequestNumber, _lobWrapper,
-					maxRequestSize:_reqMgr.SessionContext[WpSessionContext.SessionLimits.MaxBytesRequest], maxDataParcelSize: _reqMgr.SessionContext[WpSessionContext.SessionLimits.MaxDataParcelSize]);
+					maxRequestMessageSize:_reqMgr.SessionContext[WpSessionContext.SessionLimits.MaxBytesRequest], maxDataParcelSize: _reqMgr.SessionContext[WpSessionContext.SessionLimits.MaxDataParcelSize]);
 
                 Logger.Instance?.LogTraceCallReturn(LogComponent.Session, "WpElicitDataManager", "private void CreateElicitDataMessage()", _reqMgr.ObjectId, "void");
 

@@ -44,6 +44,17 @@ namespace Teradata.Net.Security
         public const string SKEY_DerOidLeadingZero = @"DerOidLeadingZero";
 
         /// <summary>
+        /// The resource keys by use; Id holds the message keys.
+        /// </summary>
+        public static class Message
+        {
+            public static class Id
+            {
+                public const string DerElementSyntaxError = SKEY_DerElementSyntaxError;
+            }
+        }
+
+        /// <summary>
         /// Created once in the private constructor and shared by every caller through Instance.
         /// </summary>
         private System.Resources.ResourceManager _resourceManager;

@@ -149,6 +149,38 @@ namespace Teradata.Net.Security
         public const string SKEY_PridevikConfIntegNotAvailableNumber = @"PridevikConfIntegNotAvailableNumber";
 
         /// <summary>
+        /// The resource keys by use: ID holds the message keys, Number the keys of their numbers.
+        /// </summary>
+        public static class Message
+        {
+            public static class ID
+            {
+                public const string PridevikAuthenticationTokenExchange = SKEY_PridevikAuthenticationTokenExchange;
+                public const string PridevikAuthenticationTokenInvalid = SKEY_PridevikAuthenticationTokenInvalid;
+                public const string PridevikKRB5AuthenticationNotSupported = SKEY_PridevikKRB5AuthenticationNotSupported;
+                public const string PridevikNTAuthenticationTokenNotSupported = SKEY_PridevikNTAuthenticationTokenNotSupported;
+                public const string PridevikProgramError = SKEY_PridevikProgramError;
+                public const string PridevikSpnegoIncompatibleServer = SKEY_PridevikSpnegoIncompatibleServer;
+                public const string TdatTokenInvalidSource = SKEY_TdatTokenInvalidSource;
+                public const string TdatTokenInvalidVersionMsgSubtype = SKEY_TdatTokenInvalidVersionMsgSubtype;
+                public const string TdatTokenUnexpectedMessageType = SKEY_TdatTokenUnexpectedMessageType;
+            }
+
+            public static class Number
+            {
+                public const string PridevikAuthenticationTokenExchangeNumber = SKEY_PridevikAuthenticationTokenExchangeNumber;
+                public const string PridevikAuthenticationTokenInvalidNumber = SKEY_PridevikAuthenticationTokenInvalidNumber;
+                public const string PridevikKRB5AuthenticationNotSupportedNumber = SKEY_PridevikKRB5AuthenticationNotSupportedNumber;
+                public const string PridevikNTAuthenticationTokenNotSupportedNumber = SKEY_PridevikNTAuthenticationTokenNotSupportedNumber;
+                public const string PridevikProgramErrorNumber = SKEY_PridevikProgramErrorNumber;
+                public const string PridevikSpnegoIncompatibleServer = SKEY_PridevikSpnegoIncompatibleServerNumber;
+                public const string TdatTokenInvalidSourceNumber = SKEY_TdatTokenInvalidSourceNumber;
+                public const string TdatTokenInvalidVersionMsgSubtypeNumber = SKEY_TdatTokenInvalidVersionMsgSubtypeNumber;
+                public const string TdatTokenUnexpectedMessageTypeNumber = SKEY_TdatTokenUnexpectedMessageTypeNumber;
+            }
+        }
+
+        /// <summary>
         /// Created once in the private constructor and shared through Instance.
         /// </summary>
         private System.Resources.ResourceManager _resourceManager;

@@ -242,7 +242,7 @@ namespace Teradata.Net.Security.Crypto
             Elements.Add(this._MessageLength);
 
             //Create and add sequenceNumber
-            this._SequenceNumber = new DerInteger(tokenHeader.SequenceNumber, DerElement.X208Tag.Null, DerElement.DerClass.Private);
+            this._SequenceNumber = new DerInteger((long)tokenHeader.SequenceNumber, DerElement.X208Tag.Null, DerElement.DerClass.Private);
             Elements.Add(this._SequenceNumber);
 
             return Elements;

@@ -21,6 +21,11 @@ namespace Teradata.Net.Security.Cryptography
         Mode,
         Padding,
         KeyLength,
-        KeyLengthP
+        KeyLengthP,
+        /// <summary>
+        /// The cipher suites list and its per-algorithm members (CipherSuites) use the set tags.
+        /// </summary>
+        CipherSuitesList = CipherSuitesSet,
+        CipherSuite = CipherSuiteSet
     }
 }

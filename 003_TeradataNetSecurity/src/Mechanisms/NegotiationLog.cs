@@ -53,7 +53,7 @@ namespace Teradata.Net.Security.Mechanisms
 		/// <param name="logEntry"></param>
 		/// <param name="state"></param>
 		/// <param name="mechInfo"></param>
-		public static void NegotiationLogEntry(string logEntry, TDNEGOState state, TDNEGOMechInfo mechInfo)
+		public static void NegotiationLogEntry(string logEntry, TDNEGOState state, TDNEGOMechInfo mechInfo = null)
 		{
 			try
 			{
@@ -65,7 +65,7 @@ namespace Teradata.Net.Security.Mechanisms
 
 				if (mechInfo != null)
 				{
-					string reason = mechInfo.MechanismReason;
+					string reason = mechInfo.MechanismReason.ToString();
 				}
 
 			}

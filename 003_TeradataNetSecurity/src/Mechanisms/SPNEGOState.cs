@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Net.NetworkInformation;
-using Teradata.Net.Security.Configuration;
+using Teradata.Net.Security.Cryptography;
 using Teradata.Net.Security.DerEncoding;
 
 
@@ -25,7 +25,7 @@ namespace Teradata.Net.Security.Mechanisms
         internal SPNEGOState(DerElement element)
             : base(element.Data)
         {
-            if (element.Tag != DerElement.X208Tag.Enumerated || element.IsConstructed || element.Class != DerElement.DerClass.Universal ||
+            if (element.Tag != (int)DerElement.X208Tag.Enumerated || element.IsConstructed || element.Class != DerElement.DerClass.Universal ||
                 base.Value < 0 || base.Value > (int)State.RequestMIC)
                 throw new ArgumentOutOfRangeException("element");
         }

@@ -1,4 +1,4 @@
-using Teradata.Net.Security.Encryption;
+using Teradata.Net.Security.Cryptography;
 
 
 namespace Teradata.Net.Security.Mechanisms

@@ -51,6 +51,16 @@ public class TdatTokenDefinition
     public const int NotPresentOffset = -1;
 
     /// <summary>
+    /// Byte positions shared by both layouts; a token is parsed from these before its layout is
+    /// known.
+    /// </summary>
+    public enum CommonFieldOffsets
+    {
+        Version = VersionOffset,
+        MessageType = MessageTypeOffset
+    }
+
+    /// <summary>
     /// The dictionaries serve only as sets and their values are always null. Adding a duplicate key
     /// throws, so each Add* call may run only once per key.
     /// </summary>

@@ -14,6 +14,11 @@ namespace Teradata.Net.Security.Mechanisms
         /// <summary>
         /// 0xFF is set explicitly, apart from the counted values.
         /// </summary>
-        NotApplicable = 0xFF
+        NotApplicable = 0xFF,
+        /// <summary>
+        /// Subtype of a version 1 per-message token: a continuation, the only subtype besides
+        /// InitMsg that the base definitions accept.
+        /// </summary>
+        EncryptedData = ContMsg
     }
 }

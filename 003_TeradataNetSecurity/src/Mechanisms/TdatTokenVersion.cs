@@ -9,5 +9,10 @@ namespace Teradata.Net.Security.Mechanisms
         Version1 = 0x01,
         Version2 = 0x02,
         Version3 = 0x03,
+        /// <summary>
+        /// Other names the mechanisms use for the versions above.
+        /// </summary>
+        V01 = Version1,
+        Two = Version2,
     }
 }

@@ -1,6 +1,6 @@
 namespace Teradata.Net.Security.Mechanisms
 {
-    using Teradata.Common;
+    using Teradata.Net.Security.DerEncoding;
     using Teradata.Net.Security;
     using Teradata.Net.Security.Cryptography;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace Teradata.Net.Security.Mechanisms 
+namespace Teradata.Client.Provider
 {
 	/// <summary>
 	/// Provides a strongly-typed Teradata error data holder class that exposes each 
@@ -14,6 +14,19 @@ namespace Teradata.Net.Security.Mechanisms
 
 		internal TdErrorCollection() 
 		{
+		}
+
+		/// <summary>
+		/// Creates the collection of the warnings that a Success parcel carries, in the order
+		/// received.
+		/// </summary>
+		/// <param name="success">The Success parcel holding the warnings.</param>
+		internal TdErrorCollection(PclSuccess success)
+		{
+			foreach (PclWarningExt warning in success.WarningExtensionList)
+			{
+				AddInOrderReceived(new TdError((int)success.StatementNo, warning.WarningCode, warning.WarningMessage, TdError.SOURCE_TERADATA, false));
+			}
 		}
 
 		/// <summary>

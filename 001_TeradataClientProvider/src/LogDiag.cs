@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Text;
 
-namespace Teradata.Net.Security.Mechanisms
+namespace Teradata.Client.Provider
 {
 	/// <summary>
 	/// LogDiag is an implementation of <b>Log</b> class that logs messages to <b>Trace</b> listeners with on the fly configuration 
@@ -13,8 +13,10 @@ namespace Teradata.Net.Security.Mechanisms
 	/// Construction:
 	/// _______________
 	/// 
-	/// LogDiag() 
-	///  - Is a singleton constructor that is called only once per domain on creation of the <b>Instance</b> static field.
+	/// LogDiag(LogSettings settings) 
+	///  - Is a singleton constructor that is called only once per domain on creation of the <b>Instance</b> static field,
+	///    and only when the trace configuration file (TeradataLogging.config, see <b>LogSettings</b>) requests tracing;
+	///    otherwise <b>Instance</b> is null. The settings enable the switch of each LogComponent and set its level.
 	/// 
 	/// Methods:
 	/// _______________
@@ -97,7 +99,7 @@ namespace Teradata.Net.Security.Mechanisms
 	///    length	: Specifies the length of the byte that has to be logged. 
 	/// 
 	/// </summary>
-	internal sealed class LogDiag : Log
+	internal sealed class LogDiag : Logger
 	{
 		#region Private Members
 
@@ -108,25 +110,41 @@ namespace Teradata.Net.Security.Mechanisms
 		/// </summary>
 		private static readonly AppSpecificSwitch[] TeragssSwitches =
 			 { 
-				 TdatSwitches._swPridevikInterface,
-				 TdatSwitches._swMechInterface,
-				 TdatSwitches._swTD1,
-				 TdatSwitches._swTD2,
-				 TdatSwitches._swLdap,
-				 TdatSwitches._swSpnego,
-				 TdatSwitches._swKRB5,
-				 TdatSwitches._swNTLM,
-				 TdatSwitches._swPridevikElement,
-				 TdatSwitches._swPridevikToken,
-				 TdatSwitches._swCustomerMech,
-				 TdatSwitches._swTestFramework,
-                 TdatSwitches._swTDNEGO
+				 CSwitches._swMessageData,
+				 CSwitches._swCommand,
+				 CSwitches._swConnection,
+				 CSwitches._swDataAdapter,
+				 CSwitches._swDataReader,
+				 CSwitches._swTdError,
+				 CSwitches._swException,
+				 CSwitches._swLobs,
+				 CSwitches._swParameter,
+				 CSwitches._swTransaction,
+				 CSwitches._swTdTypes,
+				 CSwitches._swSession,
+				 CSwitches._swSchemaCollections,
+				 CSwitches._swSocketsDNS,
+				 CSwitches._swEntityProvider
              };
 
 		/// <summary>
-		/// The single instance used for all logging.
+		/// The single instance used for all logging, or null when the settings request no tracing.
 		/// </summary>
-		public static readonly LogDiag Instance = new LogDiag();
+		public static readonly new LogDiag Instance = Create(LogSettings.Load());
+
+		/// <summary>
+		/// Most bytes of one buffer that LogDebug(LogComponent, byte[], int, int) writes.
+		/// </summary>
+		private readonly int _maxDataSize;
+
+		/// <summary>
+		/// Creates the single instance when the settings request tracing (a positive Level and at
+		/// least one component switched on); otherwise there is no instance.
+		/// </summary>
+		private static LogDiag Create(LogSettings settings)
+		{
+			return settings.IsEnabled ? new LogDiag(settings) : null;
+		}
 
 		#endregion Private Members
 
@@ -136,8 +154,35 @@ namespace Teradata.Net.Security.Mechanisms
 		/// Singleton creation wich causes DiaginosticSwitches to be instanitated only once for all logging
 		/// mechanisms
 		/// </summary>
-		private LogDiag()
+		private LogDiag(LogSettings settings)
 		{
+			_maxDataSize = settings.MaxDataSize;
+			// Each switch takes the trace level, and is enabled when its component's element in
+			// the settings is true.
+			bool[] enabled =
+				{
+					settings.MessageData,
+					settings.Command,
+					settings.Connection,
+					settings.DataAdapter,
+					settings.DataReader,
+					settings.TdError,
+					settings.Exception,
+					settings.Lobs,
+					settings.Parameter,
+					settings.Transaction,
+					settings.TdTypes,
+					settings.Session,
+					settings.SchemaCollections,
+					settings.SocketsDNS,
+					settings.EntityProvider
+				};
+			for (int i = 0; i < TeragssSwitches.Length; i++)
+			{
+				TeragssSwitches[i].Level = (AppSpecificSwitchLevel)settings.Level;
+				TeragssSwitches[i].Enabled = enabled[i];
+			}
+
 			// Tracing setup is skipped entirely when the variable is absent, so no listener is
 			// added and Trace.WriteLine calls go only to whatever listeners already exist.
 			try 
@@ -174,7 +219,7 @@ namespace Teradata.Net.Security.Mechanisms
 		{    
 			// Each public entry point checks its level on the component's switch before building
 			// anything, so disabled levels cost only an array lookup.
-			if (TeragssSwitches[(int)logComponent].IsError) 
+			if (TeragssSwitches[(int)logComponent].Error) 
 			{  StringBuilder composedMessage = new StringBuilder(500);
 				// The composed message starts with the header and then the caller's stack trace,
 				// one frame up from the builder.
@@ -190,7 +235,7 @@ namespace Teradata.Net.Security.Mechanisms
     /// <param name="excep">Exception to be logged</param>
     public override void LogError(LogComponent logComponent, Exception excep)
     {    
-      if (TeragssSwitches[(int)logComponent].IsError) 
+      if (TeragssSwitches[(int)logComponent].Error) 
       {  StringBuilder composedMessage = new StringBuilder(500);
         // Only the exception's own message, source and target are written; inner exceptions are
         // not followed.
@@ -207,9 +252,9 @@ namespace Teradata.Net.Security.Mechanisms
 		/// <param name="message">string message</param>
 		public override void LogInfo(LogComponent logComponent, string message)
 		{
-			if (TeragssSwitches[(int)logComponent].IsInfo) 
+			if (TeragssSwitches[(int)logComponent].Info) 
 			{
-				BuildLogInfo(logComponent, message, null);
+				BuildLogInfo("INFO", logComponent, message, null);
 			}
 		}
 
@@ -219,9 +264,9 @@ namespace Teradata.Net.Security.Mechanisms
 		/// </summary>
 		public override void LogInfo(LogComponent logComponent, string format, params object[] args) 
 		{
-			if (TeragssSwitches[(int)logComponent].IsInfo) 
+			if (TeragssSwitches[(int)logComponent].Info) 
 			{
-				BuildLogInfo(logComponent, format, args);
+				BuildLogInfo("INFO", logComponent, format, args);
 			}
 		}
 
@@ -238,7 +283,7 @@ namespace Teradata.Net.Security.Mechanisms
 		public override void LogTrace(string traceMode, LogComponent logComponent, string className, string memberSignature, int objectId)
 		{ 
 			// Objects whose switch is off never have objectId formatted or the header built.
-			if(TeragssSwitches[(int)logComponent].IsTrace == true) 
+			if(TeragssSwitches[(int)logComponent].TraceExt == true) 
 			{ 
 				BuildLogTraceCall(traceMode, logComponent, className, memberSignature, objectId.ToString(CultureInfo.CurrentCulture), null);
 			} 
@@ -257,7 +302,7 @@ namespace Teradata.Net.Security.Mechanisms
 		/// <param name="message">message to be logged</param>
 		public override void LogTrace(string traceMode, LogComponent logComponent, string className, string memberSignature, int objectId, string message) 
 		{
-			if (TeragssSwitches[(int)logComponent].IsTrace) 
+			if (TeragssSwitches[(int)logComponent].TraceExt) 
 			{
 				BuildLogTraceCall(traceMode, logComponent, className, memberSignature, objectId.ToString(CultureInfo.CurrentCulture), message);
 			}
@@ -277,7 +322,7 @@ namespace Teradata.Net.Security.Mechanisms
 		/// <param name="args">Array of Objects containing all user supplied arguments pertaining to the message</param>
 		public override void LogTrace(string traceMode, LogComponent logComponent, string className, string memberSignature, int objectId, string argumentFormat, params object[] args) 
 		{
-			if (TeragssSwitches[(int)logComponent].IsTrace) 
+			if (TeragssSwitches[(int)logComponent].TraceExt) 
 			{
 				StringBuilder argString = new StringBuilder(200);
 				// Formatting happens only after the switch check, so a bad format string throws
@@ -301,7 +346,7 @@ namespace Teradata.Net.Security.Mechanisms
 		/// <param name="arg0">The object desired to print along with the message</param>
 		public override void LogTrace(string traceMode, LogComponent logComponent, string className, string memberSignature, int objectId, string argumentFormat, object arg0) 
 		{
-			if (TeragssSwitches[(int)logComponent].IsTrace) 
+			if (TeragssSwitches[(int)logComponent].TraceExt) 
 			{
 				StringBuilder argString = new StringBuilder(200);
 				argString.AppendFormat(argumentFormat, arg0);
@@ -317,7 +362,7 @@ namespace Teradata.Net.Security.Mechanisms
 		/// <param name="message">string message</param>
 		public override void LogDebug(LogComponent logComponent, string message) 
 		{
-			if (TeragssSwitches[(int)logComponent].IsDebug) 
+			if (TeragssSwitches[(int)logComponent].Debug) 
 			{
 				BuildLogDebug(logComponent, message, null);
 			}
@@ -329,7 +374,7 @@ namespace Teradata.Net.Security.Mechanisms
     /// </summary>
     public override void LogDebug(LogComponent logComponent, string format, params object[] args) 
 		{
-			if (TeragssSwitches[(int)logComponent].IsDebug) 
+			if (TeragssSwitches[(int)logComponent].Debug) 
 			{
 				BuildLogDebug(logComponent, format, args);
 			}
@@ -347,8 +392,10 @@ namespace Teradata.Net.Security.Mechanisms
 		/// <param name="length">length of the bytes that has to be logged starting from the offset</param>
 		public override void LogDebug(LogComponent logComponent, byte[] byteData, int offset, int length) 
 		{
-			if (TeragssSwitches[(int)logComponent].IsDebug) 
+			if (TeragssSwitches[(int)logComponent].Debug) 
 			{
+				// At most MaxDataSize bytes of the buffer are written (see LogSettings).
+				length = Math.Min(length, _maxDataSize);
 				// The hex dump builds three strings: all bytes as spaced hex, all bytes as
 				// characters, then the two split into rows of 16.
 				StringBuilder hexString = new StringBuilder(300);
@@ -400,12 +447,227 @@ namespace Teradata.Net.Security.Mechanisms
 				
 			}
 		}
+
+		/// <summary>
+		/// Logs the warning message
+		/// Type of message displayed is WARNING
+		/// </summary>
+		/// <param name="logComponent">the component that contributed this method call</param>
+		/// <param name="message">string message</param>
+		public override void LogWarning(LogComponent logComponent, string message)
+		{
+			if (TeragssSwitches[(int)logComponent].Warning) 
+			{
+				BuildLogInfo("WARNING", logComponent, message, null);
+			}
+		}
+
+		/// <summary>
+		/// Logging utility to log warning messages.   
+		/// Positional content of the message will be replaced with args.
+		/// </summary>
+		public override void LogWarning(LogComponent logComponent, string format, params object[] args) 
+		{
+			if (TeragssSwitches[(int)logComponent].Warning) 
+			{
+				BuildLogInfo("WARNING", logComponent, format, args);
+			}
+		}
+
+		/// <summary>
+		/// Logs an exception under the Exception component.
+		/// </summary>
+		/// <param name="excep">Exception to be logged</param>
+		public override void LogError(Exception excep)
+		{
+			LogError(LogComponent.Exception, excep);
+		}
+
+		/// <summary>
+		/// Logs a TdError with its message and number.
+		/// Type of message displayed is ERROR
+		/// </summary>
+		/// <param name="logComponent">the component that contributed this method call</param>
+		/// <param name="error">the error to be logged</param>
+		public override void LogError(LogComponent logComponent, TdError error)
+		{
+			if (TeragssSwitches[(int)logComponent].Error) 
+			{  StringBuilder composedMessage = new StringBuilder(500);
+				BuildLogError(logComponent, error.Message, error.Number.ToString(CultureInfo.InvariantCulture), ref composedMessage);
+				Trace.WriteLine(composedMessage.ToString());
+			}
+		}
+
+		/// <summary>
+		/// Logs the entry to a member of the driver (TraceInt level).
+		/// </summary>
+		public override void LogTraceCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_IN, lc, softwareElement, memberSignature, objectId, null);
+		}
+
+		public override void LogTraceCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, params object[] args)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_IN, lc, softwareElement, memberSignature, objectId, argumentFormat, args);
+		}
+
+		public override void LogTraceCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_IN, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0);
+		}
+
+		public override void LogTraceCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_IN, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0, arg1);
+		}
+
+		public override void LogTraceCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1, object arg2)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_IN, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0, arg1, arg2);
+		}
+
+		/// <summary>
+		/// Logs the return from a member of the driver (TraceInt level).
+		/// </summary>
+		public override void LogTraceCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_OUT, lc, softwareElement, memberSignature, objectId, null);
+		}
+
+		public override void LogTraceCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string arguments)
+		{
+			if (TeragssSwitches[(int)lc].TraceInt)
+			{
+				BuildLogTraceCall(TRACE_OUT, lc, softwareElement, memberSignature, objectId.ToString(CultureInfo.CurrentCulture), arguments);
+			}
+		}
+
+		public override void LogTraceCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, params object[] args)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_OUT, lc, softwareElement, memberSignature, objectId, argumentFormat, args);
+		}
+
+		public override void LogTraceCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_OUT, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0);
+		}
+
+		public override void LogTraceCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_OUT, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0, arg1);
+		}
+
+		public override void LogTraceCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1, object arg2)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceInt, TRACE_OUT, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0, arg1, arg2);
+		}
+
+		/// <summary>
+		/// Logs a free-form trace line of an object (TraceInt level).
+		/// </summary>
+		public override void LogTraceMessage(LogComponent lc, string classname, int objectId, string message)
+		{
+			if (TeragssSwitches[(int)lc].TraceInt)
+			{
+				BuildLogTraceCall("TRACE", lc, classname, string.Empty, objectId.ToString(CultureInfo.CurrentCulture), message);
+			}
+		}
+
+		/// <summary>
+		/// Logs the entry to a member called from outside the driver (TraceExt level).
+		/// </summary>
+		public override void LogTraceExternalCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_IN, lc, softwareElement, memberSignature, objectId, null);
+		}
+
+		public override void LogTraceExternalCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, params object[] args)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_IN, lc, softwareElement, memberSignature, objectId, argumentFormat, args);
+		}
+
+		public override void LogTraceExternalCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_IN, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0);
+		}
+
+		public override void LogTraceExternalCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_IN, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0, arg1);
+		}
+
+		public override void LogTraceExternalCallEnter(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1, object arg2)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_IN, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0, arg1, arg2);
+		}
+
+		/// <summary>
+		/// Logs the return from a member called from outside the driver (TraceExt level).
+		/// </summary>
+		public override void LogTraceExternalCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_OUT, lc, softwareElement, memberSignature, objectId, null);
+		}
+
+		public override void LogTraceExternalCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string retformat, string retval)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_OUT, lc, softwareElement, memberSignature, objectId, retformat, retval);
+		}
+
+		public override void LogTraceExternalCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, params object[] args)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_OUT, lc, softwareElement, memberSignature, objectId, argumentFormat, args);
+		}
+
+		public override void LogTraceExternalCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_OUT, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0);
+		}
+
+		public override void LogTraceExternalCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_OUT, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0, arg1);
+		}
+
+		public override void LogTraceExternalCallReturn(LogComponent lc, string softwareElement, string memberSignature, int objectId, string argumentFormat, object arg0, object arg1, object arg2)
+		{
+			TraceCall(TeragssSwitches[(int)lc].TraceExt, EXTERNAL_TRACE_OUT, lc, softwareElement, memberSignature, objectId, argumentFormat, arg0, arg1, arg2);
+		}
 		#endregion Public Methods
 
 		#region Private Methods
 
 
 		#region Log Message Format Methods
+
+		/// <summary>
+		/// Trace modes of the call tracing members.
+		/// </summary>
+		private const string TRACE_IN = "TRACE IN";
+		private const string TRACE_OUT = "TRACE OUT";
+		private const string EXTERNAL_TRACE_IN = "EXTERNAL TRACE IN";
+		private const string EXTERNAL_TRACE_OUT = "EXTERNAL TRACE OUT";
+
+		/// <summary>
+		/// Call trace Message Builder: formats the arguments (when there is a format) and logs the
+		/// call if the switch level is enabled.
+		/// </summary>
+		private static void TraceCall(bool enabled, string traceMode, LogComponent logComponent, string className, string signature, int objectId,
+										string argumentFormat, params object[] args)
+		{
+			if (enabled)
+			{
+				string displayMessage = null;
+				if (argumentFormat != null)
+				{
+					StringBuilder argString = new StringBuilder(UtlConstants.MAX_ARGSTRING_MSG);
+					if (args == null || args.Length == 0) argString.Append(argumentFormat);
+					else                                  argString.AppendFormat(argumentFormat, args);
+					displayMessage = argString.ToString();
+				}
+				BuildLogTraceCall(traceMode, logComponent, className, signature, objectId.ToString(CultureInfo.CurrentCulture), displayMessage);
+			}
+		}
 
 		/// <summary>
 		/// Common header for all log messages Builder
@@ -477,15 +739,16 @@ namespace Teradata.Net.Security.Mechanisms
 		/// <summary>
 		/// InfoLog Message Builder
 		/// </summary>
+		/// <param name="level">indicates the loglevel, INFO or WARNING</param>
 		/// <param name="logComponent"></param>
 		/// <param name="inputMessage"></param>
 		/// <param name="args"></param>
-		private static void BuildLogInfo(LogComponent logComponent, string inputMessage, params object[] args)
+		private static void BuildLogInfo(string level, LogComponent logComponent, string inputMessage, params object[] args)
 		{     
 			StringBuilder itemMessage = new StringBuilder(UtlConstants.MAX_LOGTRACE_MSG);
 			StringBuilder infoMsgOut = new StringBuilder(500);
 
-			BuildHeader("INFO", ref infoMsgOut);
+			BuildHeader(level, ref infoMsgOut);
 
 			// With no args the message is appended as is, so braces in a plain message are not
 			// treated as format items.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Teradata.Net.Security.Mechanisms
+namespace Teradata.Client.Provider
 {
     /// <summary>
     /// Carries a collection of errors or warnings as event data.

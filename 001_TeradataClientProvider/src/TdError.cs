@@ -1,6 +1,6 @@
 using System;
 
-namespace Teradata.Net.Security.Mechanisms
+namespace Teradata.Client.Provider
 {
     /// <summary>
     /// Holds the source, number and message of a single error or warning.
@@ -11,6 +11,8 @@ namespace Teradata.Net.Security.Mechanisms
         internal const string SOURCE_PROVIDER = ".NET Data Provider for Teradata";
         internal const string SOURCE_TERADATA = "Teradata Database";
         internal const string SOURCE_CLI = "Call-Level Interface, Version 2";
+        internal const string SOURCE_SOCKET = "Network Socket";
+        internal const string SOURCE_PRIDEVIK = "Logon Security Mechanism";
 
         private string _message;
         private string _source;
@@ -33,11 +35,47 @@ namespace Teradata.Net.Security.Mechanisms
         /// Creates a TdError from a resource and optional parameters.
         /// </summary>
         /// <remarks>
-        /// The resource key and parameters are not used; the error gets the default values.
+        /// The message is the StringTable text of resourceKey formatted with the parameters, and
+        /// the number is the integer stored under resourceKey + "Number" (0 when there is none).
+        /// A key that the table does not hold is taken as the message text itself.
         /// </remarks>
         /// <param name="resourceKey">The key of the resource on which to construct the message.</param>
         /// <param name="parameters">Parameters used in formatting the message.</param>
         internal TdError(string resourceKey, params object[] parameters): this()
+        {
+            if (null == StringTable.Instance.GetString(resourceKey))
+            {
+                _message = resourceKey;
+            }
+            else
+            {
+                _message = StringTable.Instance.GetString(resourceKey, parameters);
+                _number = StringTable.Instance.GetInt32(resourceKey + "Number");
+            }
+        }
+
+        /// <summary>
+        /// Creates a TdError from a resource and optional parameters, raised on behalf of the
+        /// given source.
+        /// </summary>
+        /// <param name="source">The part that raised the error.</param>
+        /// <param name="resourceKey">The key of the resource on which to construct the message.</param>
+        /// <param name="parameters">Parameters used in formatting the message.</param>
+        internal TdError(ErrorSource source, string resourceKey, params object[] parameters): this(resourceKey, parameters)
+        {
+            _source = GetSourceName(source);
+        }
+
+        /// <summary>
+        /// Creates a TdError whose source is given as an ErrorSource.
+        /// </summary>
+        /// <param name="source">The part that raised the error.</param>
+        /// <param name="number">The integer number value of the error being reported.</param>
+        /// <param name="message">The variable data for the error.</param>
+        /// <param name="statementNumber">The StatementNumber of the request causing the error.</param>
+        /// <param name="txRolledBack">If true, the transaction was rolled back.</param>
+        internal TdError(ErrorSource source, int number, string message, int statementNumber, bool txRolledBack)
+            : this(statementNumber, number, message, GetSourceName(source), txRolledBack)
         {
         }
 
@@ -98,6 +136,24 @@ namespace Teradata.Net.Security.Mechanisms
         public bool TxRolledBack
         {
             get { return _txRolledBack; }
+        }
+
+        /// <summary>
+        /// Gets the source name of an ErrorSource.
+        /// </summary>
+        internal static string GetSourceName(ErrorSource source)
+        {
+            switch (source)
+            {
+                case ErrorSource.Teradata:
+                    return SOURCE_TERADATA;
+                case ErrorSource.Socket:
+                    return SOURCE_SOCKET;
+                case ErrorSource.Pridevik:
+                    return SOURCE_PRIDEVIK;
+                default:
+                    return SOURCE_PROVIDER;
+            }
         }
 
         /// <summary>
