@@ -11,9 +11,11 @@ namespace Teradata.Client.Provider
   /// BeginRead places the reader on a parcel and reads its standard or alternate header. Position
   /// and EndPosition count from the start of that parcel, so after BeginRead Position is the
   /// header size (4 or 8) and EndPosition is the parcel length. The sequential reads (no position
-  /// argument) start at the body and move Position on. The reads that take a position read at
-  /// that offset into the body (0 is the first body byte, as TeraTypeBase.PositionWithinParcel
-  /// counts) and leave Position where it is; Seek moves Position to such an offset. Like
+  /// argument) start at the body and move Position on. The number reads that take a position
+  /// read at that offset into the body (0 is the first body byte, as TeraTypeBase.PositionWithinParcel
+  /// counts) and leave Position just after the value, so a sequential read continues there (as
+  /// TeraTypePeriodDate reads its two dates); the other positional reads leave Position where it
+  /// is. Seek moves Position to such an offset. Like
   /// ParcelWriter, no read checks bounds: reading past the buffer end throws from the array
   /// access.
   /// </remarks>
@@ -109,7 +111,8 @@ namespace Teradata.Client.Provider
 
     public byte ReadByte(uint position)
     {
-      return _buffer[BodyStart + (int)position];
+      Seek(position);
+      return ReadByte();
     }
 
     public sbyte ReadSByte()
@@ -119,7 +122,8 @@ namespace Teradata.Client.Provider
 
     public sbyte ReadSByte(uint position)
     {
-      return (sbyte)_buffer[BodyStart + (int)position];
+      Seek(position);
+      return ReadSByte();
     }
 
     public short ReadInt16()
@@ -131,7 +135,8 @@ namespace Teradata.Client.Provider
 
     public short ReadInt16(uint position)
     {
-      return (short)ToUInt64(BodyStart + (int)position, sizeof(short));
+      Seek(position);
+      return ReadInt16();
     }
 
     public ushort ReadUInt16()
@@ -150,7 +155,8 @@ namespace Teradata.Client.Provider
 
     public int ReadInt32(uint position)
     {
-      return (int)ToUInt64(BodyStart + (int)position, sizeof(int));
+      Seek(position);
+      return ReadInt32();
     }
 
     public uint ReadUInt32()
@@ -169,7 +175,8 @@ namespace Teradata.Client.Provider
 
     public long ReadInt64(uint position)
     {
-      return (long)ToUInt64(BodyStart + (int)position, sizeof(long));
+      Seek(position);
+      return ReadInt64();
     }
 
     public ulong ReadUInt64()
@@ -181,7 +188,8 @@ namespace Teradata.Client.Provider
 
     public ulong ReadUInt64(uint position)
     {
-      return ToUInt64(BodyStart + (int)position, sizeof(ulong));
+      Seek(position);
+      return ReadUInt64();
     }
 
     /// <summary>
@@ -196,7 +204,8 @@ namespace Teradata.Client.Provider
 
     public double ReadDouble(uint position)
     {
-      return BitConverter.ToDouble(_buffer, BodyStart + (int)position);
+      Seek(position);
+      return ReadDouble();
     }
 
     /// <summary>
