@@ -754,11 +754,11 @@ namespace Teradata.Client.Provider
 
         /// <summary>
         /// Trailing fractional zeros are removed before hashing, so values that compare equal
-        /// (1.5 and 1.50) hash alike.
+        /// (1.5 and 1.50, or 0 and 0.00) hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            if (_isNull)
+            if (_isNull || _dataComponents.IsZero)
             {
                 return 0;
             }

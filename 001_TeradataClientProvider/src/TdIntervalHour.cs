@@ -461,7 +461,7 @@ namespace Teradata.Client.Provider
                         return new TdIntervalHour((int)value);
                     }
 
-                case "ITIMESPAN":
+                case "TIMESPAN":
                     {
                         return new TdIntervalHour((TimeSpan)value);
                     }

@@ -349,7 +349,7 @@ namespace Teradata.Client.Provider
 
 			switch (value.GetType().Name.ToUpper(CultureInfo.InvariantCulture))
 			{
-				case "ITIMESPAN":
+				case "TIMESPAN":
 					return new TdIntervalHourToMinute((TimeSpan)value);
 
 				case "STRING":

@@ -2941,8 +2941,9 @@ namespace Teradata.Client.Provider
 
             Int32 expandedExponent = input.ExpandExponent();
             // The integer mantissa is scaled by 10 to the units exponent. For example, 15 × 10^-1
-            // = 1.5.
-            ret = ret * (Math.Pow(10,expandedExponent));
+            // = 1.5. A negative exponent divides by the exact power of ten, because 10^-n has no
+            // exact double and multiplying by it is off by one unit (3 × 0.1 is not 0.3).
+            ret = expandedExponent < 0 ? ret / Math.Pow(10, -expandedExponent) : ret * Math.Pow(10, expandedExponent);
 
             if (!isTrue)
             {
