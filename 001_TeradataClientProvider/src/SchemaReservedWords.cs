@@ -6,7 +6,7 @@ namespace Teradata.Client.Provider
     internal sealed class SchemaReservedWords : SchemaSQLBase
     {
         public SchemaReservedWords(TdConnection connection)
-            : base(connection, TeraMetaDataCollections.Schemata)
+            : base(connection, TeraMetaDataCollections.ReservedWords)
         {
         }
 

@@ -49,6 +49,7 @@ namespace Teradata.Client.Provider
     internal sealed class TeraClientProviderProfileCollection : ConfigurationElementCollection
     {
         public TeraClientProviderProfileCollection()
+            : base(System.StringComparer.OrdinalIgnoreCase)
         {
         }
 

@@ -344,7 +344,7 @@ namespace Teradata.Client.Provider
 
         /// <summary>
         /// The values to send: one row of TeraTypes per parameter row, built with the session
-        /// context. Null when the command has no parameters.
+        /// context. Null when the command has no parameters that send a value.
         /// </summary>
         internal TeraTypeBase[][] GetTeraTypes(WpSessionContext sessionContext)
         {
@@ -363,16 +363,18 @@ namespace Teradata.Client.Provider
                 return rows;
             }
 
-            if (_items.Count == 0)
+            // An output-only parameter sends no value: the CALL names it (TdCommand.GenerateCallStmt).
+            List<TdParameter> sent = _items.FindAll(p => p.Direction != ParameterDirection.Output);
+            if (sent.Count == 0)
             {
                 return null;
             }
 
             TeraTypeBase[][] values = new TeraTypeBase[1][];
-            values[0] = new TeraTypeBase[_items.Count];
-            for (int i = 0; i < _items.Count; i++)
+            values[0] = new TeraTypeBase[sent.Count];
+            for (int i = 0; i < sent.Count; i++)
             {
-                values[0][i] = _items[i].GetTeraTypeBase(sessionContext);
+                values[0][i] = sent[i].GetTeraTypeBase(sessionContext);
             }
             return values;
         }

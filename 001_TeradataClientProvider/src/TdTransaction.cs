@@ -267,6 +267,11 @@ namespace Teradata.Client.Provider
             {
                 ExecuteStatement(connection, stmt, isInternal);
             }
+            catch (TdException e) when (rolledBack && e.Errors.Count > 0 && e.Errors[0].Number == (int)TeradataErrors.UserGeneratedAbort)
+            {
+                // The database answers a rollback with the failure that reports the abort it
+                // asked for.
+            }
             finally
             {
                 _connection = null;

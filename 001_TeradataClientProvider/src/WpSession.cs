@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -278,6 +279,7 @@ namespace Teradata.Client.Provider
                 WpConfigManager configManager = new WpConfigManager(this, buffer, null, _recovery);
                 configManager.ReceiveTimeout = RemainingTime(timer, timeout);
                 configManager.Action();
+                ApplyConfigResponse(configManager.ConfigResponse);
                 ApplyGatewayConfig(configManager.PclGatewayConfig, tls);
                 ct.ThrowIfCancellationRequested();
 
@@ -351,6 +353,7 @@ namespace Teradata.Client.Provider
                 WpConfigManager configManager = new WpConfigManager(this, buffer, null, _recovery);
                 configManager.ReceiveTimeout = RemainingTime(timer, timeout);
                 configManager.Action();
+                ApplyConfigResponse(configManager.ConfigResponse);
                 ApplyGatewayConfig(configManager.PclGatewayConfig, _transport.IsSslStream);
 
                 Authenticate(configManager, buffer, configManager.SupportsUtfCredentials, true, timer, timeout);
@@ -419,6 +422,14 @@ namespace Teradata.Client.Provider
             }
 
             string mechanismName = string.IsNullOrEmpty(_connectionString.AuthenticationMechanism) ? null : _connectionString.AuthenticationMechanism;
+            // BROWSER, CODE and BEARER sign in at the identity provider the gateway names; the token
+            // it issues logs on with the JWT mechanism.
+            string identityProviderToken = null;
+            if (IsIdentityProviderMechanism(mechanismName))
+            {
+                identityProviderToken = GetIdentityProviderToken(timer, timeout);
+                mechanismName = "JWT";
+            }
             _mech = selector.GetMechanism(mechanismName, _connectionString.IntegratedSecurity, WpConfigManager.SupportsNegotiatingMechanisms);
 
             if (_connectionString.EnableFips && !_mech.CanUseInFipsMode)
@@ -436,7 +447,7 @@ namespace Teradata.Client.Provider
                 null,
                 _mech,
                 (byte)selector.GetMechCode(),
-                GetAuthenticationData(),
+                identityProviderToken ?? GetAuthenticationData(),
                 _transport.GetTargetName(),
                 _connectionString.UserId,
                 SetSessionNumber,
@@ -502,6 +513,30 @@ namespace Teradata.Client.Provider
                     return WpLanHeader.WpTxMode.Teradata;
                 default:
                     return WpLanHeader.WpTxMode.Default;
+            }
+        }
+
+        /// <summary>
+        /// The features and limits the database reported. The response buffer size and the
+        /// decimal precision stay as the connection string set them.
+        /// </summary>
+        private void ApplyConfigResponse(PclConfigResponse configResponse)
+        {
+            if (configResponse == null)
+            {
+                return;
+            }
+            foreach (KeyValuePair<WpSessionContext.DbsFeatures, bool> feature in configResponse.Features)
+            {
+                _sessionContext[feature.Key] = feature.Value;
+            }
+            foreach (KeyValuePair<WpSessionContext.SessionLimits, uint> limit in configResponse.Limits)
+            {
+                if (limit.Key != WpSessionContext.SessionLimits.ResponseBufferSize &&
+                    limit.Key != WpSessionContext.SessionLimits.DecimalPrecision)
+                {
+                    _sessionContext[limit.Key] = limit.Value;
+                }
             }
         }
 
@@ -604,6 +639,31 @@ namespace Teradata.Client.Provider
         private OidcTokenManager CreateTokenManager(UtlStopwatchWrapper timer, int timeout)
         {
             return new OidcTokenManager(_connectionString, _gatewayConfig, DeviceAuthCallback, timer, timeout);
+        }
+
+        private static bool IsIdentityProviderMechanism(string mechanismName)
+        {
+            return string.Equals(mechanismName, "BROWSER", StringComparison.OrdinalIgnoreCase) ||
+                   string.Equals(mechanismName, "CODE", StringComparison.OrdinalIgnoreCase) ||
+                   string.Equals(mechanismName, "BEARER", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The token of the OpenID Connect scope from the identity provider: the access token, or
+        /// the identity token when OidcToken asks for it.
+        /// </summary>
+        private string GetIdentityProviderToken(UtlStopwatchWrapper timer, int timeout)
+        {
+            using (OidcTokenManager tokenManager = TokenManagerFactory(timer, timeout))
+            {
+                OidcTokenSet tokenSet = tokenManager.GetScopedTokenSets((int)OAuthConfigLevel.OpenidConnect)[tokenManager.OidcScope];
+                string token = string.Equals(_connectionString.OidcToken, "ID_TOKEN", StringComparison.OrdinalIgnoreCase) ? tokenSet.Identity : tokenSet.Access;
+                if (string.IsNullOrEmpty(token))
+                {
+                    throw UtlTrace.TraceException(new TdException("WpSessionMechOidcFailedToGetJWT"));
+                }
+                return token;
+            }
         }
 
         #endregion

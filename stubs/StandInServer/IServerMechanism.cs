@@ -17,5 +17,11 @@ namespace StandIn
 
         /// <summary>Unwraps a message the client protected with the negotiated context.</summary>
         byte[] Unwrap(byte[] wrapped);
+
+        /// <summary>
+        /// Protects a reply to a protected message with the negotiated context; null when the
+        /// mechanism has no context for it (the reply then goes in clear).
+        /// </summary>
+        byte[] Wrap(byte[] clear) => null;
     }
 }

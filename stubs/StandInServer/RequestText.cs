@@ -157,8 +157,17 @@ namespace StandIn
         /// <summary>The user named in an Assign parcel (empty when the mechanism names it).</summary>
         public static string UserOfAssign(byte[] body, Encoding encoding)
         {
-            string text = Decode(body, encoding).Trim('\0', ' ');
+            string text = LogonText(body, encoding).Trim('\0', ' ');
             return text.Length == 0 ? null : text;
+        }
+
+        /// <summary>
+        /// The text of a Logon or Assign parcel (PclLogon): one byte that asks for extended object
+        /// names, then the text to the end of the body.
+        /// </summary>
+        public static string LogonText(byte[] body, Encoding encoding)
+        {
+            return body.Length <= 1 ? string.Empty : encoding.GetString(body, 1, body.Length - 1);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace StandIn
             for (int i = 0; i < results.Count; i++)
             {
                 StatementResult result = results[i];
-                ushort statementNo = (ushort)(i + 1);
+                ushort statementNo = result.StatementNo != 0 ? result.StatementNo : (ushort)(i + 1);
                 if (result.Failed)
                 {
                     groups.Add(new List<byte[]> { Failure(encoding, statementNo, result.ErrorCode, result.ErrorMessage) });
@@ -128,7 +128,7 @@ namespace StandIn
             VarChar(w, encoding, null);                                 // format
             VarChar(w, encoding, null);                                 // default
             w.Write((byte)'N');                                         // identity
-            w.Write((byte)'N');                                         // definitely writable
+            w.Write(YesNo(!column.IsExpression));                       // definitely writable
             w.Write(YesNo(column.Nullable));                            // nullable
             w.Write(YesNo(column.Nullable));                            // may be null
             w.Write((byte)'Y');                                         // searchable
@@ -145,7 +145,7 @@ namespace StandIn
             w.Write(text ? type.MaxLength / (ulong)(encoding is UTF8Encoding ? 3 : 1) : 0UL);
             w.Write(YesNo(!text));                                      // case sensitive
             w.Write(YesNo(numeric));                                    // signed
-            w.Write((byte)'N');                                         // key
+            w.Write(YesNo(column.IsKey));                               // key
             w.Write((byte)'N');                                         // unique
             w.Write(YesNo(column.IsExpression));                        // expression
             w.Write((byte)'Y');                                         // sortable

@@ -10,7 +10,7 @@ using Teradata.Client.Provider;
 
 namespace StandIn
 {
-    internal sealed class ServerConnection : IDisposable
+    internal sealed partial class ServerConnection : IDisposable
     {
         private const int UnicodeCharSet = 62;
         // Error codes and texts of the database.
@@ -20,7 +20,7 @@ namespace StandIn
 
         private readonly StandInServer _server;
         private readonly TcpClient _client;
-        private readonly NetworkStream _stream;
+        private readonly Stream _stream;
         private readonly uint _sessionNumber;
 
         private IServerMechanism _mechanism;
@@ -33,12 +33,12 @@ namespace StandIn
         private int _pendingIndex;
         private uint _pendingRequest;
 
-        public ServerConnection(StandInServer server, TcpClient client, uint sessionNumber)
+        public ServerConnection(StandInServer server, TcpClient client, Stream stream, uint sessionNumber)
         {
             _server = server;
             _client = client;
             _client.NoDelay = true;
-            _stream = client.GetStream();
+            _stream = stream;
             _sessionNumber = sessionNumber;
         }
 
@@ -50,6 +50,7 @@ namespace StandIn
                 InMessage message;
                 while ((message = Wire.Read(_stream, Decrypt)) != null)
                 {
+                    _server.Received(message);
                     if (!Handle(message))
                     {
                         break;
@@ -88,7 +89,14 @@ namespace StandIn
 
         private void Reply(InMessage request, WpMessageKind kind, params byte[][] parcels)
         {
-            Wire.Write(_stream, request.Header, kind, _sessionNumber, parcels);
+            Wire.Write(_stream, request.Header, kind, _sessionNumber, parcels, WrapFor(request));
+        }
+
+        /// <summary>A reply to a protected message goes back protected.</summary>
+        private Func<byte[], byte[]> WrapFor(InMessage request)
+        {
+            IServerMechanism mechanism = _mechanism;
+            return request.Wrapped && mechanism != null ? mechanism.Wrap : null;
         }
 
         /// <summary>Handles one message; false ends the connection.</summary>
@@ -165,7 +173,8 @@ namespace StandIn
                 Reply(message, message.Kind, assignResp);
                 return;
             }
-            _mechanism = _server.CreateMechanism();
+            _mechanism?.Dispose();
+            _mechanism = _server.CreateMechanism(SsoToken(sso));
             if (_mechanism == null)
             {
                 Reply(message, message.Kind, ResponseWriter.Failure(encoding, 0, 8018, "The logon mechanism is not supported."), ParcelBuilder.Empty(ParcelFlavor.EndRequest));
@@ -236,7 +245,7 @@ namespace StandIn
         private void HandleConnect(InMessage message, Encoding encoding)
         {
             InParcel logon = message.Find(ParcelFlavor.Logon);
-            string logonString = logon != null ? RequestText.Decode(logon.Body, encoding) : string.Empty;
+            string logonString = logon != null ? RequestText.LogonText(logon.Body, encoding) : string.Empty;
             InParcel options = message.Find(ParcelFlavor.SessOpt);
             _ansi = options != null && options.Body.Length > 0 && options.Body[0] == (byte)'A';
 
@@ -256,6 +265,7 @@ namespace StandIn
                 }
                 if (!_server.CheckPassword(user, password))
                 {
+                    _server.Log("session " + _sessionNumber + ": logon of '" + user + "' refused");
                     Reply(message, WpMessageKind.Connect, ResponseWriter.Failure(encoding, 0, LogonFailed, LogonFailedText), ParcelBuilder.Empty(ParcelFlavor.EndRequest));
                     return;
                 }
@@ -277,6 +287,10 @@ namespace StandIn
             if (_sql == null)
             {
                 Reply(message, WpMessageKind.Start, ResponseWriter.Failure(encoding, 0, 8056, "The session is not logged on."), ParcelBuilder.Empty(ParcelFlavor.EndRequest));
+                return;
+            }
+            if (BeforeStart(message, encoding))
+            {
                 return;
             }
 
@@ -321,7 +335,8 @@ namespace StandIn
 
         private bool AbortWaiting(uint requestNumber)
         {
-            if (_client.Available < Wire.HeaderLength)
+            // Only on the plain port do the socket's bytes show the next message's header.
+            if (!(_stream is NetworkStream) || _client.Available < Wire.HeaderLength)
             {
                 return false;
             }
@@ -396,7 +411,7 @@ namespace StandIn
             {
                 _pending = null;
             }
-            Wire.Write(_stream, request.Header, kind, _sessionNumber, parcels);
+            Wire.Write(_stream, request.Header, kind, _sessionNumber, parcels, WrapFor(request));
         }
 
         #endregion
@@ -407,6 +422,7 @@ namespace StandIn
             _sql = null;
             _mechanism?.Dispose();
             _mechanism = null;
+            _stream.Dispose();
             _client.Dispose();
             _server.Forget(this);
         }

@@ -15,6 +15,9 @@ namespace StandIn
         /// <summary>TCP port on 127.0.0.1; 0 takes any free port.</summary>
         public int Port { get; set; } = DefaultPort;
 
+        /// <summary>TLS (WebSocket) port on 127.0.0.1; 0 takes any free port, -1 opens none.</summary>
+        public int HttpsPort { get; set; } = -1;
+
         /// <summary>
         /// The users who may log on, with their passwords. Each user also has a database of the same
         /// name, their default database.
@@ -22,16 +25,27 @@ namespace StandIn
         public Dictionary<string, string> Users { get; set; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
-        /// The logon mechanism the server offers: "TD2" (key agreement and an encrypted logon), or
-        /// "none" (the user in the assign and the password in the logon string, in clear).
+        /// The logon mechanisms the server offers, comma-separated, the default first: "TD2" (key
+        /// agreement and an encrypted logon), "TDNEGO" (negotiates one of the others; a client that
+        /// names no mechanism takes it), or "none" (the user in the assign and the password in the
+        /// logon string, in clear).
         /// </summary>
-        public string Mechanism { get; set; } = "none";
+        public string Mechanism { get; set; } = "TD2,TDNEGO";
 
         /// <summary>The database version the server reports.</summary>
         public string Version { get; set; } = "17.20.03.01";
 
         /// <summary>
-        /// Reads a settings file: { "port": 1025, "mechanism": "TD2", "users": { "dbc": "dbc" } }.
+        /// The OpenID identity provider (its issuer URL) that signs the tokens of the JWT mechanism;
+        /// the gateway config names it to the client with OidcClientId.
+        /// </summary>
+        public string IdentityProvider { get; set; }
+
+        /// <summary>The client id registered at the identity provider (the tokens' audience).</summary>
+        public string OidcClientId { get; set; }
+
+        /// <summary>
+        /// Reads a settings file: { "port": 1025, "httpsPort": 1443, "mechanism": "TD2", "users": { "dbc": "dbc" } }.
         /// </summary>
         public static ServerSettings Load(string path)
         {
@@ -45,8 +59,17 @@ namespace StandIn
                         case "port":
                             settings.Port = property.Value.GetInt32();
                             break;
+                        case "httpsport":
+                            settings.HttpsPort = property.Value.GetInt32();
+                            break;
                         case "mechanism":
                             settings.Mechanism = property.Value.GetString();
+                            break;
+                        case "identityprovider":
+                            settings.IdentityProvider = property.Value.GetString();
+                            break;
+                        case "oidcclientid":
+                            settings.OidcClientId = property.Value.GetString();
                             break;
                         case "version":
                             settings.Version = property.Value.GetString();
@@ -65,7 +88,7 @@ namespace StandIn
 
         /// <summary>
         /// The settings of the program: standin.json beside it (or the file of --settings), then
-        /// --port n / --mechanism m / --user name=password from the command line.
+        /// --port n / --https-port n / --mechanism m / --user name=password from the command line.
         /// </summary>
         public static ServerSettings FromCommandLine(string[] args)
         {
@@ -84,6 +107,9 @@ namespace StandIn
                 {
                     case "--port":
                         settings.Port = int.Parse(args[++i], CultureInfo.InvariantCulture);
+                        break;
+                    case "--https-port":
+                        settings.HttpsPort = int.Parse(args[++i], CultureInfo.InvariantCulture);
                         break;
                     case "--mechanism":
                         settings.Mechanism = args[++i];

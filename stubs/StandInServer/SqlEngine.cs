@@ -25,6 +25,8 @@ namespace StandIn
         public string Database;
         public ColumnType Type;
         public bool Nullable = true;
+        // Part of the table's primary key, as the table's definition says.
+        public bool IsKey;
         public bool IsExpression => BaseColumn == null;
     }
 
@@ -37,6 +39,8 @@ namespace StandIn
         public ulong ActivityCount;
         public List<ResultColumn> Columns;
         public List<object[]> Rows;
+        // The statement a failure names, when it is not the result's place in the list.
+        public ushort StatementNo;
 
         public bool Failed => ErrorCode != 0;
 
@@ -150,7 +154,7 @@ namespace StandIn
     /// (the current database first, so unqualified names find its tables), the transaction state, and
     /// the session values (user, session number, current database).
     /// </summary>
-    internal sealed class SqlSession : IDisposable
+    internal sealed partial class SqlSession : IDisposable
     {
         // Activity types of the success parcel (PclSuccess.ActivityTypes where it names them).
         private const ushort ActivitySelect = 1, ActivityInsert = 2, ActivityUpdate = 3, ActivityDelete = 5;
@@ -249,7 +253,8 @@ namespace StandIn
         {
             int bpc = BytesPerChar;
             _connection.CreateFunction("standin_type", (string decl) => TypeCode(ColumnType.FromDeclaration(decl, 1)), true);
-            _connection.CreateFunction("standin_length", (string decl) => (long?)(long)(ColumnType.FromDeclaration(decl, 1)?.MaxLength ?? 64000), true);
+            // In bytes: a character column of CharType 2 (UNICODE) takes two per character.
+            _connection.CreateFunction("standin_length", (string decl) => (long?)(long)(ColumnType.FromDeclaration(decl, 1)?.MaxLength ?? 64000) * (CharType(ColumnType.FromDeclaration(decl, 1), bpc) == 2 ? 2 : 1), true);
             _connection.CreateFunction("standin_digits", (string decl) => Digits(ColumnType.FromDeclaration(decl, 1)), true);
             _connection.CreateFunction("standin_scale", (string decl) => Scale(ColumnType.FromDeclaration(decl, 1)), true);
             _connection.CreateFunction("standin_chartype", (string decl) => CharType(ColumnType.FromDeclaration(decl, 1), bpc), true);
@@ -307,6 +312,7 @@ namespace StandIn
         /// </summary>
         private void CreateDictionaryViews()
         {
+            DictionaryObjects.Refresh(_connection, RoutineCatalog.Of(_database));
             const string tables =
                 "SELECT t.schema AS TableSchema, t.name AS TableName, t.type AS SqliteType FROM pragma_table_list t " +
                 "WHERE t.schema NOT IN ('main','temp') AND t.name NOT LIKE 'sqlite%'";
@@ -323,7 +329,7 @@ namespace StandIn
                 "'DBC' AS CreatorName, NULL AS RequestText, NULL AS CommentString, " +
                 "(SELECT COUNT(DISTINCT f.id) FROM pragma_foreign_key_list(TableName, TableSchema) f) AS ParentCount, 0 AS ChildCount, " +
                 "NULL AS CreateTimeStamp, NULL AS LastAlterName, NULL AS LastAlterTimeStamp, 'N' AS QueueFlag, 'N' AS CommitOpt " +
-                "FROM (" + tables + ")");
+                "FROM (" + tables + ") UNION ALL SELECT * FROM \"DBC_ObjectTables\"");
             Execute(
                 "CREATE TEMP VIEW \"DBC_Columns\" AS " +
                 "SELECT t.TableSchema AS DatabaseName, t.TableName AS TableName, c.name AS ColumnName, " +
@@ -336,7 +342,7 @@ namespace StandIn
                 "NULL AS ColumnConstraint, 0 AS ConstraintCount, 'DBC' AS CreatorName, NULL AS CreateTimeStamp, " +
                 "NULL AS LastAlterName, NULL AS LastAlterTimeStamp, standin_chartype(c.type) AS CharType, NULL AS IdColType, " +
                 "'N' AS PartitioningColumn, c.type AS SqliteType " +
-                "FROM (" + tables + ") t, pragma_table_xinfo(t.TableName, t.TableSchema) c");
+                "FROM (" + tables + ") t, pragma_table_xinfo(t.TableName, t.TableSchema) c UNION ALL SELECT * FROM \"DBC_RoutineColumns\"");
             Execute(
                 "CREATE TEMP VIEW \"DBC_Indices\" AS " +
                 "SELECT t.TableSchema AS DatabaseName, t.TableName AS TableName, il.seq + 1 AS IndexNumber, " +
@@ -351,7 +357,9 @@ namespace StandIn
                 "SELECT f.id AS IndexID, NULL AS IndexName, t.TableSchema AS ChildDB, t.TableName AS ChildTable, " +
                 "f.\"from\" AS ChildKeyColumn, t.TableSchema AS ParentDB, f.\"table\" AS ParentTable, " +
                 "COALESCE(f.\"to\", f.\"from\") AS ParentKeyColumn, 'N' AS InconsistencyFlag, 'DBC' AS CreatorName, " +
-                "NULL AS CreateTimeStamp " +
+                // INDEX_NAME: the key's name as the foreign key queries' select lists name it, so their
+                // window clauses, which SQLite resolves against the view, find it.
+                "NULL AS CreateTimeStamp, CAST(f.id AS TEXT) AS INDEX_NAME " +
                 "FROM (" + tables + ") t, pragma_foreign_key_list(t.TableName, t.TableSchema) f");
         }
 
@@ -366,7 +374,7 @@ namespace StandIn
         /// </summary>
         public List<StatementResult> ExecuteRequest(string requestText, List<object[]> parameterRows)
         {
-            List<string> statements = SqlTranslator.SplitStatements(requestText);
+            List<string> statements = SplitRequest(requestText);
             List<StatementResult> results = new List<StatementResult>();
             if (statements.Count == 0)
             {
@@ -387,18 +395,13 @@ namespace StandIn
                     for (int i = 0; i < statements.Count; i++)
                     {
                         int count = SqlTranslator.CountMarkers(statements[i]);
-                        object[] values = row.Skip(next).Take(count).ToArray();
+                        object[] values = StatementValues(statements, statements[i], row, next, count);
                         next += count;
                         StatementResult result = ExecuteStatement(statements[i], values);
-                        if (parameterRows.Count > 1 && results.Count > i)
-                        {
-                            // A parameter array: one result per statement, counts added up.
-                            results[i].ActivityCount += result.ActivityCount;
-                        }
-                        else
-                        {
-                            results.Add(result);
-                        }
+                        // A parameter array (iterated request): one result per row and statement, as
+                        // the client's batches read a status per row.
+                        results.Add(result);
+                        results.AddRange(TakeFollowingResults());
                     }
                 }
                 EndImplicitTransaction(true);
@@ -412,8 +415,12 @@ namespace StandIn
                     TryExecute("ROLLBACK");
                     _explicitTransaction = false;
                 }
+                // The failure names the statement (or row of an iterated request) that failed.
+                ushort failed = (ushort)(results.Count + 1);
                 results.Clear();
+                _followingResults.Clear();
                 results.Add(StatementResult.Error(e.Code, e.Message));
+                results[0].StatementNo = failed;
             }
             return results;
         }
@@ -542,6 +549,16 @@ namespace StandIn
                 return Ok(ActivityOther);
             }
 
+            StatementResult routine = RoutineStatement(statement, clean, verb, values);
+            if (routine != null)
+            {
+                return routine;
+            }
+            StatementResult dictionary = DictionaryObjects.Execute(_connection, Routines, statement, CurrentDatabase, User, BeginImplicitTransaction);
+            if (dictionary != null)
+            {
+                return dictionary;
+            }
             string sql = SqlTranslator.Translate(statement, User, SessionNumber, CurrentDatabase);
             if (verb == "CREATE" || verb == "REPLACE")
             {
@@ -590,7 +607,7 @@ namespace StandIn
                                 ActivityCount = affected < 0 ? 0 : (ulong)affected,
                             };
                         }
-                        return ReadResult(reader);
+                        return ReadResult(reader, sql);
                     }
                 }
             }
@@ -626,9 +643,10 @@ namespace StandIn
         /// Reads the rows and works out each column's wire type: the declared type when every value
         /// fits it, otherwise the type the values themselves have.
         /// </summary>
-        private StatementResult ReadResult(SqliteDataReader reader)
+        private StatementResult ReadResult(SqliteDataReader reader, string sql)
         {
             int count = reader.FieldCount;
+            string[] declared = DictionaryResultTypes.Declared(sql, count);
             List<ResultColumn> columns = new List<ResultColumn>(count);
             DataTable schema = reader.GetSchemaTable();
             for (int i = 0; i < count; i++)
@@ -664,8 +682,14 @@ namespace StandIn
                 {
                     // The declared type with its sizes, from the table's own definition.
                     bool notNull;
-                    column.Type = ColumnType.FromDeclaration(DeclaredType(column.Database, column.Table, column.BaseColumn, out notNull), BytesPerChar);
+                    bool primaryKey;
+                    column.Type = ColumnType.FromDeclaration(DeclaredType(column.Database, column.Table, column.BaseColumn, out notNull, out primaryKey), BytesPerChar);
                     column.Nullable = !notNull;
+                    column.IsKey = primaryKey;
+                }
+                if (column.Type == null && declared != null && declared[i] != null)
+                {
+                    column.Type = ColumnType.FromDeclaration(declared[i], BytesPerChar);
                 }
                 if (column.Type == null || rows.Any(r => !column.Type.CanEncode(r[i], _encoding)))
                 {
@@ -686,12 +710,13 @@ namespace StandIn
             };
         }
 
-        private string DeclaredType(string database, string table, string column, out bool notNull)
+        private string DeclaredType(string database, string table, string column, out bool notNull, out bool primaryKey)
         {
             notNull = false;
+            primaryKey = false;
             using (SqliteCommand command = _connection.CreateCommand())
             {
-                command.CommandText = "SELECT type, \"notnull\" FROM pragma_table_xinfo($table, $schema) WHERE name = $column";
+                command.CommandText = "SELECT type, \"notnull\", pk FROM pragma_table_xinfo($table, $schema) WHERE name = $column";
                 command.Parameters.AddWithValue("$table", table);
                 command.Parameters.AddWithValue("$schema", string.IsNullOrEmpty(database) ? "main" : database);
                 command.Parameters.AddWithValue("$column", column);
@@ -700,6 +725,7 @@ namespace StandIn
                     if (reader.Read())
                     {
                         notNull = !reader.IsDBNull(1) && reader.GetInt64(1) != 0;
+                        primaryKey = !reader.IsDBNull(2) && reader.GetInt64(2) != 0;
                         return reader.IsDBNull(0) ? null : reader.GetString(0);
                     }
                 }
@@ -730,7 +756,9 @@ namespace StandIn
             {
                 return new ColumnType(TeraType.Date, 4);
             }
-            int longest = values.Count == 0 ? 1 : Math.Max(1, values.Max(v => _encoding.GetByteCount(Convert.ToString(v is double d ? d.ToString("R", CultureInfo.InvariantCulture) : v, CultureInfo.InvariantCulture))));
+            // The length in bytes of the session's character set, as for a declared VARCHAR(n): the
+            // client reads at most length / bytes-per-character characters.
+            int longest = values.Count == 0 ? 1 : Math.Max(1, values.Max(v => Convert.ToString(v is double d ? d.ToString("R", CultureInfo.InvariantCulture) : v, CultureInfo.InvariantCulture).Length) * BytesPerChar);
             return new ColumnType(TeraType.VarChar, (ulong)Math.Min(longest, 64000));
         }
 

@@ -173,7 +173,7 @@ namespace StandIn
             Options);
 
         private static readonly Regex s_dictionary = new Regex(
-            @"\bDBC\s*\.\s*""?(TablesJQ|Tables|ColumnsJQ|Columns|Databases|Indices|All_RI_Parents|All_RI_Children|Users)(?:V|X|VX)?""?(?:\[X\])?(?=\W|$)",
+            @"\b(?:DBC|SYSLIB)\s*\.\s*""?(TablesJQ|Tables|ColumnsJQ|Columns|Databases|Indices|All_RI_Parents|All_RI_Children|Users|Stats|SQLRestrictedWords)(?:V|X|VX)?""?(?:\[X\])?(?=\W|$)",
             Options);
 
         /// <summary>

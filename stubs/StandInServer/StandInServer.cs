@@ -11,6 +11,7 @@ using System.Text;
 using System.Threading;
 using Teradata.Client.Provider;
 using Teradata.Net.Security;
+using Teradata.Net.Security.Mechanisms;
 
 namespace StandIn
 {
@@ -19,6 +20,7 @@ namespace StandIn
         private readonly ConcurrentDictionary<string, string> _users;
         private readonly ConcurrentDictionary<ServerConnection, bool> _connections = new ConcurrentDictionary<ServerConnection, bool>();
         private TcpListener _listener;
+        private TlsListener _tls;
         private Thread _acceptThread;
         private SqlDatabase _database;
         private int _nextSession = 1000;
@@ -30,7 +32,7 @@ namespace StandIn
             _users = new ConcurrentDictionary<string, string>(settings.Users, StringComparer.OrdinalIgnoreCase);
         }
 
-        public StandInServer() : this(new ServerSettings { Port = 0, Users = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "dbc", "dbc" } } })
+        public StandInServer() : this(new ServerSettings { Port = 0, HttpsPort = 0, Users = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "dbc", "dbc" } } })
         {
         }
 
@@ -38,6 +40,12 @@ namespace StandIn
 
         /// <summary>The port listened on, once started.</summary>
         public int Port { get; private set; }
+
+        /// <summary>The TLS (WebSocket) port listened on, once started; 0 when the settings ask for none.</summary>
+        public int HttpsPort => _tls?.Port ?? 0;
+
+        /// <summary>The self-signed certificate of the TLS port.</summary>
+        public System.Security.Cryptography.X509Certificates.X509Certificate2 Certificate => _tls?.Certificate;
 
         /// <summary>Receives one line per event (logons, failures); null writes nothing.</summary>
         public Action<string> Logger { get; set; }
@@ -58,6 +66,10 @@ namespace StandIn
             Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
             _acceptThread = new Thread(AcceptLoop) { IsBackground = true, Name = "StandInServer accept" };
             _acceptThread.Start();
+            if (Settings.HttpsPort >= 0)
+            {
+                _tls = new TlsListener(this, Settings.HttpsPort);
+            }
             return Port;
         }
 
@@ -75,6 +87,8 @@ namespace StandIn
             }
             _stopping = true;
             _listener.Stop();
+            _tls?.Dispose();
+            _tls = null;
             foreach (ServerConnection connection in _connections.Keys.ToList())
             {
                 connection.Dispose();
@@ -108,11 +122,55 @@ namespace StandIn
                 {
                     break;
                 }
+                Serve(client, client.GetStream);
+            }
+        }
+
+        /// <summary>
+        /// Serves one client connection on a thread of its own; open gives the stream the
+        /// conversation runs on (the handshakes of a TLS port run there too).
+        /// </summary>
+        internal void Serve(TcpClient client, Func<System.IO.Stream> open)
+        {
+            Thread thread = new Thread(() =>
+            {
+                System.IO.Stream stream;
+                try
+                {
+                    stream = open();
+                }
+                catch (Exception e)
+                {
+                    Log("connection refused: " + e.GetType().Name + ": " + e.Message);
+                    client.Dispose();
+                    return;
+                }
                 uint session = (uint)Interlocked.Increment(ref _nextSession);
-                ServerConnection connection = new ServerConnection(this, client, session);
+                ServerConnection connection = new ServerConnection(this, client, stream, session);
                 _connections[connection] = true;
-                Thread thread = new Thread(connection.Run) { IsBackground = true, Name = "StandInServer session " + session };
-                thread.Start();
+                if (_stopping)
+                {
+                    connection.Dispose();
+                    return;
+                }
+                connection.Run();
+            }) { IsBackground = true, Name = "StandInServer connection" };
+            thread.Start();
+        }
+
+        private int _wrappedMessages;
+
+        /// <summary>
+        /// How many messages arrived protected by a logon mechanism's security context (the
+        /// wrapped logon, and every message of a session with data encryption).
+        /// </summary>
+        public int WrappedMessages => Volatile.Read(ref _wrappedMessages);
+
+        internal void Received(InMessage message)
+        {
+            if (message.Wrapped)
+            {
+                Interlocked.Increment(ref _wrappedMessages);
             }
         }
 
@@ -152,21 +210,74 @@ namespace StandIn
         #region Config and mechanisms
 
         /// <summary>
-        /// Creates the server side of the mechanism the settings name. TD2 needs the key agreement and
-        /// token order of the security library's TD2 session (003 TD2Session), which is not there yet,
-        /// so no mechanism is offered: the gateway config then leaves out PRIDEVIK and the client logs
-        /// on with the user in the assign and the password in the logon string.
+        /// The logon mechanisms the settings offer, by name, the default first (Settings.Mechanism
+        /// is a comma-separated list). "none" offers none: the gateway config then leaves out
+        /// PRIDEVIK and the client logs on with the user in the assign and the password in the logon
+        /// string.
         /// </summary>
-        internal IServerMechanism CreateMechanism()
+        internal List<string> OfferedMechanisms
         {
+            get
+            {
+                return (Settings.Mechanism ?? string.Empty).Split(',')
+                    .Select(name => name.Trim())
+                    .Where(name => name.Length > 0 && !string.Equals(name, "none", StringComparison.OrdinalIgnoreCase))
+                    .ToList();
+            }
+        }
+
+        /// <summary>Creates the server side of the named mechanism; null when the stand-in has none.</summary>
+        internal IServerMechanism CreateMechanism(string name)
+        {
+            switch (name.ToUpperInvariant())
+            {
+                case "TD2":
+                    return new Td2ServerMechanism();
+                case "JWT":
+                    return new JwtServerMechanism(Settings);
+                case "TDNEGO":
+                    return new TdnegoServerMechanism(this);
+                case "SPNEGO":
+                    return new SpnegoServerMechanism();
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// The server side for a client's first token: the offered mechanism whose OID begins the
+        /// token's init message trailer; without a trailer, the default mechanism.
+        /// </summary>
+        internal IServerMechanism CreateMechanism(byte[] firstToken)
+        {
+            List<string> offered = OfferedMechanisms;
+            byte[] trailer = null;
+            try
+            {
+                trailer = MechanismManager.ExtractInitMessageTrailer(firstToken);
+            }
+            catch (Exception)
+            {
+                // No trailer: the default mechanism answers.
+            }
+            if (trailer == null)
+            {
+                return offered.Count > 0 ? CreateMechanism(offered[0]) : null;
+            }
+            foreach (string name in offered)
+            {
+                byte[] oid = PridevikManager.GetMechanism(name).Oid.GetEncoding();
+                if (trailer.Length >= oid.Length && trailer.Take(oid.Length).SequenceEqual(oid))
+                {
+                    return CreateMechanism(name);
+                }
+            }
             return null;
         }
 
-        private bool Td2Offered => CreateMechanism() != null;
-
         /// <summary>
-        /// The reply to Config: ConfigResponse (version, features, limits), GatewayConfig and, when a
-        /// logon mechanism is offered, one AuthMechanism.
+        /// The reply to Config: ConfigResponse (version, features, limits), GatewayConfig and one
+        /// AuthMechanism per logon mechanism offered.
         /// </summary>
         internal List<byte[]> ConfigParcels(Encoding encoding)
         {
@@ -180,6 +291,7 @@ namespace StandIn
             foreach (PclConfigResponse.FeatureCode feature in new[]
             {
                 PclConfigResponse.FeatureCode.MultiPartLob,
+                PclConfigResponse.FeatureCode.InLineLobToServer,
                 PclConfigResponse.FeatureCode.StatementInfoRequest,
                 PclConfigResponse.FeatureCode.ExtendedResponse,
                 PclConfigResponse.FeatureCode.ParameterArrays,
@@ -209,27 +321,39 @@ namespace StandIn
             // GatewayConfig (PclGatewayConfig): version 1, then fields; PRIDEVIK turns on the
             // mechanism logon, UTF lets credentials be UTF-8, PORTS names the open ports.
             ParcelBuilder gateway = new ParcelBuilder(encoding, ParcelFlavor.GatewayConfig).UInt32(1);
-            if (Td2Offered)
+            List<string> offered = OfferedMechanisms;
+            if (offered.Count > 0)
             {
                 Version v = PridevikVersion.Version;
                 gateway.UInt16(PclGatewayConfig.PRIDEVIK).UInt16(8)
                     .Byte((byte)v.Major).Byte((byte)v.Minor).Byte((byte)Math.Max(v.Build, 0)).Byte((byte)Math.Max(v.Revision, 0));
             }
             gateway.UInt16(PclGatewayConfig.UTF).UInt16(4);
-            gateway.UInt16(PclGatewayConfig.PORTS).UInt16(6).Byte(1).Byte(0);
+            gateway.UInt16(PclGatewayConfig.PORTS).UInt16(6).Byte(1).Byte((byte)(_tls != null ? 1 : 0));
+            if (!string.IsNullOrEmpty(Settings.IdentityProvider))
+            {
+                // IDENTITY_PROVIDER: client id and URL, each a 2-byte length and the text.
+                byte[] clientId = encoding.GetBytes(Settings.OidcClientId ?? string.Empty);
+                byte[] url = encoding.GetBytes(Settings.IdentityProvider);
+                gateway.UInt16(PclGatewayConfig.IDENTITY_PROVIDER).UInt16(4 + 2 + clientId.Length + 2 + url.Length)
+                    .UInt16(clientId.Length).Bytes(clientId).UInt16(url.Length).Bytes(url);
+            }
             parcels.Add(gateway.ToArray());
 
-            if (Td2Offered)
+            for (int i = 0; i < offered.Count; i++)
             {
-                // AuthMechanism (PclAuthMechanism): version 1, the OID, then DefaultMech (bool) and
-                // Rank (int) features.
-                byte[] oid = PridevikManager.GetMechanism(Settings.Mechanism).Oid.GetEncoding();
+                // AuthMechanism (PclAuthMechanism): version 1, the OID's content octets (the client
+                // reads them with new PridevikOid(bytes)), then DefaultMech (bool, the first
+                // offered) and Rank (int) features.
+                PridevikOid mechanismOid = PridevikManager.GetMechanism(offered[i]).Oid;
+                byte[] oid = new byte[mechanismOid.Data.Length];
+                mechanismOid.Data.CopyTo(oid, 0);
                 parcels.Add(new ParcelBuilder(encoding, ParcelFlavor.AuthMechanism)
                     .UInt32(1)
                     .UInt32((uint)oid.Length)
                     .Bytes(oid)
-                    .UInt16(16).UInt16(12).UInt32(3).UInt32(1)
-                    .UInt16(17).UInt16(12).UInt32(1).UInt32(1)
+                    .UInt16(16).UInt16(12).UInt32(3).UInt32(i == 0 ? 1u : 0u)
+                    .UInt16(17).UInt16(12).UInt32(1).UInt32((uint)(i + 1))
                     .ToArray());
             }
             return parcels;

@@ -46,12 +46,16 @@ namespace StandIn
     /// </summary>
     internal sealed class InMessage
     {
-        public InMessage(WpLanHeader header, byte[] raw, List<InParcel> parcels)
+        public InMessage(WpLanHeader header, byte[] raw, List<InParcel> parcels, bool wrapped)
         {
             Header = header;
             Raw = raw;
             Parcels = parcels;
+            Wrapped = wrapped;
         }
+
+        /// <summary>True when the message arrived protected by the security context.</summary>
+        public bool Wrapped { get; }
 
         public WpLanHeader Header { get; }
 
@@ -98,7 +102,8 @@ namespace StandIn
             System.Buffer.BlockCopy(header, 0, raw, 0, HeaderLength);
             ReadExactly(stream, raw, HeaderLength, (int)bodyLength, false);
 
-            if ((raw[1] & 0x80) != 0)
+            bool isWrapped = (raw[1] & 0x80) != 0;
+            if (isWrapped)
             {
                 if (decrypt == null)
                 {
@@ -116,7 +121,26 @@ namespace StandIn
             }
 
             WpLanHeader lanHeader = new WpLanHeader(raw, true);
-            return new InMessage(lanHeader, raw, ReadParcels(raw, HeaderLength, (int)(lanHeader.MessageBodyLength - lanHeader.ControlDataLength)));
+            return new InMessage(lanHeader, raw, ReadParcels(raw, HeaderLength, (int)(lanHeader.MessageBodyLength - lanHeader.ControlDataLength)), isWrapped);
+        }
+
+        /// <summary>The message with everything from offset 24 on wrapped; null when wrap gives nothing.</summary>
+        private static byte[] Wrap(byte[] message, Func<byte[], byte[]> wrap)
+        {
+            int offset = WpLanHeader.Constants.EncryptionOffset;
+            byte[] clear = new byte[message.Length - offset];
+            System.Buffer.BlockCopy(message, offset, clear, 0, clear.Length);
+            byte[] wrapped = wrap(clear);
+            if (wrapped == null)
+            {
+                return null;
+            }
+            byte[] result = new byte[offset + wrapped.Length];
+            System.Buffer.BlockCopy(message, 0, result, 0, offset);
+            System.Buffer.BlockCopy(wrapped, 0, result, offset, wrapped.Length);
+            WpLanHeader.WriteMessageBodyLength(result, 0, (uint)(result.Length - HeaderLength));
+            WpLanHeader.SetEncryptionFlags(result, 0);
+            return result;
         }
 
         private static List<InParcel> ReadParcels(byte[] raw, int start, int length)
@@ -156,9 +180,11 @@ namespace StandIn
 
         /// <summary>
         /// Writes one message: a header answering request (same class, correlation tag, request
-        /// number and character set) with the given kind, then the framed parcels.
+        /// number and character set) with the given kind, then the framed parcels. With wrap, the
+        /// message from offset 24 on is protected and the encryption flag set, as the client's
+        /// session does it.
         /// </summary>
-        public static void Write(Stream stream, WpLanHeader request, WpMessageKind kind, uint sessionNumber, IList<byte[]> parcels)
+        public static void Write(Stream stream, WpLanHeader request, WpMessageKind kind, uint sessionNumber, IList<byte[]> parcels, Func<byte[], byte[]> wrap = null)
         {
             int bodyLength = 0;
             foreach (byte[] parcel in parcels)
@@ -184,6 +210,11 @@ namespace StandIn
             {
                 System.Buffer.BlockCopy(parcel, 0, message, position, parcel.Length);
                 position += parcel.Length;
+            }
+            byte[] protectedMessage = wrap != null ? Wrap(message, wrap) : null;
+            if (protectedMessage != null)
+            {
+                message = protectedMessage;
             }
             stream.Write(message, 0, message.Length);
             stream.Flush();

@@ -142,8 +142,9 @@ namespace Teradata.Net.Security.Mechanisms
                 if (tdatCredential.IsPropertyDataPresent)
                     throw new PridevikException(PridevikError.Instance.GetString("PridevikSpnegoLogDataCapabilityNotSupported"), "PridevikSpnegoLogDataCapabilityNotSupportedNumber");
             }
-            else
+            else if (tdatCredential.IsPropertyDataPresent)
             {
+                // Only log data there is: NegotiateStream wraps nothing for an empty write.
                 // Wrap the log data and send it behind a LogData token header
                 PridevikMessageProperty messageProperty = new PridevikMessageProperty(true);
                 byte[] logData = Encoding.UTF8.GetBytes(tdatCredential.PropertyData);
@@ -207,7 +208,10 @@ namespace Teradata.Net.Security.Mechanisms
                 throw new PridevikException(PridevikError.Instance.GetString("PridevikAuthenticatedContext"), "PridevikAuthenticatedContextNumber");
             TokenSource = TdatTokenSource.Server;
             ProtectionLevel required = this.RequestEncryption ? ProtectionLevel.EncryptAndSign : ProtectionLevel.Sign;
-            TokenImpersonationLevel impersonationLevel = this.RequestDelegation ? TokenImpersonationLevel.Delegation : (this.RequestAnonymity ? TokenImpersonationLevel.Anonymous : TokenImpersonationLevel.Impersonation);
+            // Requires what a client of the same defaults asks for: off Windows that is
+            // identification (see AuthenticateAsClientImplementation).
+            TokenImpersonationLevel impersonationLevel = this.RequestDelegation ? TokenImpersonationLevel.Delegation : (this.RequestAnonymity ? TokenImpersonationLevel.Anonymous :
+                System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows) ? TokenImpersonationLevel.Impersonation : TokenImpersonationLevel.Identification);
             // The first client request is a token header followed by MessageLength trailer bytes.
             // The trailer seeds the server-side stream.
             TdatToken token = new TdatToken(tokenDefinition, clientInitialRequest, 0);
@@ -233,6 +237,18 @@ namespace Teradata.Net.Security.Mechanisms
             }
             this.backEnd = net;
             this.negotiator = negotiateStream;
+            // As on the client side: the peer's identity (user@REALM or DOMAIN\user) and the
+            // protection the handshake agreed; wrap and unwrap need the context marked authenticated.
+            string remoteName = negotiateStream.RemoteIdentity.Name;
+            int separator = remoteName.IndexOfAny(new char[] { '@', '\\' });
+            this.UserProperties = separator < 0 ? new PridevikUserProperties(remoteName, string.Empty) :
+                remoteName[separator] == '@' ? new PridevikUserProperties(remoteName.Substring(0, separator), remoteName.Substring(separator + 1)) :
+                new PridevikUserProperties(remoteName.Substring(separator + 1), remoteName.Substring(0, separator));
+            this.IsEncrypted = negotiateStream.IsEncrypted;
+            this.IsSigned = negotiateStream.IsSigned | negotiateStream.IsEncrypted;
+            this.IsMutuallyAuthenticated = negotiateStream.IsMutuallyAuthenticated;
+            net.IsEncrypted = negotiateStream.IsEncrypted;
+            this.IsAuthenticated = true;
         }
 
         protected override byte[] UnwrapImplementation(byte[] input, int offset, int count, PridevikMessageProperty messageProperty, int outputOffset)

@@ -1058,10 +1058,15 @@ namespace Teradata.Net.Security.Mechanisms
                 System.Buffer.BlockCopy(buffer, offset, this.writeBuffer, targetOffset, count);
                 this.writeCount = targetOffset + count;
             }
+            else if (this.writeCount + count <= this.writeBuffer.Length - 8)
+            {
+                // The rest of the frame, when NegotiateStream writes the length and the data
+                // apart. Only one wrap may be pending: writing past the frame is rejected.
+                System.Buffer.BlockCopy(buffer, offset, this.writeBuffer, this.writeCount, count);
+                this.writeCount += count;
+            }
             else
             {
-                // Only one wrap may be pending; a second write before processGetWrappedData is
-                // rejected.
                 ThrowAuthenticationTokenInvalid();
             }
         }
