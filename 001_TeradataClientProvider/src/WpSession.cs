@@ -460,8 +460,7 @@ namespace Teradata.Client.Provider
 
             _pridevikSession?.Dispose();
             _pridevikSession = securityManager.PridevikSession;
-            _encryptLogon = _pridevikSession != null && !_pridevikSession.IsCIBypass && !_transport.IsEncrypted &&
-                            !_mech.PridevikMechanism.MechanismIgnoresQop;
+            _encryptLogon = _pridevikSession != null && !_pridevikSession.IsCIBypass && !_transport.IsEncrypted;
             return securityManager.DbsVersion;
         }
 
