@@ -340,8 +340,9 @@ namespace Teradata.Client.Provider
             {
                 return 0;
             }
-            // Any other value, including zero, is passed to the callback to compute the time.
-            return _recoverycallback.GetRecoveryTime(recoveryTimeout);
+            // Any other value, including zero, is passed to the callback to compute the time. The
+            // callback answers in seconds; the retry strategy counts milliseconds.
+            return _recoverycallback.GetRecoveryTime(recoveryTimeout) * 1000;
         }
 
         /// <summary>

@@ -366,9 +366,15 @@ namespace Teradata.Client.Provider
                 Logger.Instance?.LogTraceCallReturn(LogComponent.Session, nameof(WpSession), "internal RedriveInfo Reconnect(Int32 timeout, UInt32 lastRequestNumber)", ObjectId, "RedriveInfo");
                 return reconnectManager.RedriveInformation;
             }
-            catch
+            catch (Exception e)
             {
                 CloseTransport();
+                TdException tde = e as TdException;
+                if (tde != null && tde.Errors[0].Number == ProviderErrors.ReceiveTimeout)
+                {
+                    // As at open: the wait for a reply used up the time the attempt had.
+                    throw UtlTrace.TraceException(new TdException(tde, "TdConnectionTimeout"));
+                }
                 throw;
             }
         }

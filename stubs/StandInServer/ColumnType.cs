@@ -112,7 +112,12 @@ namespace StandIn
                 return null;
             }
             string d = declaration.Trim().ToUpperInvariant();
-            if (d == "TEXT" || d == "BLOB" || d == "NUMERIC" || d == "ANY")
+            ColumnType lob = Lob.FromDeclaration(d, bytesPerChar);
+            if (lob != null)
+            {
+                return lob;
+            }
+            if (d == "TEXT" || d == "NUMERIC" || d == "ANY")
             {
                 // SQLite's own storage classes say nothing about sizes: the values decide.
                 return null;
@@ -236,7 +241,17 @@ namespace StandIn
                         w.Write(new byte[(int)MaxLength - bytes.Length]);
                     }
                     break;
+                case TeraType.Blob:
+                case TeraType.Clob:
+                case TeraType.Xml:
+                case TeraType.Json:
+                    Lob.WriteInline(w, this, value, encoding);
+                    break;
                 case TeraType.VarByte:
+                case TeraType.BlobLocator:
+                case TeraType.ClobLocator:
+                case TeraType.XmlLocator:
+                case TeraType.JsonLocator:
                     {
                         byte[] bytes = isNull ? Array.Empty<byte>() : ToBytes(value);
                         if ((ulong)bytes.Length > MaxLength) throw new ArgumentException("value too long");
@@ -410,6 +425,16 @@ namespace StandIn
                         pos += (int)length;
                         value = Type == TeraType.Blob ? bytes : (object)encoding.GetString(bytes);
                     }
+                    break;
+                case TeraType.BlobLocator:
+                case TeraType.ClobLocator:
+                case TeraType.XmlLocator:
+                case TeraType.JsonLocator:
+                case TeraType.BlobDeferred:
+                case TeraType.ClobDeferred:
+                case TeraType.XmlDeferred:
+                case TeraType.JsonDeferred:
+                    value = Lob.ReadParameter(Type, data, ref pos, isNull);
                     break;
                 case TeraType.VarByte:
                 case TeraType.VarChar:

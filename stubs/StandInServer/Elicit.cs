@@ -162,7 +162,15 @@ namespace StandIn
             byte[] name = encoding.GetBytes(fileName);
             Reply(start, WpMessageKind.ElicitFile, new ParcelBuilder(encoding, ParcelFlavor.ElicitFile)
                 .UInt16(fileType).UInt16(language).UInt16(name.Length).Bytes(name).ToArray());
+            return ReceiveElicitedData(fileName);
+        }
 
+        /// <summary>
+        /// Reads the data the client sends for an elicit (of a file, or of a deferred LOB; fileName
+        /// names it in the log).
+        /// </summary>
+        private byte[] ReceiveElicitedData(string fileName)
+        {
             MemoryStream data = new MemoryStream();
             while (true)
             {

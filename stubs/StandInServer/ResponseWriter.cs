@@ -47,7 +47,9 @@ namespace StandIn
                 {
                     foreach (object[] row in result.Rows)
                     {
-                        groups.Add(new List<byte[]> { Record(encoding, result.Columns, row), ParcelBuilder.Empty(ParcelFlavor.EndMultipartRecord) });
+                        List<byte[]> record = Lob.RecordParcels(encoding, result.Columns, row) ?? new List<byte[]> { Record(encoding, result.Columns, row) };
+                        record.Add(ParcelBuilder.Empty(ParcelFlavor.EndMultipartRecord));
+                        groups.Add(record);
                     }
                 }
                 groups.Add(new List<byte[]> { ParcelBuilder.Empty(ParcelFlavor.EndStatement) });
@@ -117,7 +119,7 @@ namespace StandIn
             BinaryWriter w = new BinaryWriter(body);
             bool aliased = column.BaseColumn != null && !string.Equals(column.BaseColumn, column.Name, StringComparison.Ordinal);
             bool numeric = type.Digits > 0;
-            bool text = type.Type == TeraType.VarChar || type.Type == TeraType.Char;
+            bool text = type.Type == TeraType.VarChar || type.Type == TeraType.Char || Lob.IsCharacter(type.Type);
 
             VarChar(w, encoding, column.BaseColumn != null ? column.Database : null);
             VarChar(w, encoding, column.BaseColumn != null ? column.Table : null);

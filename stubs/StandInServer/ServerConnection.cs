@@ -21,7 +21,7 @@ namespace StandIn
         private readonly StandInServer _server;
         private readonly TcpClient _client;
         private readonly Stream _stream;
-        private readonly uint _sessionNumber;
+        private uint _sessionNumber;
 
         private IServerMechanism _mechanism;
         private string _assignedUser;
@@ -89,7 +89,7 @@ namespace StandIn
 
         private void Reply(InMessage request, WpMessageKind kind, params byte[][] parcels)
         {
-            Wire.Write(_stream, request.Header, kind, _sessionNumber, parcels, WrapFor(request));
+            Wire.Write(_stream, request.Header, kind, _sessionNumber, parcels, WrapFor(request), ControlDataFor(request, kind));
         }
 
         /// <summary>A reply to a protected message goes back protected.</summary>
@@ -103,10 +103,15 @@ namespace StandIn
         private bool Handle(InMessage message)
         {
             Encoding encoding = EncodingOf(message.Header);
+            bool? recovery = HandleRecovery(message, encoding);
+            if (recovery.HasValue)
+            {
+                return recovery.Value;
+            }
             switch (message.Kind)
             {
                 case WpMessageKind.Config:
-                    Reply(message, WpMessageKind.Config, _server.ConfigParcels(encoding).ToArray());
+                    Reply(message, WpMessageKind.Config, _server.ConfigParcels(encoding, RecoveryGatewayFields(message)).ToArray());
                     return true;
 
                 case WpMessageKind.Assign:
@@ -244,37 +249,47 @@ namespace StandIn
         /// </summary>
         private void HandleConnect(InMessage message, Encoding encoding)
         {
-            InParcel logon = message.Find(ParcelFlavor.Logon);
-            string logonString = logon != null ? RequestText.LogonText(logon.Body, encoding) : string.Empty;
             InParcel options = message.Find(ParcelFlavor.SessOpt);
             _ansi = options != null && options.Body.Length > 0 && options.Body[0] == (byte)'A';
 
-            string user;
-            if (_mechanism != null && _mechanism.Complete && _mechanism.User != null)
+            string user = LogonUser(message, encoding);
+            if (user == null)
             {
-                user = _mechanism.User;
-            }
-            else
-            {
-                string[] parts = logonString.Split(',');
-                user = parts[0].Trim().Trim('"');
-                string password = parts.Length > 1 ? parts[1].Trim() : string.Empty;
-                if (string.IsNullOrEmpty(user))
-                {
-                    user = _assignedUser;
-                }
-                if (!_server.CheckPassword(user, password))
-                {
-                    _server.Log("session " + _sessionNumber + ": logon of '" + user + "' refused");
-                    Reply(message, WpMessageKind.Connect, ResponseWriter.Failure(encoding, 0, LogonFailed, LogonFailedText), ParcelBuilder.Empty(ParcelFlavor.EndRequest));
-                    return;
-                }
+                Reply(message, WpMessageKind.Connect, ResponseWriter.Failure(encoding, 0, LogonFailed, LogonFailedText), ParcelBuilder.Empty(ParcelFlavor.EndRequest));
+                return;
             }
 
             _sql?.Dispose();
             _sql = _server.OpenSql(_server.CanonicalUser(user), _sessionNumber, _ansi, encoding);
             _server.Log("session " + _sessionNumber + ": " + user + " logged on");
             Reply(message, WpMessageKind.Connect, ResponseWriter.Success(encoding, 1, 0, 0, 0), ParcelBuilder.Empty(ParcelFlavor.EndRequest));
+        }
+
+        /// <summary>
+        /// The user of a logon (or reconnect) message: the one the mechanism authenticated, or the
+        /// one its logon string names when the password is right; null when the logon is refused.
+        /// </summary>
+        private string LogonUser(InMessage message, Encoding encoding)
+        {
+            if (_mechanism != null && _mechanism.Complete && _mechanism.User != null)
+            {
+                return _mechanism.User;
+            }
+            InParcel logon = message.Find(ParcelFlavor.Logon);
+            string logonString = logon != null ? RequestText.LogonText(logon.Body, encoding) : string.Empty;
+            string[] parts = logonString.Split(',');
+            string user = parts[0].Trim().Trim('"');
+            string password = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+            if (string.IsNullOrEmpty(user))
+            {
+                user = _assignedUser;
+            }
+            if (!_server.CheckPassword(user, password))
+            {
+                _server.Log("session " + _sessionNumber + ": logon of '" + user + "' refused");
+                return null;
+            }
+            return user;
         }
 
         #endregion
@@ -298,7 +313,9 @@ namespace StandIn
             try
             {
                 RequestText request = RequestText.Parse(message, encoding);
+                ResolveLobs(message, encoding, request);
                 List<StatementResult> results = _sql.ExecuteRequest(request.Text, request.ParameterRows);
+                ReturnLobs(message, results);
                 groups = ResponseWriter.Build(results, encoding);
             }
             catch (DbsException e)
@@ -354,6 +371,7 @@ namespace StandIn
             if (message.Find(ParcelFlavor.Cancel) != null)
             {
                 _pending = null;
+                _sql?.ReleaseLocators(message.Header.RequestNumber);
                 Reply(message, WpMessageKind.Continue, ResponseWriter.Failure(encoding, 1, AbortedByUser, "The transaction was aborted by the user."), ParcelBuilder.Empty(ParcelFlavor.EndRequest));
                 return;
             }
@@ -378,6 +396,7 @@ namespace StandIn
         /// </summary>
         private void SendNext(InMessage request, WpMessageKind kind, uint bufferSize)
         {
+            BeginResponseMessage(kind, bufferSize);
             List<byte[]> parcels = new List<byte[]>();
             int size = 0;
             while (_pendingIndex < _pending.Count)
@@ -411,13 +430,14 @@ namespace StandIn
             {
                 _pending = null;
             }
-            Wire.Write(_stream, request.Header, kind, _sessionNumber, parcels, WrapFor(request));
+            WriteResponse(request, kind, parcels);
         }
 
         #endregion
 
         public void Dispose()
         {
+            KeepForRecovery();
             _sql?.Dispose();
             _sql = null;
             _mechanism?.Dispose();

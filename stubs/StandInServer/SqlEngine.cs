@@ -276,6 +276,8 @@ namespace StandIn
                 case TeraType.Timestamp: return "TS";
                 case TeraType.VarByte: return "BV";
                 case TeraType.Byte: return "BF";
+                case TeraType.Blob: return "BO";
+                case TeraType.Clob: return "CO";
                 default: return "CV";
             }
         }
@@ -607,7 +609,7 @@ namespace StandIn
                                 ActivityCount = affected < 0 ? 0 : (ulong)affected,
                             };
                         }
-                        return ReadResult(reader, sql);
+                        return LobParameterColumns(ReadResult(reader, sql), values);
                     }
                 }
             }

@@ -15,7 +15,7 @@ using Teradata.Net.Security.Mechanisms;
 
 namespace StandIn
 {
-    public sealed class StandInServer : IDisposable
+    public sealed partial class StandInServer : IDisposable
     {
         private readonly ConcurrentDictionary<string, string> _users;
         private readonly ConcurrentDictionary<ServerConnection, bool> _connections = new ConcurrentDictionary<ServerConnection, bool>();
@@ -93,6 +93,7 @@ namespace StandIn
             {
                 connection.Dispose();
             }
+            DisposeKeptSessions();
             _acceptThread?.Join(2000);
             _database?.Dispose();
             _database = null;
@@ -277,9 +278,9 @@ namespace StandIn
 
         /// <summary>
         /// The reply to Config: ConfigResponse (version, features, limits), GatewayConfig and one
-        /// AuthMechanism per logon mechanism offered.
+        /// AuthMechanism per logon mechanism offered; gatewayFields adds fields to the GatewayConfig.
         /// </summary>
-        internal List<byte[]> ConfigParcels(Encoding encoding)
+        internal List<byte[]> ConfigParcels(Encoding encoding, Action<ParcelBuilder> gatewayFields = null)
         {
             List<byte[]> parcels = new List<byte[]>();
 
@@ -292,6 +293,7 @@ namespace StandIn
             {
                 PclConfigResponse.FeatureCode.MultiPartLob,
                 PclConfigResponse.FeatureCode.InLineLobToServer,
+                PclConfigResponse.FeatureCode.AphRequest,
                 PclConfigResponse.FeatureCode.StatementInfoRequest,
                 PclConfigResponse.FeatureCode.ExtendedResponse,
                 PclConfigResponse.FeatureCode.ParameterArrays,
@@ -307,6 +309,7 @@ namespace StandIn
                 { PclConfigResponse.LimitCode.MaxBytesRequest, 1024 * 1024 },
                 { PclConfigResponse.LimitCode.ResponseBufferSize, 1024 * 1024 },
                 { PclConfigResponse.LimitCode.MaxDataParcelSize, 64000 + 256 },
+                { PclConfigResponse.LimitCode.MaxSlobParcelSize, 1048500 },
                 { PclConfigResponse.LimitCode.MaxParcelSize, 64260 },
                 { PclConfigResponse.LimitCode.MaxRequestTextParcelSize, 64260 },
                 { PclConfigResponse.LimitCode.MaxDecimalSize, 38 },
@@ -338,6 +341,7 @@ namespace StandIn
                 gateway.UInt16(PclGatewayConfig.IDENTITY_PROVIDER).UInt16(4 + 2 + clientId.Length + 2 + url.Length)
                     .UInt16(clientId.Length).Bytes(clientId).UInt16(url.Length).Bytes(url);
             }
+            gatewayFields?.Invoke(gateway);
             parcels.Add(gateway.ToArray());
 
             for (int i = 0; i < offered.Count; i++)

@@ -180,17 +180,19 @@ namespace StandIn
 
         /// <summary>
         /// Writes one message: a header answering request (same class, correlation tag, request
-        /// number and character set) with the given kind, then the framed parcels. With wrap, the
+        /// number and character set) with the given kind, then the framed parcels and the control data, if any. With wrap, the
         /// message from offset 24 on is protected and the encryption flag set, as the client's
         /// session does it.
         /// </summary>
-        public static void Write(Stream stream, WpLanHeader request, WpMessageKind kind, uint sessionNumber, IList<byte[]> parcels, Func<byte[], byte[]> wrap = null)
+        public static void Write(Stream stream, WpLanHeader request, WpMessageKind kind, uint sessionNumber, IList<byte[]> parcels, Func<byte[], byte[]> wrap = null, byte[] controlData = null)
         {
             int bodyLength = 0;
             foreach (byte[] parcel in parcels)
             {
                 bodyLength += parcel.Length;
             }
+            int controlDataLength = controlData?.Length ?? 0;
+            bodyLength += controlDataLength;
 
             WpLanHeader header = new WpLanHeader();
             header.MessageClass = (WpMessageClass)((byte)request.MessageClass & 0x7F);
@@ -200,6 +202,7 @@ namespace StandIn
             header.SessionNumber = sessionNumber;
             header.RequestNumber = request.RequestNumber;
             header.HostCharSet = request.HostCharSet;
+            header.ControlDataLength = (uint)controlDataLength;
 
             byte[] message = new byte[HeaderLength + bodyLength];
             ParcelWriter writer = new ParcelWriter(Encoding.ASCII, 0, message.Length);
@@ -210,6 +213,11 @@ namespace StandIn
             {
                 System.Buffer.BlockCopy(parcel, 0, message, position, parcel.Length);
                 position += parcel.Length;
+            }
+            if (controlData != null)
+            {
+                // Control data follows the parcels; the header's bytes 40-43 give its length.
+                System.Buffer.BlockCopy(controlData, 0, message, position, controlDataLength);
             }
             byte[] protectedMessage = wrap != null ? Wrap(message, wrap) : null;
             if (protectedMessage != null)

@@ -1,0 +1,164 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Security.Tests.EndToEnd;
+using Teradata.Client.Provider;
+using Xunit;
+
+namespace Security.Tests.Lobs
+{
+    /// <summary>
+    /// BLOB, CLOB and XML values on the stand-in server: read through locators (TdBlob, TdClob,
+    /// TdXml), inline with SequentialAccess, and written as deferred parameters.
+    /// </summary>
+    [Collection("StandIn")]
+    public class LobTests
+    {
+        private readonly StandInFixture _fixture;
+
+        public LobTests(StandInFixture fixture)
+        {
+            _fixture = fixture;
+        }
+
+        private static void Execute(TdConnection connection, string sql, params TdParameter[] parameters)
+        {
+            using (TdCommand command = connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                command.Parameters.AddRange(parameters);
+                command.ExecuteNonQuery();
+            }
+        }
+
+        private static byte[] Bytes(int count, int seed)
+        {
+            byte[] bytes = new byte[count];
+            new Random(seed).NextBytes(bytes);
+            return bytes;
+        }
+
+        [Fact]
+        public void LocatorColumns_ReadThroughTdBlobAndTdClob()
+        {
+            byte[] blob = Bytes(5000, 1);
+            string clob = string.Concat(Enumerable.Range(0, 400).Select(i => "line " + i + " \u00e9\n"));
+            using (TdConnection connection = _fixture.Open())
+            {
+                Execute(connection, "CREATE TABLE lob_locator (id INTEGER, b BLOB(100000), c CLOB(100000))");
+                Execute(connection, "INSERT INTO lob_locator VALUES (?, ?, ?)", new TdParameter("id", 1),
+                    new TdParameter("b", TdType.Blob) { Value = blob }, new TdParameter("c", TdType.Clob) { Value = clob });
+
+                using (TdCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT id, b, c FROM lob_locator";
+                    using (TdDataReader reader = command.ExecuteReader())
+                    {
+                        Assert.True(reader.Read());
+                        using (TdBlob b = reader.GetTdBlob(1))
+                        {
+                            Assert.Equal(blob.Length, b.BaseStream.Length);
+                            Assert.Equal(blob.Take(100), b.Read(100));
+                            byte[] rest = new byte[blob.Length];
+                            int n = b.BaseStream.Read(rest, 0, rest.Length);
+                            Assert.Equal(blob.Skip(100), rest.Take(n));
+                        }
+                        using (TdClob c = reader.GetTdClob(2))
+                        {
+                            Assert.Equal(clob.Length, c.Length);
+                            Assert.Equal(clob.Substring(0, 10), new string(c.Read(10)));
+                            Assert.Equal(clob, c.GetString());
+                        }
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void SequentialAccess_ReadsLargeValuesInlineThroughGetStreamAndGetTextReader()
+        {
+            byte[] blob = Bytes(150000, 2);
+            string clob = string.Concat(Enumerable.Range(0, 20000).Select(i => "\u00e9t\u00e9 " + i + ";"));
+            using (TdConnection connection = _fixture.Open())
+            {
+                Execute(connection, "CREATE TABLE lob_inline (id INTEGER, b BLOB, c CLOB)");
+                Execute(connection, "INSERT INTO lob_inline VALUES (?, ?, ?)", new TdParameter("id", 1),
+                    new TdParameter("b", TdType.Blob) { Value = blob }, new TdParameter("c", TdType.Clob) { Value = clob });
+
+                using (TdCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT id, b, c FROM lob_inline";
+                    using (TdDataReader reader = command.ExecuteReader(CommandBehavior.SequentialAccess))
+                    {
+                        Assert.True(reader.Read());
+                        Assert.Equal(1, reader.GetInt32(0));
+                        Assert.Throws<InvalidCastException>(() => reader.GetTdBlob(1));
+                        MemoryStream copy = new MemoryStream();
+                        reader.GetStream(1).CopyTo(copy);
+                        Assert.Equal(blob, copy.ToArray());
+                        Assert.Equal(clob, reader.GetTextReader(2).ReadToEnd());
+                        Assert.False(reader.Read());
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void XmlColumn_ReadThroughTdXmlLocator()
+        {
+            string xml = "<order id=\"7\"><item>caf\u00e9</item>" + string.Concat(Enumerable.Range(0, 500).Select(i => "<n>" + i + "</n>")) + "</order>";
+            using (TdConnection connection = _fixture.Open())
+            {
+                Execute(connection, "CREATE TABLE lob_xml (id INTEGER, x XML)");
+                Execute(connection, "INSERT INTO lob_xml VALUES (?, ?)", new TdParameter("id", 1), new TdParameter("x", TdType.Xml) { Value = xml });
+
+                using (TdCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT x FROM lob_xml";
+                    using (TdDataReader reader = command.ExecuteReader())
+                    {
+                        Assert.True(reader.Read());
+                        using (TdXml value = reader.GetTdXml(0))
+                        {
+                            Assert.Equal(xml, value.Value);
+                            using (System.Xml.XmlReader xmlReader = value.CreateXmlReader())
+                            {
+                                Assert.True(xmlReader.ReadToFollowing("item"));
+                                Assert.Equal("caf\u00e9", xmlReader.ReadElementContentAsString());
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void LargeParameter_IsWrittenDeferredAndReadsBackEqual()
+        {
+            byte[] blob = Bytes(1300000, 3);
+            using (TdConnection connection = _fixture.Open())
+            {
+                Execute(connection, "CREATE TABLE lob_deferred (id INTEGER, b BLOB)");
+                Execute(connection, "INSERT INTO lob_deferred VALUES (?, ?)", new TdParameter("id", 1), new TdParameter("b", TdType.Blob) { Value = blob });
+
+                using (TdCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT b FROM lob_deferred WHERE id = 1";
+                    using (TdDataReader reader = command.ExecuteReader())
+                    {
+                        Assert.True(reader.Read());
+                        using (TdBlob value = reader.GetTdBlob(0))
+                        {
+                            Assert.Equal(blob.Length, value.BaseStream.Length);
+                            MemoryStream copy = new MemoryStream();
+                            value.BaseStream.CopyTo(copy);
+                            Assert.Equal(blob, copy.ToArray());
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

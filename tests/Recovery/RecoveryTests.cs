@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using StandIn;
+using Teradata.Client.Provider;
+using Xunit;
+
+namespace Security.Tests.SessionRecovery
+{
+    /// <summary>
+    /// Session recovery on the stand-in: the server breaks a response off in the middle of a message
+    /// and closes the socket; with recovery on the session reconnects, and the request in flight is
+    /// redriven (its Start response elicited again, or its Continue resubmitted) so the reader gets
+    /// every row.
+    /// </summary>
+    public sealed class RecoveryTests : IDisposable
+    {
+        private const int Rows = 120;
+        private readonly StandInServer _server;
+
+        public RecoveryTests()
+        {
+            _server = new StandInServer();
+            _server.Start();
+            using (TdConnection connection = Open(null))
+            using (TdCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "CREATE TABLE rnp_rows (id INTEGER NOT NULL, name VARCHAR(40))";
+                command.ExecuteNonQuery();
+                command.CommandText = "INSERT INTO rnp_rows (id, name) VALUES (?, ?)";
+                TdParameter id = command.Parameters.Add(new TdParameter("id", TdType.Integer));
+                TdParameter name = command.Parameters.Add(new TdParameter("name", TdType.VarChar) { Size = 40 });
+                for (int i = 1; i <= Rows; i++)
+                {
+                    id.Value = i;
+                    name.Value = "row number " + i;
+                    command.ExecuteNonQuery();
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            _server.Dispose();
+        }
+
+        /// <summary>
+        /// A small response buffer splits the result into many messages; reconnect attempts follow
+        /// each other at once.
+        /// </summary>
+        private TdConnection Open(string extra, Action<TdConnection> beforeOpen = null)
+        {
+            TdConnection connection = new TdConnection(
+                "Data Source=127.0.0.1;Port Number=" + _server.Port + ";User Id=dbc;Password=dbc;SslMode=Disable;" +
+                "Authentication Mechanism=TD2;Connection Timeout=20;Response Buffer Size=1024;" +
+                "RecoveryStartInterval=0;RecoveryMaximumInterval=0" + (extra == null ? string.Empty : ";" + extra));
+            beforeOpen?.Invoke(connection);
+            connection.Open();
+            return connection;
+        }
+
+        private static List<int> ReadIds(TdConnection connection)
+        {
+            List<int> ids = new List<int>();
+            using (TdCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "SELECT id, name FROM rnp_rows ORDER BY id";
+                using (TdDataReader reader = command.ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        ids.Add(reader.GetInt32(0));
+                        Assert.Equal("row number " + reader.GetInt32(0), reader.GetString(1));
+                    }
+                }
+            }
+            return ids;
+        }
+
+        [Fact]
+        public void Query_SocketDroppedMidResponse_ReconnectsAndReadsEveryRow()
+        {
+            // The third message of the response breaks off, and reconnects are refused for longer
+            // than the recovery timeout: the RecoverConnection handler extends the recovery.
+            List<int> offered = new List<int>();
+            List<ConnectionState> states = new List<ConnectionState>();
+            using (TdConnection connection = Open("RecoveryTimeout=1", c =>
+            {
+                c.RecoverConnection += (sender, e) =>
+                {
+                    offered.Add(e.RecoveryTimeout);
+                    if (offered.Count == 1)
+                    {
+                        e.RecoveryTimeout = 30;
+                    }
+                };
+            }))
+            {
+                connection.StateChange += (sender, e) => states.Add(e.CurrentState);
+                _server.DropResponse(2, TimeSpan.FromSeconds(2));
+
+                Assert.Equal(Enumerable.Range(1, Rows), ReadIds(connection));
+
+                Assert.Equal(1, _server.Drops);
+                Assert.Equal(1, _server.Reconnects);
+                // The recovery timeout ran out once; the code offers the time left (none).
+                Assert.Equal(new[] { 0 }, offered);
+                Assert.Equal(ConnectionState.Open, connection.State);
+                Assert.Contains(ConnectionState.Connecting, states);
+                // The session goes on after the recovery.
+                Assert.Equal(Enumerable.Range(1, Rows), ReadIds(connection));
+            }
+        }
+
+        [Fact]
+        public void Query_StartResponseLost_ElicitsItAgain()
+        {
+            using (TdConnection connection = Open(null))
+            {
+                _server.DropResponse(0);
+
+                Assert.Equal(Enumerable.Range(1, Rows), ReadIds(connection));
+                Assert.Equal(1, _server.Reconnects);
+            }
+        }
+
+        [Fact]
+        public void Query_SocketDroppedWithRecoveryOff_FailsWithLostConnection()
+        {
+            using (TdConnection connection = Open("Recovery=Off"))
+            {
+                _server.DropResponse(2);
+
+                TdException e = Assert.Throws<TdException>(() => ReadIds(connection));
+
+                Assert.Equal(ProviderErrors.SocketLostConnection, e.Errors[0].Number);
+                Assert.Equal(0, _server.Reconnects);
+            }
+        }
+
+        [Fact]
+        public void Query_RecoveryTimeoutRunsOut_FailsWithRecoveryFailed()
+        {
+            using (TdConnection connection = Open("RecoveryTimeout=1"))
+            {
+                _server.DropResponse(2, TimeSpan.FromSeconds(60));
+
+                TdException e = Assert.Throws<TdException>(() => ReadIds(connection));
+
+                Assert.Equal(100179, e.Errors[0].Number); // WpSessionRecoveryFailed
+                TdException inner = Assert.IsType<TdException>(e.InnerException);
+                Assert.Equal(100178, inner.Errors[0].Number); // WpSessionReconnectTimeoutExpired
+                Assert.Equal(0, _server.Reconnects);
+            }
+        }
+    }
+}
