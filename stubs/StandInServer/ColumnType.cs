@@ -423,7 +423,7 @@ namespace StandIn
                         byte[] bytes = new byte[length];
                         System.Buffer.BlockCopy(data, pos, bytes, 0, (int)length);
                         pos += (int)length;
-                        value = Type == TeraType.Blob ? bytes : (object)encoding.GetString(bytes);
+                        value = Type == TeraType.Blob ? bytes : (object)Lob.EncodingOf(Type, encoding).GetString(bytes);
                     }
                     break;
                 case TeraType.BlobLocator:

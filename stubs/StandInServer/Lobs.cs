@@ -4,7 +4,8 @@
 // a locator otherwise: the session keeps a table from locator to value, the locator (the value's length
 // in 8 bytes, the session number, a number of the session) goes in the row, and a later request that
 // passes the locator as a parameter gets the value (SELECT ?), its length in bytes (BYTES(?)) or in
-// characters (CHARACTER_LENGTH(?)). A locator lives until the client releases the response it came with.
+// characters (CHARACTER_LENGTH(?)). A locator lives until the client releases the response it came with;
+// a response the client keeps (KeepResponse) waits, unsent rows and all, while those requests run.
 // A deferred LOB parameter carries only a 4-byte UID in its row: the server asks for its data with an
 // ElicitData parcel naming the UID, and the client sends it in MultipartData parcels up to
 // EndMultipartData.
@@ -461,11 +462,58 @@ namespace StandIn
         }
     }
 
-    /// <summary>The connection's side: the request's LOB options, and eliciting deferred LOBs.</summary>
+    /// <summary>
+    /// The connection's side: the request's LOB options, eliciting deferred LOBs, and the kept
+    /// responses a client reads while it asks for the values of their locators in other requests.
+    /// </summary>
     internal sealed partial class ServerConnection
     {
         // The LOB response mode of the Options parcel (PclOptions.LobResponseMode).
         private const byte LobInline = (byte)'I';
+
+        private sealed class KeptResponse
+        {
+            public List<List<byte[]>> Groups;
+            public int Index;
+        }
+
+        // The unsent rest of responses the client asked to keep (KeepResponse), by request number,
+        // while another request runs; and whether the current response is kept.
+        private readonly Dictionary<uint, KeptResponse> _keptResponses = new Dictionary<uint, KeptResponse>();
+        private bool _pendingKept;
+
+        /// <summary>
+        /// At a Start: a kept response not yet sent to its end waits for the client's Continue of
+        /// its request; the new request's response is kept when its Start asks so.
+        /// </summary>
+        private void ParkKeptResponse(InMessage start)
+        {
+            if (_pending != null && _pendingKept && _pendingRequest != start.Header.RequestNumber)
+            {
+                _keptResponses[_pendingRequest] = new KeptResponse { Groups = _pending, Index = _pendingIndex };
+            }
+            _pendingKept = start.Find(ParcelFlavor.KeepResponse) != null || start.Find(ParcelFlavor.BigKeepResp) != null;
+        }
+
+        /// <summary>At a Continue (or its Cancel) of a kept response's request: that response again.</summary>
+        private void ResumeKeptResponse(InMessage message)
+        {
+            uint request = message.Header.RequestNumber;
+            KeptResponse kept;
+            if (request == _pendingRequest || !_keptResponses.TryGetValue(request, out kept))
+            {
+                return;
+            }
+            _keptResponses.Remove(request);
+            if (_pending != null && _pendingKept)
+            {
+                _keptResponses[_pendingRequest] = new KeptResponse { Groups = _pending, Index = _pendingIndex };
+            }
+            _pending = kept.Groups;
+            _pendingIndex = kept.Index;
+            _pendingRequest = request;
+            _pendingKept = true;
+        }
 
         /// <summary>Before a request runs: the values of its LOB parameters.</summary>
         private void ResolveLobs(InMessage start, Encoding encoding, RequestText request)

@@ -298,6 +298,7 @@ namespace StandIn
 
         private void HandleStart(InMessage message, Encoding encoding)
         {
+            ParkKeptResponse(message);
             _pending = null;
             if (_sql == null)
             {
@@ -368,6 +369,7 @@ namespace StandIn
         /// </summary>
         private void HandleContinue(InMessage message, Encoding encoding)
         {
+            ResumeKeptResponse(message);
             if (message.Find(ParcelFlavor.Cancel) != null)
             {
                 _pending = null;

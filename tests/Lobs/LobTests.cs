@@ -50,13 +50,16 @@ namespace Security.Tests.Lobs
                 Execute(connection, "CREATE TABLE lob_locator (id INTEGER, b BLOB(100000), c CLOB(100000))");
                 Execute(connection, "INSERT INTO lob_locator VALUES (?, ?, ?)", new TdParameter("id", 1),
                     new TdParameter("b", TdType.Blob) { Value = blob }, new TdParameter("c", TdType.Clob) { Value = clob });
+                Execute(connection, "INSERT INTO lob_locator VALUES (2, NULL, NULL)");
 
+                TdBlob kept;
                 using (TdCommand command = connection.CreateCommand())
                 {
-                    command.CommandText = "SELECT id, b, c FROM lob_locator";
+                    command.CommandText = "SELECT id, b, c FROM lob_locator ORDER BY id";
                     using (TdDataReader reader = command.ExecuteReader())
                     {
                         Assert.True(reader.Read());
+                        kept = reader.GetTdBlob(1);
                         using (TdBlob b = reader.GetTdBlob(1))
                         {
                             Assert.Equal(blob.Length, b.BaseStream.Length);
@@ -71,8 +74,17 @@ namespace Security.Tests.Lobs
                             Assert.Equal(clob.Substring(0, 10), new string(c.Read(10)));
                             Assert.Equal(clob, c.GetString());
                         }
+
+                        Assert.True(reader.Read());
+                        Assert.True(reader.IsDBNull(1));
+                        Assert.True(reader.GetTdClob(2).IsNull);
                     }
                 }
+
+                // Closing the reader released the response, and its locators with it.
+                TdException stale = Assert.Throws<TdException>(() => kept.Read(10));
+                Assert.Equal(7474, stale.Errors[0].Number);
+                kept.Dispose();
             }
         }
 
@@ -112,7 +124,7 @@ namespace Security.Tests.Lobs
             using (TdConnection connection = _fixture.Open())
             {
                 Execute(connection, "CREATE TABLE lob_xml (id INTEGER, x XML)");
-                Execute(connection, "INSERT INTO lob_xml VALUES (?, ?)", new TdParameter("id", 1), new TdParameter("x", TdType.Xml) { Value = xml });
+                Execute(connection, "INSERT INTO lob_xml VALUES (?, ?)", new TdParameter("id", 1), new TdParameter("x", TdType.Xml) { Value = new StringReader(xml) });
 
                 using (TdCommand command = connection.CreateCommand())
                 {
@@ -141,7 +153,19 @@ namespace Security.Tests.Lobs
             using (TdConnection connection = _fixture.Open())
             {
                 Execute(connection, "CREATE TABLE lob_deferred (id INTEGER, b BLOB)");
-                Execute(connection, "INSERT INTO lob_deferred VALUES (?, ?)", new TdParameter("id", 1), new TdParameter("b", TdType.Blob) { Value = blob });
+                Action<string> logger = _fixture.Server.Logger;
+                StringBuilder log = new StringBuilder();
+                _fixture.Server.Logger = line => log.AppendLine(line);
+                try
+                {
+                    Execute(connection, "INSERT INTO lob_deferred VALUES (?, ?)", new TdParameter("id", 1), new TdParameter("b", TdType.Blob) { Value = blob });
+                }
+                finally
+                {
+                    _fixture.Server.Logger = logger;
+                }
+                // Too large for the row: the server elicited it.
+                Assert.Contains("received 1300000 bytes of deferred LOB", log.ToString());
 
                 using (TdCommand command = connection.CreateCommand())
                 {
@@ -156,6 +180,36 @@ namespace Security.Tests.Lobs
                             value.BaseStream.CopyTo(copy);
                             Assert.Equal(blob, copy.ToArray());
                         }
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void LocatorRead_KeepsTheRestOfTheReadersResponse()
+        {
+            using (TdConnection connection = _fixture.Open("Response Buffer Size=8192"))
+            {
+                Execute(connection, "CREATE TABLE lob_kept (id INTEGER, b BLOB)");
+                Execute(connection, "INSERT INTO lob_kept WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 1000) SELECT i, randomblob(i % 50) FROM n");
+
+                using (TdCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT id, b FROM lob_kept ORDER BY id";
+                    using (TdDataReader reader = command.ExecuteReader())
+                    {
+                        int rows = 0;
+                        while (reader.Read())
+                        {
+                            rows++;
+                            if (rows % 100 == 1)
+                            {
+                                // Each value is asked for in a request of its own while the
+                                // reader's response still has rows to send.
+                                Assert.Equal(rows % 50, ((byte[])reader.GetValue(1)).Length);
+                            }
+                        }
+                        Assert.Equal(1000, rows);
                     }
                 }
             }
