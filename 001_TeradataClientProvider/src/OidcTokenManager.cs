@@ -499,6 +499,7 @@ namespace Teradata.Client.Provider
                     Address = discovery.TokenEndpoint,
                     ClientId = _parameters.ClientId,
                     Scope = scope,
+                    ClientCredentialStyle = ClientCredentialStyle.PostBody,
                     ClientAssertion = new ClientAssertion
                     {
                         Type = OidcConstants.ClientAssertionTypes.JwtBearer,
@@ -553,7 +554,6 @@ namespace Teradata.Client.Provider
                 throw UtlTrace.TraceException(new TdException("WpSessionMechOidcJwkPrivateKeyExt"));
             }
 
-            Dictionary<string, object> headers = new Dictionary<string, object>();
             if (!string.IsNullOrEmpty(_connectionString.JwsCert))
             {
                 using (X509Certificate2 certificate = X509CertificateLoader.LoadCertificateFromFile(_connectionString.JwsCert))
@@ -562,7 +562,19 @@ namespace Teradata.Client.Provider
                     {
                         throw UtlTrace.TraceException(new TdException("WpSessionMechOidcMismatchedKeyFiles"));
                     }
-                    headers["x5t"] = Base64UrlEncoder.Encode(certificate.GetCertHash());
+                    // The token handler writes the x5t header from an X509SecurityKey (not as an additional header).
+                    if (keyAlgorithm is RSA rsaKey)
+                    {
+                        key = new X509SecurityKey(certificate.CopyWithPrivateKey(rsaKey));
+                    }
+                    else if (keyAlgorithm is ECDsa ecdsaKey)
+                    {
+                        key = new X509SecurityKey(certificate.CopyWithPrivateKey(ecdsaKey));
+                    }
+                    else
+                    {
+                        ((Microsoft.IdentityModel.Tokens.JsonWebKey)key).X5t = Base64UrlEncoder.Encode(certificate.GetCertHash());
+                    }
                 }
             }
 
@@ -579,7 +591,6 @@ namespace Teradata.Client.Provider
                     { JwtRegisteredClaimNames.Sub, _parameters.ClientId },
                     { JwtRegisteredClaimNames.Jti, Guid.NewGuid().ToString("N") },
                 },
-                AdditionalHeaderClaims = headers,
                 SigningCredentials = new SigningCredentials(key, _connectionString.JwsAlgorithm),
             };
             return new JsonWebTokenHandler().CreateToken(descriptor);

@@ -64,9 +64,10 @@ namespace Teradata.Client.Provider
     {
         /// <summary>
         /// Mechanism names of the TD 5.1 logon methods; the names ending in C are the client-style
-        /// Windows mechanisms the older names map to.
+        /// Windows mechanisms the older names map to. MECH_TD1 is the TD mechanism the security
+        /// library configures (AuthTeradata), which the old "td2" name maps to.
         /// </summary>
-        protected const string MECH_TD1 = "TD1";
+        protected const string MECH_TD1 = "TD2";
         protected const string MECH_TD2 = "TD2";
         protected const string MECH_NTLM = "NTLM";
         protected const string MECH_NTLMC = "NTLMC";

@@ -2,7 +2,8 @@
 // provider on 127.0.0.1 serving discovery, its signing keys (JWKS), the authorization endpoint with a
 // sign-in form (authorization code flow with PKCE, loopback redirect), device authorization (RFC 8628)
 // with a verification page, and the token endpoint (authorization_code, device_code, refresh_token,
-// password). Tokens are JWTs signed with an RSA key made at start and carry what the request asked for:
+// password, and client_credentials for clients registered with a certificate, which authenticate with a
+// signed client assertion, RFC 7523 private_key_jwt). Tokens are JWTs signed with an RSA key made at start and carry what the request asked for:
 // the signed-in user, the client and the requested scope. Tests start it in process
 // (new IdentityProvider().Start() returns the port); Program.cs starts it from the command line.
 using System;
@@ -12,6 +13,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
@@ -34,6 +36,7 @@ namespace StandIn
         public const string DefaultClientId = "standin-client";
 
         private const string DeviceCodeGrant = "urn:ietf:params:oauth:grant-type:device_code";
+        private const string JwtBearerAssertion = "urn:ietf:params:oauth:client-assertion-type:jwt-bearer";
         private const string UserCodeLetters = "BCDFGHJKLMNPQRSTVWXZ";
         private static readonly TimeSpan CodeLifetime = TimeSpan.FromMinutes(1);
         private static readonly TimeSpan DeviceCodeLifetime = TimeSpan.FromMinutes(5);
@@ -44,6 +47,8 @@ namespace StandIn
         private readonly ConcurrentDictionary<string, Grant> _codes = new ConcurrentDictionary<string, Grant>(StringComparer.Ordinal);
         private readonly ConcurrentDictionary<string, Grant> _deviceCodes = new ConcurrentDictionary<string, Grant>(StringComparer.Ordinal);
         private readonly ConcurrentDictionary<string, Grant> _refreshTokens = new ConcurrentDictionary<string, Grant>(StringComparer.Ordinal);
+        private readonly ConcurrentDictionary<string, X509SecurityKey> _clientKeys = new ConcurrentDictionary<string, X509SecurityKey>(StringComparer.Ordinal);
+        private readonly ConcurrentDictionary<string, DateTimeOffset> _usedAssertions = new ConcurrentDictionary<string, DateTimeOffset>(StringComparer.Ordinal);
         private RSA _rsa;
         private RsaSecurityKey _key;
         private WebApplication _app;
@@ -67,6 +72,20 @@ namespace StandIn
         public IEnumerable<string> ClientIds
         {
             get { return _clientIds; }
+        }
+
+        /// <summary>
+        /// Registers a confidential client that authenticates with assertions signed by the private key
+        /// of the certificate (private_key_jwt); it may use the client_credentials grant, whose tokens
+        /// name the client as their subject.
+        /// </summary>
+        public void RegisterClient(string clientId, X509Certificate2 certificate)
+        {
+            lock (_clientIds)
+            {
+                _clientIds.Add(clientId);
+            }
+            _clientKeys[clientId] = new X509SecurityKey(certificate);
         }
 
         /// <summary>Lifetime of the access and identity tokens.</summary>
@@ -167,11 +186,12 @@ namespace StandIn
                 ["device_authorization_endpoint"] = Url + "/device_authorization",
                 ["jwks_uri"] = Url + "/jwks",
                 ["response_types_supported"] = new JsonArray("code"),
-                ["grant_types_supported"] = new JsonArray("authorization_code", DeviceCodeGrant, "refresh_token", "password"),
+                ["grant_types_supported"] = new JsonArray("authorization_code", DeviceCodeGrant, "refresh_token", "password", "client_credentials"),
                 ["subject_types_supported"] = new JsonArray("public"),
                 ["id_token_signing_alg_values_supported"] = new JsonArray(SecurityAlgorithms.RsaSha256),
                 ["scopes_supported"] = new JsonArray("openid", "profile", "offline_access"),
-                ["token_endpoint_auth_methods_supported"] = new JsonArray("none"),
+                ["token_endpoint_auth_methods_supported"] = new JsonArray("none", "private_key_jwt"),
+                ["token_endpoint_auth_signing_alg_values_supported"] = new JsonArray("RS256", "RS384", "RS512", "PS256", "PS384", "PS512", "ES256", "ES384", "ES512"),
                 ["code_challenge_methods_supported"] = new JsonArray("S256", "plain"),
                 ["claims_supported"] = new JsonArray("sub", "iss", "aud", "exp", "iat", "auth_time", "nonce", "at_hash", "preferred_username", "scope", "client_id"),
             };
@@ -448,10 +468,11 @@ namespace StandIn
         private async Task TokenAsync(HttpContext context)
         {
             IFormCollection form = await context.Request.ReadFormAsync().ConfigureAwait(false);
-            string clientId = ClientOf(context, form);
+            bool authenticated = false;
+            string clientId = form["client_assertion_type"].Count > 0 ? AssertedClient(form, out authenticated) : ClientOf(context, form);
             if (clientId == null)
             {
-                await Error(context, 401, "invalid_client", "Unknown client.").ConfigureAwait(false);
+                await Error(context, 401, "invalid_client", "Unknown client or client authentication failed.").ConfigureAwait(false);
                 return;
             }
 
@@ -475,6 +496,16 @@ namespace StandIn
                     if (CheckPassword(form["username"], form["password"]))
                     {
                         grant = new Grant { ClientId = clientId, User = CanonicalUser(form["username"]), Scope = form["scope"].ToString() ?? string.Empty, AuthTime = Clock() };
+                        error = null;
+                    }
+                    break;
+                case "client_credentials":
+                    // Only a client that proved itself; the client is the subject.
+                    grant = null;
+                    error = "unauthorized_client";
+                    if (authenticated)
+                    {
+                        grant = new Grant { ClientId = clientId, User = clientId, Scope = form["scope"].ToString() ?? string.Empty, AuthTime = Clock() };
                         error = null;
                     }
                     break;
@@ -663,6 +694,65 @@ namespace StandIn
                 }
             }
             return clientId != null && _clientIds.Contains(clientId) ? clientId : null;
+        }
+
+        /// <summary>
+        /// Client authentication by a signed assertion (RFC 7523 section 3): a JWT whose issuer and
+        /// subject are the client, whose audience is the token endpoint (or the issuer), that is within
+        /// its lifetime, not used before, and signed with the key of the client's registered
+        /// certificate. Returns the client (authenticated true), or null when any check fails.
+        /// </summary>
+        private string AssertedClient(IFormCollection form, out bool authenticated)
+        {
+            authenticated = false;
+            string assertion = form["client_assertion"];
+            if (form["client_assertion_type"] != JwtBearerAssertion || string.IsNullOrEmpty(assertion))
+            {
+                Log("client assertion refused: missing or of an unknown type");
+                return null;
+            }
+            JsonWebToken jwt;
+            try
+            {
+                jwt = new JsonWebToken(assertion);
+            }
+            catch (ArgumentException)
+            {
+                Log("client assertion refused: not a JWT");
+                return null;
+            }
+            string clientId = form["client_id"].Count > 0 ? form["client_id"].ToString() : jwt.Issuer;
+            X509SecurityKey key;
+            if (clientId == null || !_clientKeys.TryGetValue(clientId, out key))
+            {
+                Log("client assertion refused: no key registered for " + clientId);
+                return null;
+            }
+
+            TokenValidationParameters parameters = new TokenValidationParameters
+            {
+                ValidIssuer = clientId,
+                ValidAudiences = new[] { Url + "/token", Url },
+                IssuerSigningKey = key,
+                RequireSignedTokens = true,
+                RequireExpirationTime = true,
+                ValidateLifetime = true,
+                LifetimeValidator = (notBefore, expires, token, validation) =>
+                    (notBefore == null || notBefore.Value <= Clock().UtcDateTime.AddMinutes(1)) && expires != null && expires.Value > Clock().UtcDateTime,
+            };
+            TokenValidationResult result = new JsonWebTokenHandler().ValidateTokenAsync(assertion, parameters).GetAwaiter().GetResult();
+            if (!result.IsValid)
+            {
+                Log("client assertion of " + clientId + " refused: " + result.Exception?.Message);
+                return null;
+            }
+            if (jwt.Subject != clientId || string.IsNullOrEmpty(jwt.Id) || !_usedAssertions.TryAdd(jwt.Id, jwt.ValidTo))
+            {
+                Log("client assertion of " + clientId + " refused: wrong subject or replayed");
+                return null;
+            }
+            authenticated = true;
+            return clientId;
         }
 
         private bool CheckPassword(string user, string password)

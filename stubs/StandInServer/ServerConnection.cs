@@ -2,6 +2,7 @@
 // connection (config, assign and the logon mechanism's token exchange, connect, start, continue,
 // abort/cancel, test, logoff), as the provider's message managers write and read it.
 using System;
+using System.Threading;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
@@ -24,6 +25,7 @@ namespace StandIn
         private uint _sessionNumber;
 
         private IServerMechanism _mechanism;
+        private int _disposed;
         private string _assignedUser;
         private SqlSession _sql;
         private bool _ansi;
@@ -123,6 +125,10 @@ namespace StandIn
                     HandleSso(message, encoding);
                     return true;
 
+                case WpMessageKind.AuthMethods:
+                    HandleAuthMethods(message, encoding);
+                    return true;
+
                 case WpMessageKind.Connect:
                     HandleConnect(message, encoding);
                     return true;
@@ -179,7 +185,8 @@ namespace StandIn
                 return;
             }
             _mechanism?.Dispose();
-            _mechanism = _server.CreateMechanism(SsoToken(sso));
+            // The older gateway takes the mechanism from the method code of the SsoReq.
+            _mechanism = _server.Settings.LegacyAuthMethods ? _server.CreateMechanism((WpAuthMethodTypes)sso.Body[0]) : _server.CreateMechanism(SsoToken(sso));
             if (_mechanism == null)
             {
                 Reply(message, message.Kind, ResponseWriter.Failure(encoding, 0, 8018, "The logon mechanism is not supported."), ParcelBuilder.Empty(ParcelFlavor.EndRequest));
@@ -305,6 +312,7 @@ namespace StandIn
                 Reply(message, WpMessageKind.Start, ResponseWriter.Failure(encoding, 0, 8056, "The session is not logged on."), ParcelBuilder.Empty(ParcelFlavor.EndRequest));
                 return;
             }
+            ReadOAuthTokens(message, encoding);
             if (BeforeStart(message, encoding))
             {
                 return;
@@ -439,6 +447,11 @@ namespace StandIn
 
         public void Dispose()
         {
+            // Both the connection's own thread and Stop dispose it; the first one does the work.
+            if (Interlocked.Exchange(ref _disposed, 1) != 0)
+            {
+                return;
+            }
             KeepForRecovery();
             _sql?.Dispose();
             _sql = null;

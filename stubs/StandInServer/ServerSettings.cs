@@ -45,6 +45,13 @@ namespace StandIn
         public string OidcClientId { get; set; }
 
         /// <summary>
+        /// Act as the older (TD 5.1) gateway: the gateway config offers single sign-on without the
+        /// PRIDEVIK field, and the client learns the logon methods from an AuthMethods exchange
+        /// (AuthMethods.cs).
+        /// </summary>
+        public bool LegacyAuthMethods { get; set; }
+
+        /// <summary>
         /// Reads a settings file: { "port": 1025, "httpsPort": 1443, "mechanism": "TD2", "users": { "dbc": "dbc" } }.
         /// </summary>
         public static ServerSettings Load(string path)
@@ -70,6 +77,9 @@ namespace StandIn
                             break;
                         case "oidcclientid":
                             settings.OidcClientId = property.Value.GetString();
+                            break;
+                        case "legacyauthmethods":
+                            settings.LegacyAuthMethods = property.Value.GetBoolean();
                             break;
                         case "version":
                             settings.Version = property.Value.GetString();

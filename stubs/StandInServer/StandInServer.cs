@@ -324,7 +324,12 @@ namespace StandIn
             // GatewayConfig (PclGatewayConfig): version 1, then fields; PRIDEVIK turns on the
             // mechanism logon, UTF lets credentials be UTF-8, PORTS names the open ports.
             ParcelBuilder gateway = new ParcelBuilder(encoding, ParcelFlavor.GatewayConfig).UInt32(1);
-            List<string> offered = OfferedMechanisms;
+            // The older gateway (LegacyAuthMethods) sends no PRIDEVIK field and no AuthMechanism.
+            List<string> offered = Settings.LegacyAuthMethods ? new List<string>() : OfferedMechanisms;
+            if (Settings.LegacyAuthMethods)
+            {
+                LegacyGatewayFields(gateway);
+            }
             if (offered.Count > 0)
             {
                 Version v = PridevikVersion.Version;

@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Net;
 using System.Net.Http;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -250,6 +254,126 @@ namespace Security.Tests.TokenLogon
                     // WpSessionMechOidcInvalidUrlOrClientId
                     Assert.Equal(100182, e.Number);
                 }
+            }
+        }
+
+        [Fact]
+        public void BearerLogsOnWithClientCredentialsProvedByASignedAssertionAndAWrongKeyIsRefused()
+        {
+            using (BearerClient client = new BearerClient(_hosts, "batch-service"))
+            {
+                using (TdConnection connection = new TdConnection(client.ConnectionString(client.PrivateKeyFile, "JwsCert=" + client.CertificateFile)))
+                {
+                    connection.Open();
+                    // Client credentials: the client is the token's subject.
+                    Assert.Equal("batch-service", CurrentUser(connection), StringComparer.OrdinalIgnoreCase);
+                }
+
+                // An assertion signed with a key other than the registered certificate's.
+                using (RSA other = RSA.Create(2048))
+                {
+                    string otherKey = Path.Combine(client.Directory, "other.pem");
+                    File.WriteAllText(otherKey, other.ExportPkcs8PrivateKeyPem());
+                    List<string> log = new List<string>();
+                    _hosts.Provider.Logger = line => { lock (log) { log.Add(line); } };
+                    using (TdConnection connection = new TdConnection(client.ConnectionString(otherKey)))
+                    {
+                        TdException e;
+                        try
+                        {
+                            e = Assert.Throws<TdException>(() => connection.Open());
+                        }
+                        finally
+                        {
+                            _hosts.Provider.Logger = null;
+                        }
+                        // Refused for its signature.
+                        Assert.Contains(log, line => line.StartsWith("client assertion of batch-service refused: ", StringComparison.Ordinal) &&
+                            line.Contains("Signature validation failed", StringComparison.Ordinal));
+                        Assert.Equal(ProviderErrors.WpSessionMechOidcIdpError, e.Number);
+                        // invalid_client, with HTTP 401: the client reports the status and the description.
+                        Assert.Contains("client authentication failed", e.Message);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void OAuthLevelSendsTheScopedTokensWithEachRequest()
+        {
+            using (BearerClient client = new BearerClient(_hosts, "report-service"))
+            using (TdConnection connection = new TdConnection(client.ConnectionString(client.PrivateKeyFile, "OAuthLevel=3;OAuthScopes=reports.read")))
+            {
+                connection.Open();
+                int before = client.Server.OAuthTokens.Count;
+                using (TdCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT 1";
+                    command.ExecuteScalar();
+                }
+
+                List<OAuthToken> tokens = client.Server.OAuthTokens.Skip(before).ToList();
+                Assert.Equal(new[] { "openid", "reports.read" }, tokens.Select(t => t.Scope));
+                Assert.All(tokens, t => Assert.Null(t.Error));
+                Assert.All(tokens, t => Assert.Equal("report-service", t.Subject));
+                Assert.Equal("reports.read", tokens[1].TokenScope);
+            }
+        }
+
+        /// <summary>
+        /// A confidential client registered at the provider with a new certificate (its key in a PEM
+        /// file) and a database server whose gateway names that client.
+        /// </summary>
+        private sealed class BearerClient : IDisposable
+        {
+            public BearerClient(TokenLogonHosts hosts, string clientId)
+            {
+                ClientId = clientId;
+                Directory = Path.Combine(Path.GetTempPath(), "bearer-" + Guid.NewGuid().ToString("N"));
+                System.IO.Directory.CreateDirectory(Directory);
+                using (RSA key = RSA.Create(2048))
+                {
+                    CertificateRequest request = new CertificateRequest("CN=" + clientId, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                    using (X509Certificate2 certificate = request.CreateSelfSigned(DateTimeOffset.UtcNow.AddMinutes(-5), DateTimeOffset.UtcNow.AddHours(1)))
+                    {
+                        CertificateFile = Path.Combine(Directory, "client.cer");
+                        File.WriteAllBytes(CertificateFile, certificate.Export(X509ContentType.Cert));
+                        hosts.Provider.RegisterClient(clientId, X509CertificateLoader.LoadCertificate(certificate.RawData));
+                    }
+                    PrivateKeyFile = Path.Combine(Directory, "client.pem");
+                    File.WriteAllText(PrivateKeyFile, key.ExportPkcs8PrivateKeyPem());
+                }
+                Server = new StandInServer(new ServerSettings
+                {
+                    Port = 0,
+                    Mechanism = "JWT",
+                    Users = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase) { { "dbc", "dbc" } },
+                    IdentityProvider = hosts.Provider.Url,
+                    OidcClientId = clientId,
+                });
+                Server.Start();
+            }
+
+            public string ClientId { get; }
+
+            public string Directory { get; }
+
+            public string CertificateFile { get; }
+
+            public string PrivateKeyFile { get; }
+
+            public StandInServer Server { get; }
+
+            public string ConnectionString(string privateKeyFile, string extra = "")
+            {
+                return "Data Source=127.0.0.1;Port Number=" + Server.Port + ";SslMode=Disable;Connection Pooling=false;Connection Timeout=60;" +
+                    "Authentication Mechanism=BEARER;OidcClientId=" + ClientId + ";DisableTokenCache=true;JwsAlgorithm=RS256;JwsPrivateKey=" + privateKeyFile + ";" + extra;
+            }
+
+            public void Dispose()
+            {
+                Server.Dispose();
+                System.IO.Directory.Delete(Directory, true);
             }
         }
 

@@ -85,35 +85,45 @@ namespace StandIn
         /// </summary>
         private string Validate(byte[] tokenBytes)
         {
-            if (string.IsNullOrEmpty(_settings.IdentityProvider))
+            JsonWebToken token = ValidateToken(_settings, Encoding.UTF8.GetString(tokenBytes));
+            string user;
+            if (!token.TryGetPayloadValue(UserClaim, out user) || string.IsNullOrEmpty(user))
+            {
+                throw new InvalidDataException("JWT logon: the token has no " + UserClaim + " claim.");
+            }
+            return user;
+        }
+
+        /// <summary>
+        /// The checks of Validate, for any token of the settings' identity provider (also the OAuth
+        /// tokens of a request); returns the validated token. A refusal throws.
+        /// </summary>
+        internal static JsonWebToken ValidateToken(ServerSettings settings, string token)
+        {
+            if (string.IsNullOrEmpty(settings.IdentityProvider))
             {
                 throw new InvalidDataException("JWT logon: no identity provider is configured.");
             }
             string issuer;
-            JsonWebKeySet keys = FetchKeys(_settings.IdentityProvider.TrimEnd('/'), out issuer);
+            JsonWebKeySet keys = FetchKeys(settings.IdentityProvider.TrimEnd('/'), out issuer);
 
             TokenValidationParameters parameters = new TokenValidationParameters
             {
                 ValidIssuer = issuer,
-                ValidateAudience = !string.IsNullOrEmpty(_settings.OidcClientId),
-                ValidAudience = _settings.OidcClientId,
+                ValidateAudience = !string.IsNullOrEmpty(settings.OidcClientId),
+                ValidAudience = settings.OidcClientId,
                 IssuerSigningKeys = keys.GetSigningKeys(),
                 RequireSignedTokens = true,
                 RequireExpirationTime = true,
                 ValidateLifetime = true,
                 ClockSkew = TimeSpan.Zero,
             };
-            TokenValidationResult result = new JsonWebTokenHandler().ValidateTokenAsync(Encoding.UTF8.GetString(tokenBytes), parameters).GetAwaiter().GetResult();
+            TokenValidationResult result = new JsonWebTokenHandler().ValidateTokenAsync(token, parameters).GetAwaiter().GetResult();
             if (!result.IsValid)
             {
                 throw new InvalidDataException("JWT logon: token refused: " + result.Exception?.Message);
             }
-            string user;
-            if (!((JsonWebToken)result.SecurityToken).TryGetPayloadValue(UserClaim, out user) || string.IsNullOrEmpty(user))
-            {
-                throw new InvalidDataException("JWT logon: the token has no " + UserClaim + " claim.");
-            }
-            return user;
+            return (JsonWebToken)result.SecurityToken;
         }
 
         /// <summary>The issuer and signing keys from the provider's discovery document and JWKS.</summary>
