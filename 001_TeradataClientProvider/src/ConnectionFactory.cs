@@ -55,7 +55,6 @@ namespace Teradata.Client.Provider
                 connection = GetPool(connectionString).GetConnection(connectionString, owner);
             }
 
-            PrepareForOwner(connection, owner);
             Logger.Instance?.LogTraceCallReturn(LogComponent.Connection, nameof(ConnectionFactory), "public Connection GetConnection(TdConnection owner, UtlConnectionString connectionString)", 0, "RETURN_VALUE = {0}", connection.ObjectId);
             return connection;
         }
@@ -82,7 +81,6 @@ namespace Teradata.Client.Provider
                 connection = await GetPool(connectionString).GetConnectionAsync(connectionString, owner, cancellationToken).ConfigureAwait(false);
             }
 
-            PrepareForOwner(connection, owner);
             return connection;
         }
 
@@ -183,6 +181,7 @@ namespace Teradata.Client.Provider
             Connection connection = TakeIdle();
             if (connection != null)
             {
+                ConnectionFactory.PrepareForOwner(connection, owner);
                 return connection;
             }
 
@@ -214,6 +213,7 @@ namespace Teradata.Client.Provider
             Connection connection = TakeIdle();
             if (connection != null)
             {
+                ConnectionFactory.PrepareForOwner(connection, owner);
                 return connection;
             }
 

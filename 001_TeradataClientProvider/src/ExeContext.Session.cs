@@ -92,32 +92,10 @@ namespace Teradata.Client.Provider
         /// </summary>
         private void ReconnectAsync()
         {
-            int interval;
-            while (!_retry.TryGetRetryInterval(out interval))
+            if (!TryReconnect())
             {
-                ValidateConstraint();
-            }
-
-            if (WaitOnClose(interval))
-            {
-                _notify.SetConnectionBrokenState();
-                throw UtlTrace.TraceException(new TdException(new TdException("WpSessionCannotReconnect"), "WpSessionRecoveryFailed"));
-            }
-
-            try
-            {
-                _redriveInfo = _session.Reconnect(_retry.RemainingRecoveryTimeout, _lastRequestNumber);
-            }
-            catch (TdException e) when (IsReconnectError(e))
-            {
-                Logger.Instance?.LogTraceMessage(LogComponent.Session, "ExeContext", ObjectId, "Reconnect attempt failed, retrying: " + e.Message);
                 _asyncReconnectTimer.Change(0, Timeout.Infinite);
                 return;
-            }
-            catch (TdException e)
-            {
-                _notify.SetConnectionBrokenState();
-                throw UtlTrace.TraceException(new TdException(e, "WpSessionRecoveryFailed"));
             }
 
             ThrowAndVerifyReconnection();
@@ -164,38 +142,46 @@ namespace Teradata.Client.Provider
         private void Recover(int? commandTimeout)
         {
             StartRecovery(commandTimeout);
-            while (true)
+            while (!TryReconnect())
             {
-                int interval;
-                if (!_retry.TryGetRetryInterval(out interval))
-                {
-                    ValidateConstraint();
-                    continue;
-                }
-
-                if (WaitOnClose(interval))
-                {
-                    _notify.SetConnectionBrokenState();
-                    throw UtlTrace.TraceException(new TdException(new TdException("WpSessionCannotReconnect"), "WpSessionRecoveryFailed"));
-                }
-
-                try
-                {
-                    _redriveInfo = _session.Reconnect(_retry.RemainingRecoveryTimeout, _lastRequestNumber);
-                    break;
-                }
-                catch (TdException e) when (IsReconnectError(e))
-                {
-                    Logger.Instance?.LogTraceMessage(LogComponent.Session, "ExeContext", ObjectId, "Reconnect attempt failed, retrying: " + e.Message);
-                }
-                catch (TdException e)
-                {
-                    _notify.SetConnectionBrokenState();
-                    throw UtlTrace.TraceException(new TdException(e, "WpSessionRecoveryFailed"));
-                }
             }
 
             ThrowAndVerifyReconnection();
+        }
+
+        /// <summary>
+        /// One reconnect attempt after the retry strategy's interval: true when it succeeded,
+        /// false when it failed with an error that allows another attempt; otherwise it throws.
+        /// </summary>
+        private bool TryReconnect()
+        {
+            int interval;
+            while (!_retry.TryGetRetryInterval(out interval))
+            {
+                ValidateConstraint();
+            }
+
+            if (WaitOnClose(interval))
+            {
+                _notify.SetConnectionBrokenState();
+                throw UtlTrace.TraceException(new TdException(new TdException("WpSessionCannotReconnect"), "WpSessionRecoveryFailed"));
+            }
+
+            try
+            {
+                _redriveInfo = _session.Reconnect(_retry.RemainingRecoveryTimeout, _lastRequestNumber);
+                return true;
+            }
+            catch (TdException e) when (IsReconnectError(e))
+            {
+                Logger.Instance?.LogTraceMessage(LogComponent.Session, "ExeContext", ObjectId, "Reconnect attempt failed, retrying: " + e.Message);
+                return false;
+            }
+            catch (TdException e)
+            {
+                _notify.SetConnectionBrokenState();
+                throw UtlTrace.TraceException(new TdException(e, "WpSessionRecoveryFailed"));
+            }
         }
 
         /// <summary>

@@ -53,20 +53,12 @@ namespace StandIn
                 }
                 else if (token.IsSymbol(';') && depth == 0)
                 {
-                    AddStatement(statements, requestText.Substring(start, token.Start - start));
+                    SqlTranslator.AddStatement(statements, requestText.Substring(start, token.Start - start));
                     start = token.End;
                 }
             }
-            AddStatement(statements, requestText.Substring(start));
+            SqlTranslator.AddStatement(statements, requestText.Substring(start));
             return statements;
-        }
-
-        private static void AddStatement(List<string> statements, string statement)
-        {
-            if (SqlTranslator.StripComments(statement).Trim().Length > 0)
-            {
-                statements.Add(statement.Trim());
-            }
         }
 
         /// <summary>

@@ -33,52 +33,6 @@ namespace StandIn
 
         public int Scale { get; }
 
-        /// <summary>The name of the type as SQL writes it (for the dictionary views and errors).</summary>
-        public string SqlName
-        {
-            get
-            {
-                switch (Type)
-                {
-                    case TeraType.ByteInteger: return "BYTEINT";
-                    case TeraType.SmallInteger: return "SMALLINT";
-                    case TeraType.Integer: return "INTEGER";
-                    case TeraType.BigInt: return "BIGINT";
-                    case TeraType.Double: return "FLOAT";
-                    case TeraType.Decimal: return "DECIMAL(" + Precision + "," + Scale + ")";
-                    case TeraType.Char: return "CHAR(" + MaxLength + ")";
-                    case TeraType.Date: return "DATE";
-                    case TeraType.Time: return "TIME(" + Scale + ")";
-                    case TeraType.Timestamp: return "TIMESTAMP(" + Scale + ")";
-                    case TeraType.VarByte: return "VARBYTE(" + MaxLength + ")";
-                    case TeraType.Byte: return "BYTE(" + MaxLength + ")";
-                    default: return "VARCHAR(" + MaxLength + ")";
-                }
-            }
-        }
-
-        public bool IsFixedLength
-        {
-            get
-            {
-                switch (Type)
-                {
-                    case TeraType.VarChar:
-                    case TeraType.VarByte:
-                    case TeraType.LongVarChar:
-                    case TeraType.LongVarByte:
-                    case TeraType.VarGraphic:
-                    case TeraType.Blob:
-                    case TeraType.Clob:
-                    case TeraType.Json:
-                    case TeraType.Xml:
-                        return false;
-                    default:
-                        return true;
-                }
-            }
-        }
-
         /// <summary>Digits as the metadata reports them: the precision for numbers.</summary>
         public int Digits
         {

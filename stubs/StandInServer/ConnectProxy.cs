@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -15,9 +14,7 @@ namespace StandIn
     public sealed class ConnectProxy : IDisposable
     {
         private readonly ConcurrentDictionary<TcpClient, bool> _clients = new ConcurrentDictionary<TcpClient, bool>();
-        private TcpListener _listener;
-        private Thread _acceptThread;
-        private volatile bool _stopping;
+        private LoopbackListener _listener;
         private int _tunnels;
 
         /// <summary>The user the proxy asks for; null asks for none.</summary>
@@ -36,35 +33,16 @@ namespace StandIn
         /// <summary>Starts listening on 127.0.0.1 (port 0: any free port) and returns the port.</summary>
         public int Start(int port = 0)
         {
-            _listener = new TcpListener(IPAddress.Loopback, port);
-            _listener.Start();
-            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            _acceptThread = new Thread(AcceptLoop) { IsBackground = true, Name = "ConnectProxy accept" };
-            _acceptThread.Start();
+            _listener = new LoopbackListener(port, "ConnectProxy accept", Accepted);
+            Port = _listener.Port;
             return Port;
         }
 
-        private void AcceptLoop()
+        private void Accepted(TcpClient client)
         {
-            while (!_stopping)
-            {
-                TcpClient client;
-                try
-                {
-                    client = _listener.AcceptTcpClient();
-                }
-                catch (SocketException)
-                {
-                    break;
-                }
-                catch (ObjectDisposedException)
-                {
-                    break;
-                }
-                _clients[client] = true;
-                Thread thread = new Thread(() => Serve(client)) { IsBackground = true, Name = "ConnectProxy tunnel" };
-                thread.Start();
-            }
+            _clients[client] = true;
+            Thread thread = new Thread(() => Serve(client)) { IsBackground = true, Name = "ConnectProxy tunnel" };
+            thread.Start();
         }
 
         private void Serve(TcpClient client)
@@ -153,15 +131,12 @@ namespace StandIn
             {
                 return;
             }
-            _stopping = true;
-            _listener.Stop();
+            _listener.Dispose();
             foreach (TcpClient client in _clients.Keys)
             {
                 client.Dispose();
             }
-            _acceptThread.Join(2000);
             _listener = null;
-            _stopping = false;
         }
 
         public void Dispose()

@@ -130,15 +130,7 @@ namespace StandIn
             _sql.SaveRoutineText = _tsrSave;
             try
             {
-                groups = ResponseWriter.Build(_sql.ExecuteRequest(requestText, null), encoding);
-            }
-            catch (DbsException e)
-            {
-                groups = FailureGroups(encoding, e.Code, e.Message);
-            }
-            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is InvalidDataException)
-            {
-                groups = FailureGroups(encoding, 3706, "Syntax error: " + e.Message);
+                groups = ResponseOf(encoding, () => _sql.ExecuteRequest(requestText, null));
             }
             finally
             {

@@ -22,6 +22,6 @@ namespace StandIn
         /// Protects a reply to a protected message with the negotiated context; null when the
         /// mechanism has no context for it (the reply then goes in clear).
         /// </summary>
-        byte[] Wrap(byte[] clear) => null;
+        byte[] Wrap(byte[] clear);
     }
 }

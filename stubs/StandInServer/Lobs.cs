@@ -72,11 +72,6 @@ namespace StandIn
             return type == TeraType.Blob || type == TeraType.Clob || type == TeraType.Xml || type == TeraType.Json;
         }
 
-        public static bool IsLocator(TeraType type)
-        {
-            return type == TeraType.BlobLocator || type == TeraType.ClobLocator || type == TeraType.XmlLocator || type == TeraType.JsonLocator;
-        }
-
         public static bool IsDeferred(TeraType type)
         {
             return type == TeraType.BlobDeferred || type == TeraType.ClobDeferred || type == TeraType.XmlDeferred || type == TeraType.JsonDeferred;

@@ -318,23 +318,14 @@ namespace StandIn
                 return;
             }
 
-            List<List<byte[]>> groups;
-            try
+            List<List<byte[]>> groups = ResponseOf(encoding, () =>
             {
                 RequestText request = RequestText.Parse(message, encoding);
                 ResolveLobs(message, encoding, request);
                 List<StatementResult> results = _sql.ExecuteRequest(request.Text, request.ParameterRows);
                 ReturnLobs(message, results);
-                groups = ResponseWriter.Build(results, encoding);
-            }
-            catch (DbsException e)
-            {
-                groups = FailureGroups(encoding, e.Code, e.Message);
-            }
-            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is InvalidDataException)
-            {
-                groups = FailureGroups(encoding, 3706, "Syntax error: " + e.Message);
-            }
+                return results;
+            });
 
             // An abort that arrived while the request ran answers in place of the result.
             if (AbortWaiting(message.Header.RequestNumber))
@@ -348,6 +339,26 @@ namespace StandIn
             _pendingIndex = 0;
             _pendingRequest = message.Header.RequestNumber;
             SendNext(message, WpMessageKind.Start, RequestText.ResponseBufferSize(message));
+        }
+
+        /// <summary>
+        /// The response groups of a request that run executes: its results, or the failure that
+        /// refuses it (a database error, or a syntax error for text the stand-in cannot read).
+        /// </summary>
+        private static List<List<byte[]>> ResponseOf(Encoding encoding, Func<List<StatementResult>> run)
+        {
+            try
+            {
+                return ResponseWriter.Build(run(), encoding);
+            }
+            catch (DbsException e)
+            {
+                return FailureGroups(encoding, e.Code, e.Message);
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException || e is InvalidDataException)
+            {
+                return FailureGroups(encoding, 3706, "Syntax error: " + e.Message);
+            }
         }
 
         private static List<List<byte[]>> FailureGroups(Encoding encoding, int code, string text)

@@ -46,7 +46,8 @@ namespace StandIn
             return statements;
         }
 
-        private static void AddStatement(List<string> statements, string statement)
+        /// <summary>Adds the statement, trimmed, unless it holds nothing but blanks and comments.</summary>
+        internal static void AddStatement(List<string> statements, string statement)
         {
             if (StripComments(statement).Trim().Length > 0)
             {

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -19,9 +18,8 @@ namespace StandIn
     {
         private readonly ConcurrentDictionary<string, string> _users;
         private readonly ConcurrentDictionary<ServerConnection, bool> _connections = new ConcurrentDictionary<ServerConnection, bool>();
-        private TcpListener _listener;
+        private LoopbackListener _listener;
         private TlsListener _tls;
-        private Thread _acceptThread;
         private SqlDatabase _database;
         private int _nextSession = 1000;
         private volatile bool _stopping;
@@ -61,11 +59,8 @@ namespace StandIn
                 throw new InvalidOperationException("The server is already started.");
             }
             _database = new SqlDatabase(_users.Keys);
-            _listener = new TcpListener(IPAddress.Loopback, Settings.Port);
-            _listener.Start();
-            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            _acceptThread = new Thread(AcceptLoop) { IsBackground = true, Name = "StandInServer accept" };
-            _acceptThread.Start();
+            _listener = new LoopbackListener(Settings.Port, "StandInServer accept", client => Serve(client, client.GetStream));
+            Port = _listener.Port;
             if (Settings.HttpsPort >= 0)
             {
                 _tls = new TlsListener(this, Settings.HttpsPort);
@@ -86,7 +81,7 @@ namespace StandIn
                 return;
             }
             _stopping = true;
-            _listener.Stop();
+            _listener.Dispose();
             _tls?.Dispose();
             _tls = null;
             foreach (ServerConnection connection in _connections.Keys.ToList())
@@ -94,7 +89,6 @@ namespace StandIn
                 connection.Dispose();
             }
             DisposeKeptSessions();
-            _acceptThread?.Join(2000);
             _database?.Dispose();
             _database = null;
             _listener = null;
@@ -104,27 +98,6 @@ namespace StandIn
         public void Dispose()
         {
             Stop();
-        }
-
-        private void AcceptLoop()
-        {
-            while (!_stopping)
-            {
-                TcpClient client;
-                try
-                {
-                    client = _listener.AcceptTcpClient();
-                }
-                catch (SocketException)
-                {
-                    break;
-                }
-                catch (ObjectDisposedException)
-                {
-                    break;
-                }
-                Serve(client, client.GetStream);
-            }
         }
 
         /// <summary>

@@ -9,29 +9,22 @@ using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using System.Threading;
 
 namespace StandIn
 {
     internal sealed class TlsListener : IDisposable
     {
         private readonly StandInServer _server;
-        private readonly TcpListener _listener;
-        private readonly Thread _acceptThread;
-        private volatile bool _stopping;
+        private readonly LoopbackListener _listener;
 
         public TlsListener(StandInServer server, int port)
         {
             _server = server;
             Certificate = CreateCertificate();
-            _listener = new TcpListener(IPAddress.Loopback, port);
-            _listener.Start();
-            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            _acceptThread = new Thread(AcceptLoop) { IsBackground = true, Name = "StandInServer TLS accept" };
-            _acceptThread.Start();
+            _listener = new LoopbackListener(port, "StandInServer TLS accept", Accepted);
         }
 
-        public int Port { get; }
+        public int Port => _listener.Port;
 
         public X509Certificate2 Certificate { get; }
 
@@ -54,37 +47,19 @@ namespace StandIn
             }
         }
 
-        private void AcceptLoop()
+        private void Accepted(TcpClient client)
         {
-            while (!_stopping)
+            _server.Serve(client, () =>
             {
-                TcpClient client;
-                try
-                {
-                    client = _listener.AcceptTcpClient();
-                }
-                catch (SocketException)
-                {
-                    break;
-                }
-                catch (ObjectDisposedException)
-                {
-                    break;
-                }
-                _server.Serve(client, () =>
-                {
-                    SslStream ssl = new SslStream(client.GetStream(), false);
-                    ssl.AuthenticateAsServer(new SslServerAuthenticationOptions { ServerCertificate = Certificate });
-                    return WebSocketStream.Accept(ssl);
-                });
-            }
+                SslStream ssl = new SslStream(client.GetStream(), false);
+                ssl.AuthenticateAsServer(new SslServerAuthenticationOptions { ServerCertificate = Certificate });
+                return WebSocketStream.Accept(ssl);
+            });
         }
 
         public void Dispose()
         {
-            _stopping = true;
-            _listener.Stop();
-            _acceptThread.Join(2000);
+            _listener.Dispose();
             Certificate.Dispose();
         }
     }

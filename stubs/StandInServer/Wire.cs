@@ -244,16 +244,11 @@ namespace StandIn
 
         public ParcelBuilder(Encoding encoding, ParcelFlavor flavor)
         {
-            Encoding = encoding;
             _writer = new ParcelWriter(encoding, 0, _buffer.Length);
             _writer.BeginWrite(_buffer, 0);
             _parcel = new Parcel(ParcelHeader.Standard, flavor, 0);
             _parcel.BeginWrite(_writer);
         }
-
-        public Encoding Encoding { get; }
-
-        public ParcelWriter Writer => _writer;
 
         /// <summary>Bytes of body written so far.</summary>
         public int BodyLength => (int)_writer.Position - 4;

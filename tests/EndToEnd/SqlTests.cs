@@ -4,6 +4,7 @@ using System.Data;
 using System.Threading.Tasks;
 using Teradata.Client.Provider;
 using Xunit;
+using static Security.Tests.EndToEnd.StandInFixture;
 
 namespace Security.Tests.EndToEnd
 {
@@ -19,19 +20,6 @@ namespace Security.Tests.EndToEnd
         public SqlTests(StandInFixture fixture)
         {
             _fixture = fixture;
-        }
-
-        private static int Execute(TdConnection connection, string sql, params TdParameter[] parameters)
-        {
-            using (TdCommand command = connection.CreateCommand())
-            {
-                command.CommandText = sql;
-                foreach (TdParameter parameter in parameters)
-                {
-                    command.Parameters.Add(parameter);
-                }
-                return command.ExecuteNonQuery();
-            }
         }
 
         private static List<object> Column(TdConnection connection, string sql)

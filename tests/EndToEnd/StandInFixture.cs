@@ -37,6 +37,17 @@ namespace Security.Tests.EndToEnd
             return connection;
         }
 
+        /// <summary>Runs a statement with its parameters; returns the count of rows it touched.</summary>
+        public static int Execute(TdConnection connection, string sql, params TdParameter[] parameters)
+        {
+            using (TdCommand command = connection.CreateCommand())
+            {
+                command.CommandText = sql;
+                command.Parameters.AddRange(parameters);
+                return command.ExecuteNonQuery();
+            }
+        }
+
         public void Dispose()
         {
             Proxy.Dispose();

@@ -6,6 +6,7 @@ using System.Text;
 using Security.Tests.EndToEnd;
 using Teradata.Client.Provider;
 using Xunit;
+using static Security.Tests.EndToEnd.StandInFixture;
 
 namespace Security.Tests.Lobs
 {
@@ -21,16 +22,6 @@ namespace Security.Tests.Lobs
         public LobTests(StandInFixture fixture)
         {
             _fixture = fixture;
-        }
-
-        private static void Execute(TdConnection connection, string sql, params TdParameter[] parameters)
-        {
-            using (TdCommand command = connection.CreateCommand())
-            {
-                command.CommandText = sql;
-                command.Parameters.AddRange(parameters);
-                command.ExecuteNonQuery();
-            }
         }
 
         private static byte[] Bytes(int count, int seed)
