@@ -213,6 +213,8 @@ namespace StandIn
                     return new TdnegoServerMechanism(this);
                 case "SPNEGO":
                     return new SpnegoServerMechanism();
+                case "LDAP":
+                    return new LdapServerMechanism(this);
                 default:
                     return null;
             }

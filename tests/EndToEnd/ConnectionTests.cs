@@ -112,6 +112,26 @@ namespace Security.Tests.EndToEnd
         }
 
         [Fact]
+        public void Open_LdapLogon_OpensWithTheUsersPasswordAndRefusesAWrongOne()
+        {
+            using (StandInServer server = new StandInServer(new ServerSettings { Port = 0, Mechanism = "TD2,TDNEGO,ldap", Users = { ["dbc"] = "dbc" } }))
+            {
+                server.Start();
+                string connectionString = "Data Source=127.0.0.1;Port Number=" + server.Port + ";SslMode=Disable;Connection Pooling=false;Authentication Mechanism=LDAP;User Id=dbc;Password=";
+                using (TdConnection connection = new TdConnection(connectionString + "dbc"))
+                {
+                    connection.Open();
+                    Assert.Equal(42, RunsQuery(connection));
+                }
+                using (TdConnection connection = new TdConnection(connectionString + "wrong"))
+                {
+                    TdException e = Assert.Throws<TdException>(() => connection.Open());
+                    Assert.Equal(8017, e.Errors[0].Number);
+                }
+            }
+        }
+
+        [Fact]
         public void DataEncryption_EveryMessageTravelsWrappedAndWorks()
         {
             int before = _fixture.Server.WrappedMessages;

@@ -18,9 +18,10 @@ namespace StandIn
 
         private PridevikSession _session;
 
-        public Td2ServerMechanism()
+        /// <param name="mechanism">TD2, or a mechanism whose session answers with TD2's server half (ldap).</param>
+        public Td2ServerMechanism(string mechanism = "TD2")
         {
-            _session = PridevikManager.GetSession(PridevikManager.GetMechanism("TD2").Oid);
+            _session = PridevikManager.GetSession(PridevikManager.GetMechanism(mechanism).Oid);
         }
 
         public bool Complete => _session != null && _session.IsAuthenticated;

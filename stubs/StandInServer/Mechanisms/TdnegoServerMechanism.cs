@@ -1,12 +1,13 @@
 // Stand-in for the database server, for tests and the example: the server side of the TDNEGO logon
 // mechanism. It reads the client's NegTokenInit and NegTokenResp tokens with the security library's
-// own TDNEGO token classes, runs the server side of every offered mechanism the stand-in has one for
-// (StandInServer.CreateMechanism: TD2), selects the first of them, in the client's order, whose
-// context is established, and answers with NegTokenResp tokens built from the same state classes.
-// After that, Wrap/Unwrap go through the selected mechanism.
+// own TDNEGO token classes, runs the server side of every offered mechanism the settings also offer
+// and the stand-in has one for (StandInServer.CreateMechanism: TD2, ldap), selects the first of them,
+// in the client's order, whose context is established, and answers with NegTokenResp tokens built
+// from the same state classes. After that, Wrap/Unwrap go through the selected mechanism.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Teradata.Net.Security;
 using Teradata.Net.Security.DerEncoding;
 using Teradata.Net.Security.Mechanisms;
@@ -103,7 +104,8 @@ namespace StandIn
                 {
                     SetState(mechInfo, MechState.Rejected, MechReason.GssapiError);
                 }
-                else if (mechanism == null || mechanism.Name == "TDNEGO" || (acceptor = _server.CreateMechanism(mechanism.Name)) == null)
+                else if (mechanism == null || mechanism.Name == "TDNEGO" || !_server.OfferedMechanisms.Contains(mechanism.Name, StringComparer.OrdinalIgnoreCase) ||
+                         (acceptor = _server.CreateMechanism(mechanism.Name)) == null)
                 {
                     SetState(mechInfo, MechState.Rejected, MechReason.NotAvailAtServer);
                 }
