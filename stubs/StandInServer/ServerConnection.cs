@@ -35,6 +35,9 @@ namespace StandIn
         private int _pendingIndex;
         private uint _pendingRequest;
 
+        // A message read while a request ran that was not its Abort: the next one served.
+        private InMessage _early;
+
         public ServerConnection(StandInServer server, TcpClient client, Stream stream, uint sessionNumber)
         {
             _server = server;
@@ -50,8 +53,9 @@ namespace StandIn
             try
             {
                 InMessage message;
-                while ((message = Wire.Read(_stream, Decrypt)) != null)
+                while ((message = _early ?? Wire.Read(_stream, Decrypt)) != null)
                 {
+                    _early = null;
                     _server.Received(message);
                     if (!Handle(message))
                     {
@@ -142,7 +146,11 @@ namespace StandIn
                     return true;
 
                 case WpMessageKind.Abort:
-                    HandleAbort(message, encoding, WpMessageKind.Continue);
+                    // An Abort of no running request or open response has nothing to end: no reply.
+                    if (_pending != null && _pendingRequest == message.Header.RequestNumber)
+                    {
+                        HandleAbort(message, encoding, WpMessageKind.Continue);
+                    }
                     return true;
 
                 case WpMessageKind.Test:
@@ -328,9 +336,9 @@ namespace StandIn
             });
 
             // An abort that arrived while the request ran answers in place of the result.
-            if (AbortWaiting(message.Header.RequestNumber))
+            InMessage abort = AbortWaiting(message.Header.RequestNumber);
+            if (abort != null)
             {
-                InMessage abort = Wire.Read(_stream, Decrypt);
                 HandleAbort(abort, encoding, WpMessageKind.Start);
                 return;
             }
@@ -370,17 +378,25 @@ namespace StandIn
             };
         }
 
-        private bool AbortWaiting(uint requestNumber)
+        /// <summary>
+        /// The Abort of the request that arrived while it ran, or null. A message waiting on the
+        /// socket is read (TLS and WebSocket hide its header from a peek); one that is not that Abort
+        /// is kept to be served next.
+        /// </summary>
+        private InMessage AbortWaiting(uint requestNumber)
         {
-            // Only on the plain port do the socket's bytes show the next message's header.
-            if (!(_stream is NetworkStream) || _client.Available < Wire.HeaderLength)
+            if (_client.Available == 0)
             {
-                return false;
+                return null;
             }
-            byte[] peek = new byte[Wire.HeaderLength];
-            int n = _client.Client.Receive(peek, SocketFlags.Peek);
-            return n == Wire.HeaderLength && (peek[1] & 0x80) == 0 && peek[2] == (byte)WpMessageKind.Abort &&
-                   WpLanHeader.ConvertToUInt32(peek, WpLanHeader.REQUEST_NUM) == requestNumber;
+            _early = Wire.Read(_stream, Decrypt);
+            if (_early == null || _early.Kind != WpMessageKind.Abort || _early.Header.RequestNumber != requestNumber)
+            {
+                return null;
+            }
+            InMessage abort = _early;
+            _early = null;
+            return abort;
         }
 
         /// <summary>

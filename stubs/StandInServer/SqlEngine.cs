@@ -617,6 +617,11 @@ namespace StandIn
             {
                 throw Map(e);
             }
+            catch (InvalidOperationException e) when (e.Message.StartsWith("Must add values", StringComparison.Ordinal))
+            {
+                // A marker that has no value.
+                throw new DbsException(3939, "There is a mismatch between the number of parameters specified and the number of parameters required.");
+            }
         }
 
         private static ushort ActivityOf(string verb)

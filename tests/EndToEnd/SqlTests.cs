@@ -142,6 +142,23 @@ namespace Security.Tests.EndToEnd
                 TdException e = Assert.Throws<TdException>(() => Column(connection, "SELECT * FROM e2e_nosuch"));
                 Assert.Equal(3807, e.Errors[0].Number);
                 Assert.Equal(new List<object> { 3 }, Column(connection, "SELECT 3"));
+                e = Assert.Throws<TdException>(() => Execute(connection, "SELECT ? + ?", new TdParameter("a", 1)));
+                Assert.Equal(3939, e.Errors[0].Number);
+                Assert.Equal(new List<object> { 3 }, Column(connection, "SELECT 3"));
+            }
+        }
+
+        [Fact]
+        public void CommandTimeout_OverTls_EndsTheRequestAndTheConnectionGoesOn()
+        {
+            using (TdConnection connection = _fixture.Open("SslMode=Prefer;HttpsPortNumber=" + _fixture.Server.HttpsPort))
+            using (TdCommand command = connection.CreateCommand())
+            {
+                // A count that runs for some seconds on SQLite.
+                command.CommandText = "WITH RECURSIVE c(n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM c WHERE n < 10000000) SELECT COUNT(*) FROM c";
+                command.CommandTimeout = 1;
+                Assert.Equal(100049, Assert.Throws<TdException>(() => command.ExecuteScalar()).Errors[0].Number);
+                Assert.Equal(new List<object> { 3 }, Column(connection, "SELECT 3"));
             }
         }
 
