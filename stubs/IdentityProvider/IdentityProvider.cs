@@ -16,6 +16,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -23,6 +24,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Primitives;
 using Microsoft.IdentityModel.JsonWebTokens;
@@ -112,6 +114,7 @@ namespace StandIn
             WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
             builder.Logging.ClearProviders();
             builder.WebHost.UseKestrel(options => options.Listen(IPAddress.Loopback, port));
+            builder.Services.AddSingleton<IHostLifetime, OwnerLifetime>();
             _app = builder.Build();
             _app.Run(HandleAsync);
             _app.StartAsync().GetAwaiter().GetResult();
@@ -822,6 +825,17 @@ namespace StandIn
             public bool Denied;
             public DateTimeOffset AuthTime;
             public DateTimeOffset Expires;
+        }
+
+        /// <summary>
+        /// Leaves Ctrl+C and SIGTERM to the program or test that holds the provider, which stops it.
+        /// The host's console lifetime would take both signals and only ask a host no one runs to stop.
+        /// </summary>
+        private sealed class OwnerLifetime : IHostLifetime
+        {
+            public Task WaitForStartAsync(CancellationToken cancellationToken) => Task.CompletedTask;
+
+            public Task StopAsync(CancellationToken cancellationToken) => Task.CompletedTask;
         }
     }
 }

@@ -351,7 +351,7 @@ namespace StandIn
                 "ThresholdSignature, MaxIntervals, MaxValueLength, RowCount, UniqueValueCount, PNullUniqueValueCount, NullCount, " +
                 "AllNullCount, HighModeFreq, PNullHighModeFreq, SkipCount, BLCCompRatio, CreateTimeStamp, LastCollectTimeStamp";
             return UnionOf(schemas, s =>
-                "SELECT " + SqlTranslator.SqlLiteral(s) + " AS DatabaseName, t.TableName AS TableName, t.ColumnName AS ColumnName, " +
+                "SELECT " + SqlTranslator.SqlLiteral(s) + " COLLATE NOCASE AS DatabaseName, t.TableName AS TableName, t.ColumnName AS ColumnName, " +
                 "t.StatsName AS StatsName, t.StatsType AS StatsType, 'U' AS StatsSource, " +
                 "CASE WHEN EXISTS (SELECT 1 FROM pragma_table_list l WHERE l.schema = " + SqlTranslator.SqlLiteral(s) + " AND l.name = t.TableName) THEN 'Y' ELSE 'N' END AS ValidStats, " +
                 "'FULL' AS SampleSignature, 100 AS SampleSizePct, NULL AS ThresholdSignature, 0 AS MaxIntervals, " +

@@ -18,6 +18,9 @@ namespace StandIn
         /// <summary>TLS (WebSocket) port on 127.0.0.1; 0 takes any free port, -1 opens none.</summary>
         public int HttpsPort { get; set; } = -1;
 
+        /// <summary>Port on 127.0.0.1 of the HTTP CONNECT proxy the program starts beside the server; -1 starts none.</summary>
+        public int ProxyPort { get; set; } = -1;
+
         /// <summary>
         /// The users who may log on, with their passwords. Each user also has a database of the same
         /// name, their default database.
@@ -98,7 +101,7 @@ namespace StandIn
 
         /// <summary>
         /// The settings of the program: standin.json beside it (or the file of --settings), then
-        /// --port n / --https-port n / --mechanism m / --user name=password from the command line.
+        /// --port n / --https-port n / --proxy-port n / --mechanism m / --user name=password from the command line.
         /// </summary>
         public static ServerSettings FromCommandLine(string[] args)
         {
@@ -120,6 +123,9 @@ namespace StandIn
                         break;
                     case "--https-port":
                         settings.HttpsPort = int.Parse(args[++i], CultureInfo.InvariantCulture);
+                        break;
+                    case "--proxy-port":
+                        settings.ProxyPort = int.Parse(args[++i], CultureInfo.InvariantCulture);
                         break;
                     case "--mechanism":
                         settings.Mechanism = args[++i];

@@ -310,17 +310,17 @@ namespace StandIn
         /// <summary>
         /// DBC_Databases, DBC_Tables, DBC_Columns, DBC_Indices and DBC_All_RI_Parents: the dictionary
         /// views (DBC.TablesV and so on, with their column names), computed from SQLite's catalog of
-        /// the attached databases.
+        /// the attached databases. Their names compare without case, as the server's do.
         /// </summary>
         private void CreateDictionaryViews()
         {
             DictionaryObjects.Refresh(_connection, RoutineCatalog.Of(_database));
             const string tables =
-                "SELECT t.schema AS TableSchema, t.name AS TableName, t.type AS SqliteType FROM pragma_table_list t " +
+                "SELECT t.schema COLLATE NOCASE AS TableSchema, t.name COLLATE NOCASE AS TableName, t.type AS SqliteType FROM pragma_table_list t " +
                 "WHERE t.schema NOT IN ('main','temp') AND t.name NOT LIKE 'sqlite%'";
             Execute(
                 "CREATE TEMP VIEW \"DBC_Databases\" AS " +
-                "SELECT d.name AS DatabaseName, 'DBC' AS CreatorName, 'DBC' AS OwnerName, '' AS AccountName, " +
+                "SELECT d.name COLLATE NOCASE AS DatabaseName, 'DBC' AS CreatorName, 'DBC' AS OwnerName, '' AS AccountName, " +
                 "'F' AS ProtectionType, 'N' AS JournalFlag, 0 AS PermSpace, 0 AS SpoolSpace, 0 AS TempSpace, " +
                 "NULL AS CommentString, NULL AS CreateTimeStamp, NULL AS LastAlterName, NULL AS LastAlterTimeStamp, " +
                 "'D' AS DBKind FROM pragma_database_list d WHERE d.name NOT IN ('main','temp')");
@@ -334,7 +334,7 @@ namespace StandIn
                 "FROM (" + tables + ") UNION ALL SELECT * FROM \"DBC_ObjectTables\"");
             Execute(
                 "CREATE TEMP VIEW \"DBC_Columns\" AS " +
-                "SELECT t.TableSchema AS DatabaseName, t.TableName AS TableName, c.name AS ColumnName, " +
+                "SELECT t.TableSchema AS DatabaseName, t.TableName AS TableName, c.name COLLATE NOCASE AS ColumnName, " +
                 "CASE t.SqliteType WHEN 'view' THEN 'V' ELSE 'T' END AS TableKind, " +
                 "NULL AS ColumnFormat, NULL AS ColumnTitle, NULL AS SPParameterType, standin_type(c.type) AS ColumnType, " +
                 "NULL AS ColumnUDTName, standin_length(c.type) AS ColumnLength, c.dflt_value AS DefaultValue, " +
@@ -350,7 +350,7 @@ namespace StandIn
                 "SELECT t.TableSchema AS DatabaseName, t.TableName AS TableName, il.seq + 1 AS IndexNumber, " +
                 "CASE il.origin WHEN 'pk' THEN 'K' WHEN 'u' THEN 'U' ELSE 'S' END AS IndexType, " +
                 "CASE il.\"unique\" WHEN 1 THEN 'Y' ELSE 'N' END AS UniqueFlag, " +
-                "CASE il.origin WHEN 'c' THEN il.name ELSE NULL END AS IndexName, ii.name AS ColumnName, " +
+                "CASE il.origin WHEN 'c' THEN il.name ELSE NULL END AS IndexName, ii.name COLLATE NOCASE AS ColumnName, " +
                 "ii.seqno + 1 AS ColumnPosition, 'DBC' AS CreatorName, NULL AS CreateTimeStamp, NULL AS LastAlterName, " +
                 "NULL AS LastAlterTimeStamp, 'N' AS IndexMode, 'N' AS UniqueOrPK " +
                 "FROM (" + tables + ") t, pragma_index_list(t.TableName, t.TableSchema) il, pragma_index_info(il.name, t.TableSchema) ii");

@@ -90,6 +90,9 @@ namespace Security.Tests.Schema
             DataTable tables = _connection.GetSchema("Tables", new[] { "dbc" });
             Assert.Equal(new[] { "CheapParts", "Orders", "Parts" }, Column(tables, "TABLE_NAME").OrderBy(n => n, StringComparer.Ordinal));
             Assert.Equal("VIEW", Single("Tables", "dbc", "CheapParts")["TABLE_TYPE"]);
+            // Names compare without case, as the server's do.
+            Assert.Equal("Parts", Single("Tables", "DBC", "PARTS")["TABLE_NAME"]);
+            Assert.Equal("Price", Single("Columns", "DBC", "PARTS", "PRICE")["COLUMN_NAME"]);
             // The table type restriction: V gives the views only, T the tables.
             Assert.Equal(new[] { "CheapParts" }, Column(_connection.GetSchema("Tables", new[] { "dbc", null, "V" }), "TABLE_NAME"));
             Assert.DoesNotContain("CheapParts", Column(_connection.GetSchema("Tables", new[] { "dbc", null, "T" }), "TABLE_NAME"));
