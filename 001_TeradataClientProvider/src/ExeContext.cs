@@ -621,14 +621,15 @@ namespace Teradata.Client.Provider
         /// </summary>
         private void ValidateConstraint()
         {
-            // A nonzero value means recovery time is still left, yet this method was reached, so
+            // A positive value means recovery time is still left, yet this method was reached, so
             // the retry strategy's own limit stopped recovery.
             int recoveryTimeout = _retry.RemainingRecoveryTimeout;
 
-            if (recoveryTimeout == 0)
+            if (recoveryTimeout <= 0)
             {
-                // With no time left, the notify strategy gets a chance to grant more recovery
-                // time. If it grants zero, the connection is marked broken and recovery fails.
+                // With no time left, or no limit (-1), the notify strategy gets a chance to grant
+                // more recovery time. If it grants zero, the connection is marked broken and
+                // recovery fails.
                 recoveryTimeout = _notify.GetRecoveryTime(_retry.RemainingRecoveryTimeout);
                 _retry.RemainingRecoveryTimeout = recoveryTimeout;
                 if (recoveryTimeout == 0)

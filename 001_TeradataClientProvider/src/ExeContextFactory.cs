@@ -501,7 +501,8 @@ namespace Teradata.Client.Provider
                     }
                 }
 
-                int remainingTimeout = 0;
+                // A limit of -1 (none) is reported as such, so the notify strategy is asked for it.
+                int remainingTimeout = _maxTotalMilliSeconds == ReconnectConstants.RECOVERY_TIMEOUT_DISABLED ? ReconnectConstants.RECOVERY_TIMEOUT_DISABLED : 0;
 
                 _watch.Stop();
 

@@ -334,11 +334,11 @@ namespace Teradata.Client.Provider
                 SetConnectionConnectingState();
             }
 
-            // A timeout of -1 yields zero here, even though the summary comment describes -1 as
-            // retrying forever. The callback is not consulted in that case.
+            // A timeout of -1 gives the longest time there is (about 24 days), so recovery goes
+            // on until a reconnect succeeds. The callback is not consulted in that case.
             if (recoveryTimeout == ReconnectConstants.RECOVERY_TIMEOUT_DISABLED)
             {
-                return 0;
+                return int.MaxValue;
             }
             // Any other value, including zero, is passed to the callback to compute the time. The
             // callback answers in seconds; the retry strategy counts milliseconds.

@@ -785,7 +785,9 @@ namespace Teradata.Client.Provider
             cmd.Dispose();
 
             // Recorded only after ExecuteNonQuery succeeds, so a failed change keeps the old name.
+            // The session keeps it too, for the next open that takes the session from the pool.
             _currentDatabase = databaseName;
+            _internalConnection.SessionContext[WpSessionContext.SessionProperty.CurrentDatabase] = databaseName;
             OnInfoMessage(new TdInfoMessageEventArgs(
                 new TdErrorCollection {
                     new TdError("TdConnectionChangeDatabase", new object[] { databaseName }) }));

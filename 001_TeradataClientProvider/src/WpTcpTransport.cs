@@ -249,7 +249,17 @@ namespace Teradata.Client.Provider
                 throw;
             }
 
-            IPEndPoint remote = socket.RemoteEndPoint as IPEndPoint;
+            IPEndPoint remote;
+            try
+            {
+                remote = socket.RemoteEndPoint as IPEndPoint;
+            }
+            catch (SocketException e)
+            {
+                // The peer reset the connection as soon as it accepted it: the connect failed.
+                socket.Dispose();
+                throw UtlTrace.TraceException(new TdException(e, "WpSessionCopNodesDown", _dataSource, _port));
+            }
             IPEndPoint local = socket.LocalEndPoint as IPEndPoint;
             _transportInfo = new IPTransportInfo
             {

@@ -63,6 +63,20 @@ namespace Security.Tests.EndToEnd
                 Assert.Equal(ConnectionState.Closed, connection.State);
             }
             Assert.Equal(new[] { "Closed>Open", "Open>Closed" }, changes);
+
+            // A pooled session keeps the database it was changed to: the next open, which takes
+            // it from the pool, names that one.
+            string pooled = _fixture.ConnectionString("Connection Pooling=true");
+            using (TdConnection connection = new TdConnection(pooled))
+            {
+                connection.Open();
+                connection.ChangeDatabase("e2e_other");
+            }
+            using (TdConnection connection = new TdConnection(pooled))
+            {
+                connection.Open();
+                Assert.Equal("e2e_other", connection.Database);
+            }
         }
 
         [Fact]

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using StandIn;
 using Teradata.Client.Provider;
 using Xunit;
@@ -18,6 +21,7 @@ namespace Security.Tests.SessionRecovery
     {
         private const int Rows = 120;
         private readonly StandInServer _server;
+        private TcpListener _relay;
 
         public RecoveryTests()
         {
@@ -42,6 +46,7 @@ namespace Security.Tests.SessionRecovery
 
         public void Dispose()
         {
+            _relay?.Stop();
             _server.Dispose();
         }
 
@@ -58,6 +63,31 @@ namespace Security.Tests.SessionRecovery
             beforeOpen?.Invoke(connection);
             connection.Open();
             return connection;
+        }
+
+        /// <summary>
+        /// Starts a relay that passes its first connection through to the server and resets each
+        /// later one (the reconnects) as soon as it accepts it; returns the relay's port.
+        /// </summary>
+        private int StartResettingRelay()
+        {
+            _relay = new TcpListener(IPAddress.Loopback, 0);
+            _relay.Start();
+            Task.Run(async () =>
+            {
+                using (TcpClient client = await _relay.AcceptTcpClientAsync())
+                using (TcpClient server = new TcpClient("127.0.0.1", _server.Port))
+                {
+                    await Task.WhenAny(client.GetStream().CopyToAsync(server.GetStream()), server.GetStream().CopyToAsync(client.GetStream()));
+                }
+                while (true)
+                {
+                    Socket reconnect = await _relay.AcceptSocketAsync();
+                    reconnect.LingerState = new LingerOption(true, 0);
+                    reconnect.Close();
+                }
+            });
+            return ((IPEndPoint)_relay.LocalEndpoint).Port;
         }
 
         private static List<int> ReadIds(TdConnection connection)
@@ -113,12 +143,15 @@ namespace Security.Tests.SessionRecovery
             }
         }
 
-        [Fact]
-        public void Query_StartResponseLost_ElicitsItAgain()
+        [Theory]
+        [InlineData(null, 0)]
+        // No recovery time limit: recovery goes on while the reconnects are refused.
+        [InlineData("RecoveryTimeout=-1", 1)]
+        public void Query_StartResponseLost_ElicitsItAgain(string extra, int refuseSeconds)
         {
-            using (TdConnection connection = Open(null))
+            using (TdConnection connection = Open(extra))
             {
-                _server.DropResponse(0);
+                _server.DropResponse(0, TimeSpan.FromSeconds(refuseSeconds));
 
                 Assert.Equal(Enumerable.Range(1, Rows), ReadIds(connection));
                 Assert.Equal(1, _server.Reconnects);
@@ -139,10 +172,14 @@ namespace Security.Tests.SessionRecovery
             }
         }
 
-        [Fact]
-        public void Query_RecoveryTimeoutRunsOut_FailsWithRecoveryFailed()
+        [Theory]
+        [InlineData(false)]
+        // Through a relay that resets each reconnect as soon as it accepts it.
+        [InlineData(true)]
+        public void Query_RecoveryTimeoutRunsOut_FailsWithRecoveryFailed(bool resetReconnects)
         {
-            using (TdConnection connection = Open("RecoveryTimeout=1"))
+            // The last Port Number of the string counts.
+            using (TdConnection connection = Open("RecoveryTimeout=1" + (resetReconnects ? ";Port Number=" + StartResettingRelay() : string.Empty)))
             {
                 _server.DropResponse(2, TimeSpan.FromSeconds(60));
 
