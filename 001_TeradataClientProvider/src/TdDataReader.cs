@@ -241,7 +241,8 @@ namespace Teradata.Client.Provider
           // The cached TdBlob is reused for reads at or past its current position. A backward
           // offset or another column opens a fresh one.
           _tdBlobCache.Cache(this, ordinal, dataOffset);
-          long bytesRead = _tdBlobCache.Blob.BaseStream.Read(dataOffset, buffer, bufferOffset, length);
+          // A null buffer asks for the length of the whole value, as on an inline BLOB.
+          long bytesRead = buffer == null ? _tdBlobCache.Blob.BaseStream.Length : _tdBlobCache.Blob.BaseStream.Read(dataOffset, buffer, bufferOffset, length);
           Logger.Instance?.LogTraceExternalCallReturn(LogComponent.DataReader, "TdDataReader", "Int64 GetBytes(Int32 ordinal, Int64 fieldOffset, Byte[] buffer, Int32 bufferOffset, Int32 length)", ObjectId, "RETURN_VALUE={0}", bytesRead);
           return bytesRead;
         }
@@ -301,7 +302,7 @@ namespace Teradata.Client.Provider
       else if (_columns[ordinal] is TeraTypeClobLocator)
       {
         _tdClobCache.Cache(this, ordinal, dataOffset);
-        charsRead = (int)_tdClobCache.Clob.Read(dataOffset, buffer, bufferOffset, length);
+        charsRead = (int)(buffer == null ? _tdClobCache.Clob.Length : _tdClobCache.Clob.Read(dataOffset, buffer, bufferOffset, length));
       }
       else if (_columns[ordinal] is TeraTypeXmlLocator)
       {

@@ -313,10 +313,12 @@ namespace Teradata.Client.Provider
                 ChooseNextPort(e, tls);
                 CloseTransport();
                 TdException tde = e as TdException;
-                if (tde != null && tde.Errors[0].Number == ProviderErrors.ReceiveTimeout)
+                if (tde != null && tde.Errors[0].Number == ProviderErrors.ReceiveTimeout ||
+                    e is OperationCanceledException && !ct.IsCancellationRequested)
                 {
-                    // The wait for a reply used up the connection timeout.
-                    throw UtlTrace.TraceException(new TdException(tde, "TdConnectionTimeout"));
+                    // The wait for a reply, or for the identity provider's tokens, used up the
+                    // connection timeout. Only the caller's own token ends in cancellation.
+                    throw UtlTrace.TraceException(new TdException(e, "TdConnectionTimeout"));
                 }
                 if (e is OperationCanceledException || tde != null)
                 {

@@ -50,6 +50,9 @@ namespace Security.Tests.Lobs
                     using (TdDataReader reader = command.ExecuteReader())
                     {
                         Assert.True(reader.Read());
+                        // A null buffer asks for the length of the whole value.
+                        Assert.Equal(blob.Length, reader.GetBytes(1, 0, null, 0, 0));
+                        Assert.Equal(clob.Length, reader.GetChars(2, 0, null, 0, 0));
                         kept = reader.GetTdBlob(1);
                         using (TdBlob b = reader.GetTdBlob(1))
                         {

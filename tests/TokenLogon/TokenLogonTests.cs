@@ -234,6 +234,11 @@ namespace Security.Tests.TokenLogon
                 Assert.Equal(ProviderErrors.WpSessionMechOidcIdpError, e.Number);
                 Assert.Contains("access_denied", e.Message);
             }
+            // Never approved: the connection timeout runs out as it does waiting for a reply.
+            using (TdConnection connection = new TdConnection(_hosts.ConnectionString("CODE", "DisableTokenCache=true;Connection Timeout=2")))
+            {
+                Assert.Equal(ProviderErrors.ConnectionTimeout, Assert.Throws<TdException>(() => connection.Open()).Number);
+            }
         }
 
         [Fact]
