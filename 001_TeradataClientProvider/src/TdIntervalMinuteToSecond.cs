@@ -300,7 +300,7 @@ namespace Teradata.Client.Provider
         /// Span form of the scale-only constructor. The precision is derived from the span, and the
         /// ticks are reduced to the given scale.
         /// </summary>
-        private TdIntervalMinuteToSecond(TimeSpan tsValue, byte scale) : this(tsValue)
+        internal TdIntervalMinuteToSecond(TimeSpan tsValue, byte scale) : this(tsValue)
         {
             IntervalUtility.AssertScale(scale);
 

@@ -1633,9 +1633,9 @@ namespace Teradata.Client.Provider
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalMinuteToSecond(TdIntervalSecond value)", 0, "value = {0}", value);
 
-            // Passes only the span. The wider type derives its own precision and scale, and the
+            // Passes the span and the scale. The wider type derives its own precision, and the
             // null flag is not carried over.
-            TdIntervalMinuteToSecond retValue = new TdIntervalMinuteToSecond(value.InternalAccessor.Timespan);
+            TdIntervalMinuteToSecond retValue = new TdIntervalMinuteToSecond(value.InternalAccessor.Timespan, value.Scale);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalMinuteToSecond(TdIntervalSecond value)", 0, "RETURN_VALUE = {0}", retValue);
 

@@ -1154,9 +1154,7 @@ namespace Teradata.Client.Provider
             {
                 throw UtlTrace.TraceException(new OverflowException(StringTable.Instance.GetString("TdDateAndTimeArithmeticOperation", "TdTimestamp"), exp));
             }
-            // The result is rebuilt from DateTime, so its scale is taken again from the fraction
-            // present and not kept from this value.
-            returnFromAddYears = new TdTimestamp(tempDate);
+            returnFromAddYears = new TdTimestamp(tempDate, this._scale);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, "TdTimestamp", "public TdTimestamp AddYears(Int32 years)", ObjectId, "return value = {0}", returnFromAddYears);
             return returnFromAddYears;
@@ -1187,9 +1185,7 @@ namespace Teradata.Client.Provider
             {
                 throw UtlTrace.TraceException(new OverflowException(StringTable.Instance.GetString("TdDateAndTimeArithmeticOperation", "TdTimestamp"), exp));
             }
-            // As with AddYears, the scale is taken from the resulting fraction, so a value with
-            // trailing zero digits may come back with a smaller scale.
-            returnFromAddMonths = new TdTimestamp(tempDate);
+            returnFromAddMonths = new TdTimestamp(tempDate, this._scale);
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, "TdTimestamp", "public TdTimestamp AddMonths(Int32 months)", ObjectId, "return value = {0}", returnFromAddMonths);
             return returnFromAddMonths;
         }

@@ -1409,9 +1409,7 @@ namespace Teradata.Client.Provider
                 throw UtlTrace.TraceException(new OverflowException(StringTable.Instance.GetString("TdDateAndTimeArithmeticOperation", "TdTimestampWithTimeZone"), aE));
             }
 
-            // This constructor derives the scale again from the ticks, so a scale of 3 with a zero
-            // fraction comes back as 0.
-            returnValue = new TdTimestampWithTimeZone(dateTimeValue, _internalUtcOffset);
+            returnValue = new TdTimestampWithTimeZone(dateTimeValue, _scale, _internalUtcOffset);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, nameof(TdTimestampWithTimeZone), $"public {nameof(TdTimestampWithTimeZone)} AddYears({nameof(Int32)} years)", ObjectId, $"return value = {returnValue}");
             return returnValue;
@@ -1446,8 +1444,7 @@ namespace Teradata.Client.Provider
                 throw UtlTrace.TraceException(new OverflowException(StringTable.Instance.GetString("TdDateAndTimeArithmeticOperation", "TdTimestampWithTimeZone"), aE));
             }
 
-            // As in AddYears, the scale is re-derived from the resulting ticks.
-            returnValue = new TdTimestampWithTimeZone(dateTimeValue, _internalUtcOffset);
+            returnValue = new TdTimestampWithTimeZone(dateTimeValue, _scale, _internalUtcOffset);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, nameof(TdTimestampWithTimeZone), $"public {nameof(TdTimestampWithTimeZone)} AddMonths({nameof(Int32)} months)", ObjectId, $"return value = {returnValue}");
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Numerics;
 using System.Reflection;
 using System.Text;
 using Teradata.Net.Security;
@@ -118,6 +119,18 @@ namespace Security.Tests.Security
             Assert.Equal(secret, acceptor.ComputeSharedSecretKey(initiatorKey));
             Assert.NotEqual(initiatorKey, acceptorKey);
             Assert.Contains(secret, b => b != 0);
+
+            // RFC 2409 group 2 (1024-bit) with private keys 1147 and 9066: the secret has a leading
+            // zero byte and must stay right-aligned, as its value.
+            byte[] p2 = Convert.FromHexString(
+                "FFFFFFFFFFFFFFFFC90FDAA22168C234C4C6628B80DC1CD129024E088A67CC74020BBEA63B139B22514A08798E3404DD" +
+                "EF9519B3CD3A431B302B0A6DF25F14374FE1356D6D51C245E485B576625E7EC6F44C42E9A637ED6B0BFF5CB6F406B7ED" +
+                "EE386BFB5A899FA5AE9F24117C4B1FE649286651ECE65381FFFFFFFFFFFFFFFF");
+            byte[] g2 = new byte[p2.Length];
+            g2[g2.Length - 1] = 2;
+            byte[] shortSecret = new DHKeyAgreement(new byte[] { 0x04, 0x7B }, p2, g2)
+                .ComputeSharedSecretKey(new DHKeyAgreement(new byte[] { 0x23, 0x6A }, p2, g2).GeneratePublicKey());
+            Assert.Equal(BigInteger.ModPow(2, 1147 * 9066, new BigInteger(p2, true, true)), new BigInteger(shortSecret, true, true));
 
             // A peer key outside 1 < y < P-1, and a P of a size the mechanism doesn't use, are refused.
             Assert.Throws<ArgumentOutOfRangeException>(() => initiator.ComputeSharedSecretKey(new byte[] { 1 }));

@@ -63,6 +63,10 @@ namespace Security.Tests.Values
             TdTimestamp next = ts + new TdIntervalDayToSecond(0, 1, 0, 0, 0);
             Assert.Equal((2024, 2, 29, 0, 30), (next.Year, next.Month, next.Day, next.Hour, next.Minute));
             Assert.Equal(new TdTimestamp(2025, 2, 28, 23, 30, 0, 500000, 2), (ts + new TdIntervalYearToMonth(0, 12)));
+            // Month and year steps keep the scale, as a day-time step does.
+            TdTimestamp zeros = TdTimestamp.Parse("2024-02-29 10:00:00.000000", Inv);
+            Assert.Equal("2024-03-29 10:00:00.000000", (zeros + new TdIntervalYearToMonth(0, 1)).ToString());
+            Assert.Equal(6, zeros.AddYears(1).Scale);
             Assert.Equal(TimeSpan.FromHours(1), next - ts);
             Assert.True(ts < next);
             Assert.Equal(new DateTime(2024, 2, 28, 23, 30, 0, 500), (DateTime)ts);
@@ -96,6 +100,7 @@ namespace Security.Tests.Values
             Assert.Equal(new TdDate(2024, 1, 1), (TdDate)tsz);
             Assert.Equal(new TdTimeWithTimeZone(1, 30, 0, 0, 0, plus2), (TdTimeWithTimeZone)tsz);
             Assert.Equal(TimeSpan.Zero, tsz - utcStamp);
+            Assert.Equal(3, (TdTimestampWithTimeZone.Parse("2024-01-01 01:30:00.000+02:00", Inv) + new TdIntervalYearToMonth(0, 1)).Scale);
 
             Assert.Throws<ArgumentOutOfRangeException>(() => new TdTimeWithTimeZone(1, 0, 0, 0, 0, TimeSpan.FromHours(15)));
             Assert.Throws<FormatException>(() => TdTimestampWithTimeZone.Parse("2024-01-01 01:30:00+2", Inv));

@@ -127,6 +127,7 @@ namespace Security.Tests.Values
             Assert.Equal((4, 0), (fromDay.Days, fromDay.Hours));
             TdIntervalMinuteToSecond ms = new TdIntervalSecond(125, 5);
             Assert.Equal((2, 5), (ms.Minutes, ms.Seconds));
+            Assert.Equal(1, ((TdIntervalMinuteToSecond)TdIntervalSecond.Parse("61.0")).Scale); // keeps the scale
 
             Assert.Equal(13, (new TdIntervalDay(3) + new TdIntervalDay(10)).Days);
             Assert.Equal(-7, (new TdIntervalDay(3) - 10).Days);

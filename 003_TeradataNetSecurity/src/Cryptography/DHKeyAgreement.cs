@@ -184,7 +184,7 @@ namespace Teradata.Net.Security.Cryptography
             }
             else if (SharedSecretKeyBytes != null && SharedSecretKeyBytes.Length < DHKeySize)
             {
-                Buffer.BlockCopy(SharedSecretKeyBytes, 0, Retbytes, 0, SharedSecretKeyBytes.Length);
+                Buffer.BlockCopy(SharedSecretKeyBytes, 0, Retbytes, DHKeySize - SharedSecretKeyBytes.Length, SharedSecretKeyBytes.Length);
             }
             else if (SharedSecretKeyBytes != null)
             {
