@@ -302,7 +302,7 @@ namespace Teradata.Client.Provider
         /// </summary>
         /// <param name="tsValue">Timespan to set.</param>
         /// <param name="scale">Scale to use and set.</param>
-        private TdIntervalDayToSecond(TimeSpan tsValue, byte scale)
+        internal TdIntervalDayToSecond(TimeSpan tsValue, byte scale)
             : this(tsValue)
         {
             IntervalUtility.AssertScale(scale);

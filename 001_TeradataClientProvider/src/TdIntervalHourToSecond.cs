@@ -303,7 +303,7 @@ namespace Teradata.Client.Provider
         /// <param name="scale">scale with a Byte type. It is the number of digits allowed in the TimeSpan object
         /// </param>
 
-        private TdIntervalHourToSecond(TimeSpan tsValue, byte scale)
+        internal TdIntervalHourToSecond(TimeSpan tsValue, byte scale)
             : this(tsValue)
         {
             // Arithmetic results do not reach this constructor. They use the public overload that
@@ -2208,9 +2208,8 @@ namespace Teradata.Client.Provider
         public static implicit operator TdIntervalDayToSecond(TdIntervalHourToSecond value)
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalHourToSecond value)", 0, "value = {0}", value);
-            // Only the TimeSpan is passed on, so the day-to-second value derives its own precision
-            // and scale.
-            TdIntervalDayToSecond retVal = new TdIntervalDayToSecond(value.InternalAccessor.Timespan);
+            // The TimeSpan and the scale are passed on; the day-to-second value derives its own precision.
+            TdIntervalDayToSecond retVal = new TdIntervalDayToSecond(value.InternalAccessor.Timespan, value.Scale);
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalHourToSecond value)", 0, "RETURN_VALUE = {0}", retVal);
             return retVal;
         }

@@ -1652,9 +1652,9 @@ namespace Teradata.Client.Provider
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalHourToSecond(TdIntervalSecond value)", 0, "value = {0}", value);
 
-            // Passes only the span. The wider type derives its own precision and scale, and the
+            // Passes the span and the scale. The wider type derives its own precision, and the
             // null flag is not carried over.
-            TdIntervalHourToSecond retValue = new TdIntervalHourToSecond(value.InternalAccessor.Timespan);
+            TdIntervalHourToSecond retValue = new TdIntervalHourToSecond(value.InternalAccessor.Timespan, value.Scale);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalHourToSecond(TdIntervalSecond value)", 0, "RETURN_VALUE = {0}", retValue);
 
@@ -1670,7 +1670,7 @@ namespace Teradata.Client.Provider
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalSecond value)", 0, "value = {0}", value);
 
-            TdIntervalDayToSecond retValue = new TdIntervalDayToSecond(value.InternalAccessor.Timespan);
+            TdIntervalDayToSecond retValue = new TdIntervalDayToSecond(value.InternalAccessor.Timespan, value.Scale);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalSecond value)", 0, "RETURN_VALUE = {0}", retValue);
 

@@ -196,10 +196,13 @@ namespace StandIn
             bool dml = verb == "SELECT" || verb == "SEL" || verb == "WITH" || verb == "INSERT" || verb == "INS" ||
                        verb == "UPDATE" || verb == "UPD" || verb == "DELETE" || verb == "DEL";
             int marker = 0;
+            // The dictionary views' names have no trailing blanks, and RTRIM would drop the collation
+            // they compare with (without case): there the trailing TRIM is a no-op (+) that keeps it.
+            string trailingTrim = s_dictionary.IsMatch(text) ? "+(" : "RTRIM(";
             text = MapUnquoted(text, part =>
             {
                 part = s_dictionary.Replace(part, m => "\"DBC_" + Canonical(m.Groups[1].Value) + "\"");
-                part = Regex.Replace(part, @"\bTRIM\s*\(\s*TRAILING\s+FROM\b", "RTRIM(", Options);
+                part = Regex.Replace(part, @"\bTRIM\s*\(\s*TRAILING\s+FROM\b", trailingTrim, Options);
                 part = Regex.Replace(part, @"\bTRIM\s*\(\s*LEADING\s+FROM\b", "LTRIM(", Options);
                 part = Regex.Replace(part, @"\bTRIM\s*\(\s*BOTH\s+FROM\b", "TRIM(", Options);
                 part = Regex.Replace(part, @"\(\s*(NOT\s+)?CASESPECIFIC\s*\)", " ", Options);

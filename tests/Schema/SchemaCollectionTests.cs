@@ -93,6 +93,8 @@ namespace Security.Tests.Schema
             // Names compare without case, as the server's do.
             Assert.Equal("Parts", Single("Tables", "DBC", "PARTS")["TABLE_NAME"]);
             Assert.Equal("Price", Single("Columns", "DBC", "PARTS", "PRICE")["COLUMN_NAME"]);
+            Assert.Equal("PartNo", Single("Indexes", "DBC", "PARTS")["COLUMN_NAME"]);
+            Assert.Equal("Parts", Single("TableForeignKey", "DBC", "ORDERS")["PK_TABLE_NAME"]);
             // The table type restriction: V gives the views only, T the tables.
             Assert.Equal(new[] { "CheapParts" }, Column(_connection.GetSchema("Tables", new[] { "dbc", null, "V" }), "TABLE_NAME"));
             Assert.DoesNotContain("CheapParts", Column(_connection.GetSchema("Tables", new[] { "dbc", null, "T" }), "TABLE_NAME"));

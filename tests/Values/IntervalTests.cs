@@ -128,6 +128,7 @@ namespace Security.Tests.Values
             TdIntervalMinuteToSecond ms = new TdIntervalSecond(125, 5);
             Assert.Equal((2, 5), (ms.Minutes, ms.Seconds));
             Assert.Equal(1, ((TdIntervalMinuteToSecond)TdIntervalSecond.Parse("61.0")).Scale); // keeps the scale
+            Assert.Equal(1, ((TdIntervalDayToSecond)(TdIntervalHourToSecond)TdIntervalMinuteToSecond.Parse("1:01.0")).Scale);
 
             Assert.Equal(13, (new TdIntervalDay(3) + new TdIntervalDay(10)).Days);
             Assert.Equal(-7, (new TdIntervalDay(3) - 10).Days);
