@@ -653,9 +653,8 @@ namespace Teradata.Client.Provider
 					}
 					else
 					{
-						// Unlike the synchronous path, Reset is not set here, so the parameters
-						// are not restored before the resend.
-						RedriveAsyncAction(WpMessageManager.ManagerActions.Receive | WpMessageManager.ManagerActions.Send);
+						// As on the synchronous path, Reset restores the parameters before the resend.
+						RedriveAsyncAction(WpMessageManager.ManagerActions.Receive | WpMessageManager.ManagerActions.Send | WpMessageManager.ManagerActions.Reset);
 					}
 				}
 				else if(teradataErrorNumber == ProviderErrors.RedriveAndElicitResponse)

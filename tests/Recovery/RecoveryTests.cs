@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using StandIn;
 using Teradata.Client.Provider;
@@ -22,6 +23,7 @@ namespace Security.Tests.SessionRecovery
         private const int Rows = 120;
         private readonly StandInServer _server;
         private TcpListener _relay;
+        private int _resetNextStart;
 
         public RecoveryTests()
         {
@@ -85,6 +87,64 @@ namespace Security.Tests.SessionRecovery
                     Socket reconnect = await _relay.AcceptSocketAsync();
                     reconnect.LingerState = new LingerOption(true, 0);
                     reconnect.Close();
+                }
+            });
+            return ((IPEndPoint)_relay.LocalEndpoint).Port;
+        }
+
+        /// <summary>
+        /// Starts a relay that passes each connection through to the server, except that the first
+        /// Start message after _resetNextStart is set resets both sockets instead (nothing reaches
+        /// the server); returns the relay's port.
+        /// </summary>
+        private int StartStartResettingRelay()
+        {
+            _relay = new TcpListener(IPAddress.Loopback, 0);
+            _relay.Start();
+            Task.Run(async () =>
+            {
+                while (true)
+                {
+                    Socket client = await _relay.AcceptSocketAsync();
+                    Socket server = new Socket(SocketType.Stream, ProtocolType.Tcp);
+                    server.Connect(IPAddress.Loopback, _server.Port);
+                    Action reset = () =>
+                    {
+                        try
+                        {
+                            client.LingerState = server.LingerState = new LingerOption(true, 0);
+                        }
+                        catch (ObjectDisposedException)
+                        {
+                        }
+                        client.Close();
+                        server.Close();
+                    };
+                    _ = new NetworkStream(server).CopyToAsync(new NetworkStream(client)).ContinueWith(t => reset());
+                    _ = Task.Run(() =>
+                    {
+                        try
+                        {
+                            NetworkStream from = new NetworkStream(client), to = new NetworkStream(server);
+                            byte[] header = new byte[WpLanHeader.Constants.LanHeaderLen];
+                            while (true)
+                            {
+                                from.ReadExactly(header);
+                                byte[] body = new byte[WpLanHeader.GetMessageBodyLength(header)];
+                                from.ReadExactly(body);
+                                if (header[2] == (byte)WpMessageKind.Start && Interlocked.Exchange(ref _resetNextStart, 0) == 1)
+                                {
+                                    break;
+                                }
+                                to.Write(header);
+                                to.Write(body);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                        }
+                        reset();
+                    });
                 }
             });
             return ((IPEndPoint)_relay.LocalEndpoint).Port;
@@ -189,6 +249,57 @@ namespace Security.Tests.SessionRecovery
                 TdException inner = Assert.IsType<TdException>(e.InnerException);
                 Assert.Equal(100178, inner.Errors[0].Number); // WpSessionReconnectTimeoutExpired
                 Assert.Equal(0, _server.Reconnects);
+            }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Insert_StartRequestLost_ResubmitsWithTheParameters(bool lobs)
+        {
+            using (TdConnection connection = Open("Port Number=" + StartStartResettingRelay()))
+            using (TdCommand command = connection.CreateCommand())
+            {
+                command.CommandText = "CREATE TABLE rnp_lost (id INTEGER NOT NULL, v VARCHAR(40), b BLOB(10000), c CLOB(10000))";
+                command.ExecuteNonQuery();
+                command.CommandText = lobs ? "INSERT INTO rnp_lost (id, v, b, c) VALUES (?, ?, ?, ?)" : "INSERT INTO rnp_lost (id, v) VALUES (?, ?)";
+                TdParameter id = command.Parameters.Add(new TdParameter("id", TdType.Integer));
+                TdParameter v = command.Parameters.Add(new TdParameter("v", TdType.VarChar) { Size = 40 });
+                if (lobs)
+                {
+                    command.Parameters.Add(new TdParameter("b", TdType.Blob) { Value = new byte[] { 1, 2, 3 } });
+                    command.Parameters.Add(new TdParameter("c", TdType.Clob) { Value = "clob" });
+                }
+                // The synchronous, task and Begin/End forms, each with its first Start lost.
+                Func<int>[] forms =
+                {
+                    () => command.ExecuteNonQuery(),
+                    () => command.ExecuteNonQueryAsync().GetAwaiter().GetResult(),
+                    () => command.EndExecuteNonQuery(command.BeginExecuteNonQuery()),
+                };
+                for (int i = 1; i <= forms.Length; i++)
+                {
+                    id.Value = i;
+                    v.Value = "value " + i;
+                    _resetNextStart = 1;
+                    Assert.Equal(1, forms[i - 1]());
+                    Assert.Equal(i, _server.Reconnects);
+                }
+
+                command.Parameters.Clear();
+                command.CommandText = "SELECT id, v, b, c FROM rnp_lost ORDER BY id";
+                using (TdDataReader reader = command.ExecuteReader())
+                {
+                    for (int i = 1; i <= forms.Length; i++)
+                    {
+                        Assert.True(reader.Read());
+                        Assert.Equal(i, reader.GetInt32(0));
+                        Assert.Equal("value " + i, reader.GetString(1));
+                        Assert.Equal(lobs ? new byte[] { 1, 2, 3 } : null, reader.IsDBNull(2) ? null : (byte[])reader.GetValue(2));
+                        Assert.Equal(lobs ? "clob" : null, reader.IsDBNull(3) ? null : reader.GetString(3));
+                    }
+                    Assert.False(reader.Read());
+                }
             }
         }
     }
