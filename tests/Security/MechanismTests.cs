@@ -97,6 +97,20 @@ namespace Security.Tests.Security
         }
 
         [Fact]
+        public void CredentialPasswordKeepsAnEscapeAtTheEndAsInTheMiddle()
+        {
+            Assert.Equal("pw\n", new TdatCredential(@"bob@@pw\n").NetworkCred.Password);
+            Assert.Equal("pw\t", new TdatCredential(@"bob@@pw\t").NetworkCred.Password);
+            Assert.Equal("p@", new TdatCredential(@"bob@@p\@").NetworkCred.Password);
+            Assert.Equal("pw\nx", new TdatCredential(@"bob@@pw\nx").NetworkCred.Password);
+            Assert.Equal("p@x", new TdatCredential(@"bob@@p\@x").NetworkCred.Password);
+            // A bare trailing @ is dropped.
+            TdatCredential bare = new TdatCredential("bob@@pw@");
+            Assert.Equal("bob", bare.NetworkCred.UserName);
+            Assert.Equal("pw", bare.NetworkCred.Password);
+        }
+
+        [Fact]
         public void DhKeyAgreementGivesBothPartiesTheSameSecret()
         {
             // RFC 3526 group 14 (2048-bit MODP), generator 2.

@@ -230,7 +230,8 @@ namespace Teradata.Net.Security.Mechanisms
             // Format is user@domain@@password, or user@@password. A backslash escapes the next
             // character, and \n, \t and \b become control characters. The last character is
             // handled after the loop so that upn[scan + 1] is always in range.
-            for (int scan = 0; scan < upn.Length - 1; scan++)
+            int scan = 0;
+            for (; scan < upn.Length - 1; scan++)
             {
                 // Set to true if the previous scan on the upn
                 // detected a backslash (\).
@@ -326,8 +327,9 @@ namespace Teradata.Net.Security.Mechanisms
             }
             // Handle the last character in the upn string.
             char lastChar = upn[upn.Length - 1];
-            // A trailing @ is dropped. A trailing backslash is kept as a literal character.
-            if ('@' != lastChar)
+            // A trailing @ is dropped unless escaped. A trailing backslash is kept as a literal
+            // character. A last character the loop already took in an escape or @@ is not taken again.
+            if (scan < upn.Length && ('@' != lastChar || doubleAtSign))
             {
                 builder.Append(lastChar);
             }
