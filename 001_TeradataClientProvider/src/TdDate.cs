@@ -1249,7 +1249,7 @@ namespace Teradata.Client.Provider
         /// If the parse fails, no exception will be thrown.  <see cref="MinValue" /> is returned in result, and the method will return false.
         /// </summary>
         /// <param name="value">TdDate in a String representation.</param>
-        /// <param name="provider">the format provider passed to <see cref="DateTime.TryParse(string, IFormatProvider, DateTimeStyles, out DateTime)" />.</param>
+        /// <param name="provider">the format provider passed to <see cref="DateTime.Parse(string, IFormatProvider)" />.</param>
         /// <param name="result">the result of the conversion.</param>
         /// <returns>Boolean true if the parsing succeeds.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
@@ -1265,17 +1265,20 @@ namespace Teradata.Client.Provider
                 return false; 
             }
 
-            // Unlike Parse, this path does not accept the word NULL or a DATE'...' literal, so
-            // both return false.
-            bool success = DateTime.TryParse(value, provider, DateTimeStyles.None, out DateTime newValue); 
-
-            if (success) 
-            { 
-                result = new TdDate(newValue); 
-            } 
-            else 
-            { 
-                result = MinValue; 
+            // Parse is used, so the word NULL and a DATE'...' literal are read as Parse reads them.
+            bool success = false;
+            try
+            {
+                result = Parse(value, provider);
+                success = true;
+            }
+            catch (ArgumentException)
+            {
+                result = MinValue;
+            }
+            catch (FormatException)
+            {
+                result = MinValue;
             }
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, nameof(TdDate), "public static Boolean TryParse(String value, out TdDate result)", 0, "return value = {0}, result = {1}", success, result);

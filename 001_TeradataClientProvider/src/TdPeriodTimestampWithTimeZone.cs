@@ -280,9 +280,13 @@ namespace Teradata.Client.Provider
         public static explicit operator TdPeriodDate(TdPeriodTimestampWithTimeZone value)
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, nameof(TdPeriodTimestampWithTimeZone), "public static explicit operator TdPeriodDate (TdPeriodTimestampWithTimeZone value)", 0, "value = {0}", value);
-            // Each bound is cast to TdDate on its own. The time of day and the zone are dropped by
-            // that cast.
-            TdPeriodDate tdPeriodDate = new TdPeriodDate((TdDate)value.Bounds.Begin.Value, (TdDate)value.Bounds.End.Value);
+            TdPeriodDate tdPeriodDate = TdPeriodDate.Null;
+            // A null period converts to TdPeriodDate.Null instead of failing. Otherwise each bound
+            // is cast to TdDate on its own; the time of day and the zone are dropped by that cast.
+            if (!value.IsNull)
+            {
+                tdPeriodDate = new TdPeriodDate((TdDate)value.Bounds.Begin.Value, (TdDate)value.Bounds.End.Value);
+            }
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, nameof(TdPeriodTimestampWithTimeZone), "public static explicit operator TdPeriodDate (TdPeriodTimestampWithTimeZone value)", 0, "return value = {0}", tdPeriodDate);
             return tdPeriodDate;
         }

@@ -40,6 +40,11 @@ namespace Security.Tests.Values
             Assert.Throws<OverflowException>(() => TdDate.MaxValue + 1);
             Assert.Throws<FormatException>(() => d.ToString("Q"));
             Assert.False(TdDate.TryParse("x", out _));
+            // TryParse reads what Parse reads: the 'L' literal and the word NULL.
+            Assert.True(TdDate.TryParse(d.ToString("L", null), Inv, out TdDate r) && r == d);
+            Assert.True(TdDate.TryParse(d.ToString("L", null), out r) && r == d);
+            Assert.True(TdDate.TryParse("NULL", out r) && r.IsNull);
+            Assert.True(TdDate.TryParse("null", Inv, out r) && r.IsNull);
         }
 
         [Fact]

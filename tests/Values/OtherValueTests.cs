@@ -63,6 +63,9 @@ namespace Security.Tests.Values
             TdPeriodTimestamp pts = TdPeriodTimestamp.Parse("(2024-01-01 10:00:00.50, 2024-01-01 12:00:00.50)");
             Assert.Equal("(2024-01-01 10:00:00.50, 2024-01-01 12:00:00.50)", pts.ToString());
             Assert.Equal(TimeSpan.FromHours(2), pts.IntervalTimeSpan());
+            // A Null period with a zone converts to a Null date period, as one without a zone does.
+            Assert.True(((TdPeriodDate)TdPeriodTimestampWithTimeZone.Null).IsNull);
+            Assert.True(((TdPeriodDate)TdPeriodTimestampWithTimeZone.Parse("NULL")).IsNull);
             Assert.Throws<ArgumentOutOfRangeException>(() => new TdPeriodDate(d5, d1));
             Assert.Throws<ArgumentNullException>(() => new TdPeriodDate(TdDate.Null, d1));
             Assert.Throws<FormatException>(() => TdPeriodDate.Parse("(2024-01-01; 2024-01-05)"));
