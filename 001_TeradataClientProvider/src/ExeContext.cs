@@ -200,7 +200,8 @@ namespace Teradata.Client.Provider
                 }
             }
 
-            return _session.BeginSend(message, buffer, unicodeCharset, encrypt, OnSendComplete, asyncResult);
+            _session.BeginSend(message, buffer, unicodeCharset, encrypt, OnSendComplete, asyncResult);
+            return asyncResult;
         }
 
         /// <summary>
