@@ -35,6 +35,11 @@ namespace Teradata.Client.Provider {
         /// </summary>
         [DataMember] public int MaxDataSize { get; set; } = 1024;
 
+        [OnDeserializing]
+        private void SetDefaults(StreamingContext context) {
+            MaxDataSize = 1024;
+        }
+
         // A trace is requested if Level is greater than 0 and some switch is true.
         public bool IsEnabled {
             get {
@@ -72,7 +77,7 @@ namespace Teradata.Client.Provider {
                     // IsEnabled is false.
                     return new LogSettings();
                 }
-                using (FileStream      fs = new FileStream(fileName, FileMode.Open))
+                using (FileStream      fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 using (XmlDictionaryReader reader = XmlDictionaryReader.CreateTextReader(fs, new XmlDictionaryReaderQuotas())) {
                     DataContractSerializer ds = new DataContractSerializer(typeof(LogSettings));
                     // The second argument makes the reader check that the root element matches the
