@@ -493,7 +493,7 @@ namespace Teradata.Client.Provider
             if (FindFirstNonZeroDigit(actualCharArrayDigits, trucnatedCount, out nonZeroIndex))
             {
                 TeraInt160 frontZeroResult = new TeraInt160(0,0,0,0,0);
-                precision = (byte)Math.Min(numberOfDecimal, maxPrecision);
+                precision = Math.Max((byte)1, Math.Min(numberOfDecimal, maxPrecision));
                 scale = (byte)Math.Min(numberOfDecimal, maxPrecision);                
                 return frontZeroResult;
             }
