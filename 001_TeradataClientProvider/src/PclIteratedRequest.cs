@@ -240,7 +240,7 @@ namespace Teradata.Client.Provider
                 _lastParameterRowProcessed = lengthOfRemainingTeraTypesRows - 1;
             }
 
-            return bytesWritten;
+            return totalBytesWritten;
         }
     }
 }
