@@ -209,7 +209,8 @@ namespace Teradata.Client.Provider
 
                 // DataType is cast to ushort before widening to ulong, so the stored code always
                 // stays within 16 bits.
-                integerProps[Metadata.IntegerProperty.TeraType] = (ulong)(ushort)DeriveDateTimeDataTypeFromFormat((TeraType)integerProps[Metadata.IntegerProperty.DataType], stringProps[Metadata.StringProperty.Format]);
+                string columnFormat = stringProps.TryGetValue(Metadata.StringProperty.Format, out string readFormat) ? readFormat : string.Empty;
+                integerProps[Metadata.IntegerProperty.TeraType] = (ulong)(ushort)DeriveDateTimeDataTypeFromFormat((TeraType)integerProps[Metadata.IntegerProperty.DataType], columnFormat);
 
                 // The derivations below test the raw DataType, not the date/time type derived from
                 // Format. A CHAR column that only looks like a timestamp therefore gets no
@@ -234,11 +235,11 @@ namespace Teradata.Client.Provider
                     integerProps[Metadata.IntegerProperty.FractionalDigits] = derivedScale;
                     integerProps[Metadata.IntegerProperty.MaxDataLengthInBytes] = precisionScaleEncoding;
                 }
-                else if (DeriveDateTimeScaleFromFormat(deriveDataTypeFromFormat, stringProps[Metadata.StringProperty.Format], out _, out derivedScale))
+                else if (DeriveDateTimeScaleFromFormat(deriveDataTypeFromFormat, columnFormat, out _, out derivedScale))
                 {
                     integerProps[Metadata.IntegerProperty.FractionalDigits] = derivedScale;
                 }
-                else if (DeriveIntervalPrecisionAndScaleFromFormat(deriveDataTypeFromFormat, stringProps[Metadata.StringProperty.Format], out derivedPrecision, out derivedScale))
+                else if (DeriveIntervalPrecisionAndScaleFromFormat(deriveDataTypeFromFormat, columnFormat, out derivedPrecision, out derivedScale))
                 {
                     integerProps[Metadata.IntegerProperty.IntervalDigits] = derivedPrecision;
                     integerProps[Metadata.IntegerProperty.FractionalDigits] = derivedScale;
@@ -294,7 +295,7 @@ namespace Teradata.Client.Provider
 
                     // A zoned format ends in Z, so the digit sits one position earlier. For
                     // example, "HH:MI:SS.S(6)Z" gives 6 and "HH:MI:SS.S(6)" also gives 6.
-                    if (formatChars[formatChars.Length - 1] == 'Z')
+                    if (formatChars.Length > 0 && formatChars[formatChars.Length - 1] == 'Z')
                     { // examine format[length-3]
                         if ((formatChars.Length > 3) && (formatChars[formatChars.Length - 2] == ')') && char.IsDigit(formatChars[formatChars.Length - 3]))
                         {
