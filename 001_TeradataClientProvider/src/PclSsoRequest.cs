@@ -35,7 +35,7 @@ namespace Teradata.Client.Provider
     {
       int length = 0;
 
-      Parcel parcel = new Parcel(ParcelHeader.Standard, ParcelFlavor.SsoReq, 0);
+      Parcel parcel = new Parcel(_headerType, ParcelFlavor.SsoReq, 0);
       parcel.BeginWrite(writer);
 
       // Writes mechanism, trip count, data length then data; EndWrite closes the parcel and its
