@@ -108,7 +108,7 @@ namespace Teradata.Client.Provider
 
             // The end bound runs to the last quote in the text.
             int nextEndQuote = trim.LastIndexOf('\'');
-            if (nextEndQuote == -1)
+            if (nextEndQuote <= nextBeginQuote)
             {
                 return false;
             }
