@@ -350,7 +350,7 @@ namespace Teradata.Client.Provider
                 return null;
             }
 
-            return new Uri(!proxy.StartsWith(Uri.UriSchemeHttp + "://", StringComparison.InvariantCultureIgnoreCase) ?
+            return new Uri(proxy.IndexOf("://", StringComparison.Ordinal) < 0 ?
                 Uri.UriSchemeHttp + "://" + proxy : proxy);
         }
 
