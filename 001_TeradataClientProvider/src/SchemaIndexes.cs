@@ -102,10 +102,12 @@ namespace Teradata.Client.Provider
                             if (UpdateIndexType(selectRow))
                             {
                                 selectRow[colPK] = 0;
-                                // Skips the next row on the assumption that it is the sibling just
-                                // handled; this only holds when sibling rows immediately follow
-                                // the current row.
-                                i++;
+                                // Skips the next row only when it is the sibling just handled;
+                                // other sibling rows are processed in their own turn.
+                                if (i + 1 < schemaTable.Rows.Count && schemaTable.Rows[i + 1] == selectRow)
+                                {
+                                    i++;
+                                }
                             }
 
                         }
