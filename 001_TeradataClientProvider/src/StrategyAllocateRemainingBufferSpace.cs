@@ -16,8 +16,11 @@ namespace Teradata.Client.Provider
             {
                 parameterRowSpace = 0;
             }
-            // The parcel header and null indicator bits come out of the row's space.
-            parameterRowSpace -= ParcelUtilities.OverheadForMultiIndicData(numberOfParametersInRow);
+            else
+            {
+                // The parcel header and null indicator bits come out of the row's space.
+                parameterRowSpace -= ParcelUtilities.OverheadForMultiIndicData(numberOfParametersInRow);
+            }
             return parameterRowSpace;
         }
     }
