@@ -592,13 +592,13 @@ namespace Teradata.Client.Provider
             AssertNotActive();
             AssertNoDataReader();
 
-            SetExecutionState(ExecutionState.ExecuteSync);
-
             // Text made only of spaces is rejected before any request is taken.
             if (String.IsNullOrEmpty(_commandText) || (_commandText.TrimEnd(' ').Length == 0))
             {
                 throw UtlTrace.TraceException(new InvalidOperationException(StringTable.Instance.GetString("InvalidSqlStatement", _commandText)));
             }
+
+            SetExecutionState(ExecutionState.ExecuteSync);
 
             try
             {
@@ -984,7 +984,7 @@ namespace Teradata.Client.Provider
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.Command, "TdCommand", "IAsyncResult BeginExecuteReader(AsyncCallback callback, Object stateObject)", this.ObjectId);
 
-            this.BeginExecuteReader(callback, state, CommandBehavior.SequentialAccess);
+            this.BeginExecuteReader(callback, state, CommandBehavior.Default);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.Command, "TdCommand", "IAsyncResult BeginExecuteReader(AsyncCallback callback, Object stateObject)", this.ObjectId, "RETURN_VALUE={0}", _asyncResult.ObjectId);
             return _asyncResult;
@@ -1346,6 +1346,7 @@ namespace Teradata.Client.Provider
                     {
                         Request.EnableStatementIndependence = useStatementIndependence;
                         Request.Execute(sqlStmt, _teraTypeParameters, false);
+                        _lastParameterRowIndexProcessed = (int)Request.LastParameterRowIndexProcessed;
                     }
                 }
                 else
