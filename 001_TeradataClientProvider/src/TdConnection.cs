@@ -971,6 +971,7 @@ namespace Teradata.Client.Provider
             }
 
             // start a new tx transaction, which is recognized by the Call Level Interface
+            _originalQueryBand = null;
             _explicitTx = new TdTransaction(this, isolationLevel, queryBand);
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.Connection, nameof(TdConnection), nameof(TdTransaction) + " BeginTransaction(IsolationLevel iLevel, TdQueryBand queryBand)", ObjectId);
             return _explicitTx;
@@ -1102,7 +1103,7 @@ namespace Teradata.Client.Provider
             ExecuteQueryBandStmt(queryBand);
 
             // Save the original querry band if applicable
-            if (_queryBand != null && IsInExplicitTx())
+            if (_queryBand != null && IsInExplicitTx() && _originalQueryBand == null)
             {
                 _originalQueryBand = _queryBand;
             }
