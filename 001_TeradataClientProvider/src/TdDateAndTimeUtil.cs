@@ -271,10 +271,9 @@ namespace Teradata.Client.Provider
             }
             else
             {
-                // This branch is reached only with two '.' found, and decimalPos[2] is then -1, so
-                // decimalCharIndex becomes -1 and the whole trimmed string is taken as the
+                // This branch is reached only with two '.' found, and the second '.' starts the
                 // sub-seconds.
-                decimalCharIndex = decimalPos[2];
+                decimalCharIndex = decimalPos[1];
             }
 
             // Trailing whitespace is removed so that it does not count toward the digit count.
