@@ -1395,6 +1395,7 @@ namespace Teradata.Client.Provider
             {
                 Logger.Instance?.LogTraceMessage(LogComponent.TdTypes, TypeName, this.ObjectId, string.Format(CultureInfo.InvariantCulture, "isNull = {0}", attribute));
                 _internalAccessor.IsNull = true;
+                reader.Skip();
             }
             else
             {
