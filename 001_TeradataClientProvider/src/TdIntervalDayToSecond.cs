@@ -1697,6 +1697,7 @@ namespace Teradata.Client.Provider
                 // This writes the null flag on the field directly, without the
                 // default-initialization step in InternalAccessor.
                 _internalAccessor.IsNull = true;
+                reader.Skip();
             }
             else
             {
