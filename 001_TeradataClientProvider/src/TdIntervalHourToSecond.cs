@@ -1725,6 +1725,7 @@ namespace Teradata.Client.Provider
                 // Only the null flag is set. The previous TimeSpan, precision and scale remain but
                 // are unreachable while the value is null.
                 this._internalAccessor.IsNull = true;
+                reader.Skip();
             }
             else
             {
