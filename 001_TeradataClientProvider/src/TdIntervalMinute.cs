@@ -1232,6 +1232,7 @@ namespace Teradata.Client.Provider
                                          string.Format(CultureInfo.InvariantCulture, "isNull = {0}", isNull));
 
         _internalAccessor.IsNull = true;
+        reader.Skip();
       }
       else
       {
