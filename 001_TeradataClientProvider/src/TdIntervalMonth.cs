@@ -682,7 +682,7 @@ namespace Teradata.Client.Provider
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, $"public override Int32 GetHashCode()", this.ObjectId);
             // The precision term takes the value's sign, so a value and its negation hash to
             // opposite numbers.
-            int sign = this.IsNegative ? -(Precision - 1) : Precision - 1;
+            int sign = this.IsNegative ? -(_precision - 1) : _precision - 1;
             // Shifting left by 2 leaves room for the precision term, which lies between -3 and 3.
             int result = (this.InternalAccessor.Months << 2) + sign;
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, $"public override Int32 GetHashCode()", this.ObjectId, "RETURN_VALUE = {0}", result);
@@ -873,7 +873,7 @@ namespace Teradata.Client.Provider
                 result = TdIntervalMonth.Parse(value);
                 success = true;
             }
-            catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentNullException)
+            catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentNullException || e is ArgumentOutOfRangeException)
             {
                 success = false;
             }
@@ -1178,11 +1178,12 @@ namespace Teradata.Client.Provider
             // First check for null.
             string isNull = reader.GetAttribute("nil", XmlSchema.InstanceNamespace);
             // An xsi:nil attribute marks the value as null. The element content is then not read,
-            // so the reader is not advanced here.
+            // and the element is skipped.
             if (!string.IsNullOrEmpty(isNull) && XmlConvert.ToBoolean(isNull))
             {
                 Logger.Instance?.LogTraceMessage(LogComponent.TdTypes, TypeName, this.ObjectId, string.Format(CultureInfo.InvariantCulture, "isNull = {0}", isNull));
                 _internalAccessor.IsNull = true;
+                reader.Skip();
             }
             else
             {
