@@ -1375,6 +1375,10 @@ namespace Teradata.Client.Provider
             {
                 return iConvertible.ToDecimal(provider);
             }
+            else if (conversionType == typeof(double))
+            {
+                return iConvertible.ToDouble(provider);
+            }
             else if (conversionType == typeof(sbyte))
             {
                 return iConvertible.ToSByte(provider);
