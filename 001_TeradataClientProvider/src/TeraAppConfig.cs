@@ -179,7 +179,7 @@ namespace Teradata.Client.Provider
         public string SslCRCTimeout
         {
             get {
-                return (string)base[_propSslCRCTimeout];
+                return base[_propSslCRCTimeout]?.ToString();
             }
         }
 
