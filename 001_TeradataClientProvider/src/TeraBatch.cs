@@ -79,9 +79,9 @@ namespace Teradata.Client.Provider
 
         if (currentCommand < this._commandCtxs.Count)
         {
-          // The start is the command after the last one submitted, not currentCommand.
-          // GetLastCommandIndex moves currentCommand to the end of the group.
-          TdCommand batchCmd = BuildBatchCommand (_submittedCommandIndexToBatchCommandIndex, _commandCtxs, _lastCommandSubmitted + 1, GetLastCommandIndex (ref currentCommand));
+          // The start is currentCommand, read before GetLastCommandIndex
+          // moves currentCommand to the end of the group.
+          TdCommand batchCmd = BuildBatchCommand (_submittedCommandIndexToBatchCommandIndex, _commandCtxs, currentCommand, GetLastCommandIndex (ref currentCommand));
 
           if (batchCmd != null)
           {
@@ -417,11 +417,11 @@ namespace Teradata.Client.Provider
 
       if (commandStatus.RetryableDatabaseError == null && commandStatus.Exception != null)
       {
-        // Rows from the status count up to the end of the whole list, not only this group, get the
+        // Rows of this group from the status count up to the end of the group get the
         // request's exception.
-        for (int i = commandStatus.Count; i < _commandCtxs.Count; i++)
+        for (int i = commandStatus.Count; i < _submittedCommandIndexToBatchCommandIndex.Count; i++)
         {
-          TeraTdCommandDataRowContext ctx = _commandCtxs[i];
+          TeraTdCommandDataRowContext ctx = _commandCtxs[_submittedCommandIndexToBatchCommandIndex[i]];
 
           ctx.CommandStatus = TeraCommandStatus.Error;
           ctx.RowException = commandStatus.Exception;
