@@ -99,7 +99,7 @@ namespace Teradata.Client.Provider
                 // Statements that fit in the step limit, given the average per-statement bytes so
                 // far. Example: 5110000 / (240+760) = 5110. The guard above keeps the divisor
                 // above zero.
-                var maxStatementSegmentSizeLimit = (int)(_concreteStepLimit/(double)(_usingRowDescriptorsSize+_dataSize));
+                var maxStatementSegmentSizeLimit = (int)(_concreteStepLimit/((_usingRowDescriptorsSize+_dataSize)/(double)_numberOfStatments));
                 if (_numberOfStatments > maxStatementSegmentSizeLimit)
                 {
                     Logger.Instance?.LogDebug(LogComponent.DataAdapter, $"MaxStatments {maxStatementSegmentSizeLimit} reached.");
