@@ -42,10 +42,9 @@ namespace Teradata.Client.Provider
                     throw new ArgumentNullException("secondObject");
                 }
 
-                // Orders by hash code only so that equal texts end up next to each other. The
-                // subtraction can overflow, and different texts can collide, so the order carries
-                // no other meaning.
-                return firstCommand.Command.CommandText.GetHashCode() - secondCommand.Command.CommandText.GetHashCode();
+                // Orders by hash code only so that equal texts end up next to each other. Different
+                // texts can collide, so the order carries no other meaning.
+                return firstCommand.Command.CommandText.GetHashCode().CompareTo(secondCommand.Command.CommandText.GetHashCode());
             }
         }
 
@@ -69,9 +68,9 @@ namespace Teradata.Client.Provider
 
         private void SortCommandByText()
         {
+            _sortedCommandList = (ArrayList)CommandList.Clone();
             if (CommandList.Count > 0)
             {
-                _sortedCommandList = (ArrayList)CommandList.Clone();
                 _commandToIndex = new Hashtable();
                 for (int index = 0; index < _sortedCommandList.Count; index++)
                 {
