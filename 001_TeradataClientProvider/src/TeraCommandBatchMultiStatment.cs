@@ -43,7 +43,7 @@ namespace Teradata.Client.Provider
                         TdCommand tempCommand = ((TeraBatchCommandInfo)commandInfoList[index]).Command;
                         // Adds a separator only when the text does not already end in a semicolon,
                         // ignoring trailing whitespace.
-                        if (!tempCommand.CommandText.TrimEnd(null).EndsWith(";", StringComparison.Ordinal))
+                        if (!commandText.ToString().TrimEnd(null).EndsWith(";", StringComparison.Ordinal))
                         {
                             commandText.Append("; ");
                         }
