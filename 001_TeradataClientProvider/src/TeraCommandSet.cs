@@ -124,9 +124,9 @@ namespace Teradata.Client.Provider
                   int statementSize = _batchController.UpdateBatchSizeLimit -
                       innerTdEx.Errors[0].StatementNumber;
 
-                  // Later the limit shrinks by one eighth of the gap, rounded up. For example,
+                  // Later the limit shrinks by one eighth of the gap, rounded up, and at least one. For example,
                   // limit 40 with rejection at 30 gives 40-2=38.
-                  _batchController.UpdateBatchSizeLimit -= (int)Math.Ceiling(statementSize / 8.0);
+                  _batchController.UpdateBatchSizeLimit -= Math.Max(1, (int)Math.Ceiling(statementSize / 8.0));
                 }
 
                 retryUpdate = true;
