@@ -121,7 +121,7 @@ namespace Teradata.Client.Provider
 		new TeraFourWayTypeMapping(TeraType.VarChar, false, TdType.VarChar, false, DbType.String, false, typeof(DBNull), true),
 
 		/* CHAR TYPE as a String*/
-		new TeraFourWayTypeMapping(TeraType.Char, false, TdType.Char, false, DbType.StringFixedLength, true, typeof(string), false),
+		new TeraFourWayTypeMapping(TeraType.Char, true, TdType.Char, true, DbType.StringFixedLength, true, typeof(string), false),
 
 		/* TIME TYPE */
 		new TeraFourWayTypeMapping(TeraType.Time, true, TdType.Time, true, DbType.Time, true, typeof(TimeSpan), true),
