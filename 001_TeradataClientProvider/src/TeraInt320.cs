@@ -410,10 +410,31 @@ namespace Teradata.Client.Provider
             {
                 // Long division by one 64-bit divisor, working from the most significant word
                 // down. Each step divides remain * 2^32 plus the next word.
-                ulong temp = (remain * baseValue) + result[index];
-                ulong quotient = temp / divisor;
-                result[index] = (uint)quotient;
-                remain = temp % divisor;
+                if (divisor <= uint.MaxValue)
+                {
+                    ulong temp = (remain * baseValue) + result[index];
+                    ulong quotient = temp / divisor;
+                    result[index] = (uint)quotient;
+                    remain = temp % divisor;
+                }
+                else
+                {
+                    uint word = result[index];
+                    uint quotientWord = 0;
+                    for (int bit = 31; bit >= 0; bit--)
+                    {
+                        bool overflow = (remain >> 63) != 0;
+                        remain = (remain << 1) | ((word >> bit) & 1u);
+                        quotientWord <<= 1;
+                        if (overflow || remain >= divisor)
+                        {
+                            remain -= divisor;
+                            quotientWord |= 1u;
+                        }
+                    }
+
+                    result[index] = quotientWord;
+                }
             }
 
             TeraInt320 resultObj = new TeraInt320(result);
@@ -967,6 +988,7 @@ namespace Teradata.Client.Provider
 
             uint[] container = new uint[10];
             uint temp = 0;
+            uint topBorrow;
 
             // Unsigned wrap-around signals a borrow. The low difference comes out larger than left
             // only when right > left.
@@ -984,7 +1006,7 @@ namespace Teradata.Client.Provider
             container[6] = NumericUtilities.SubtractComponents(left._data7, right._data7, temp, out temp);
             container[7] = NumericUtilities.SubtractComponents(left._data8, right._data8, temp, out temp);
             container[8] = NumericUtilities.SubtractComponents(left._data9, right._data9, temp, out temp);
-            container[9] = NumericUtilities.SubtractComponents(left._data10, right._data10, temp, out temp);
+            container[9] = NumericUtilities.SubtractComponents(left._data10, right._data10, temp, out topBorrow);
 
             // The top word is recomputed from the raw words and the borrow, so the carry out of
             // the top word is dropped. This gives two's complement wrap-around.
