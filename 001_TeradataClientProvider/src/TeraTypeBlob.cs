@@ -81,7 +81,7 @@ namespace Teradata.Client.Provider
                     _offset     = offset;   // Offset to send from
                     _size       = size;     // Size to be sent
                 }
-                else if (valueType.BaseType == typeof(System.IO.Stream))
+                else if (typeof(System.IO.Stream).IsAssignableFrom(valueType))
                 {
 					_isRedriveable = false;
 					Stream stream = (Stream)_value;
@@ -96,7 +96,10 @@ namespace Teradata.Client.Provider
 					//
 					// Read the rest of the BLOB
 					//
-                    int actual  = stream.Read(buffer, 0, (int)_size); // We have read whatever we need
+                    int actual  = 0;
+                    int read;
+                    while (actual < (int)_size && (read = stream.Read(buffer, actual, (int)_size - actual)) > 0)
+                        actual += read; // We have read whatever we need
 		            _valueBytes = buffer;
 		            // The buffer already starts at the offset, so the send offset is reset to 0.
 		            _offset     = 0;       // Offset to send from is 0
@@ -306,8 +309,8 @@ namespace Teradata.Client.Provider
 		public override UInt32 Write(ParcelWriter writer)
 		{
 			UInt32 paramLength = 0;
-			// A null or zero-size LOB is written as just a zero length field.
-			if (IsNull || _size == 0)
+			// A null or empty LOB is written as just a zero length field.
+			if (IsNull || ActualByteLength == LobFieldSize)
 			{
                 paramLength      = writer.WriteInLineLOBLength(0);   // LOB-LENGTH is 0
 			}
