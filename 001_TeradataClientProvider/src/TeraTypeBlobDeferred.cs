@@ -271,17 +271,19 @@ namespace Teradata.Client.Provider
 			else
 				bytesToWrite = maxBytes;
 			
-			// Read may return fewer bytes than requested; a short read is taken as the end of the
-			// stream.
-			int actual = reader.Read(_bufferForReader, 0, bytesToWrite);
+			// Read may return fewer bytes than requested, so reading continues until the chunk is
+			// full or the stream ends.
+			int actual = 0;
+			int read;
+			while (actual < bytesToWrite && (read = reader.Read(_bufferForReader, actual, bytesToWrite - actual)) > 0)
+				actual += read;
 
 			// Rowset and StatementInfo can possibly send zero bytes
 			if (0 < actual)
 				writer.WriteBytes(_bufferForReader, 0, actual);
 
-			// Counts the requested bytes rather than the bytes actually read, so a short read
-			// still reaches the end condition.
-			_totalBytesWritten += (uint)bytesToWrite;
+			// Counts the bytes actually read; a chunk shorter than requested means the stream ended.
+			_totalBytesWritten += (uint)actual;
 
 			// Check if at the end of the stream.
 			if (actual < bytesToWrite || _totalBytesWritten == pendingSize)
