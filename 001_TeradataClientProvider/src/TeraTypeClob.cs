@@ -437,7 +437,8 @@ namespace Teradata.Client.Provider
 
 				    // When the rest fits in the parcel, canWriteThisChunk stays 0 and the
 				    // byte-limited write path below is taken.
-				    if (remainderInBytes > leftOverBytesInParcel)            // The number of bytes is all that will fit in the remainder of the parcel
+				    UInt64 charsRemaining = (UInt64)(_valueString != null ? _valueString.Length : _valueChars.Length) - _offset - _totalCharactersWritten;
+				    if (remainderInBytes > leftOverBytesInParcel && charsRemaining > charsInLeftOverBytes)            // The number of bytes is all that will fit in the remainder of the parcel
 					{
 						canWriteThisChunk = (int)charsInLeftOverBytes;       // can write as many chars as the remainder of the parcel in bytes/2
 						specifiedSize     = true;
