@@ -425,7 +425,7 @@ namespace Teradata.Client.Provider
                 dataInByteBufferRemaining = _size - _totalBytesWritten;
 
 // remianing in buffer
-                charsPossibleUQuad = (int)(dataInByteBufferRemaining > _maxBytesCanBeWritten ? charsPossibleTotalUQ : dataInByteBufferRemaining);
+                charsPossibleUQuad = (int)(dataInByteBufferRemaining > charsPossibleTotalUQ ? charsPossibleTotalUQ : dataInByteBufferRemaining);
             }
             else
             {
