@@ -200,6 +200,7 @@ namespace Teradata.Client.Provider
 			switch (optimizeType)
 			{
 				case LobOptimization.Deferred: 
+					_lob = _backuplob;
 					break;
 
 				case LobOptimization.AttachmentInline:
