@@ -155,7 +155,7 @@ namespace Teradata.Client.Provider
                 {
                     // This only runs when precision or scale was given. An integral value then
                     // always goes with scale 0, whatever scale was passed.
-                    if (_value is byte || _value is sbyte || _value is int || _value is uint || _value is long || _value is ulong)
+                    if (_value is byte || _value is sbyte || _value is short || _value is ushort || _value is int || _value is uint || _value is long || _value is ulong)
                     {
                         scale = 0;
                     }
