@@ -140,7 +140,8 @@ namespace Teradata.Client.Provider
             switch (optimizeType)
             {
                 case LobOptimization.Deferred:
-                    // Deferred keeps the current _lob, which is already the deferred form.
+                    // Deferred restores the deferred form kept as the backup.
+                    _lob = _backuplob;
                     break;
                 case LobOptimization.None:
                 case LobOptimization.Import:
