@@ -51,6 +51,8 @@ namespace Teradata.Client.Provider
                 throw UtlTrace.TraceException(new InvalidCastException(StringTable.
                     Instance.GetString("TdPeriodInvalidScale")));
             }
+
+            _scale = scale;
         }                
 
         #endregion
