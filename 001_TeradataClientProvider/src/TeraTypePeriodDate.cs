@@ -56,7 +56,7 @@ namespace Teradata.Client.Provider
          // create table with (date2, date3)
          // insert into with period_timestamp_ansistr2
          else if (type == typeof(TdPeriodTimestamp))
-            periodDate = (TdPeriodDate)value;
+            periodDate = (TdPeriodDate)(TdPeriodTimestamp)value;
 
          // depending on the value passed in we will set the value of the period
          // create table test (date1 date, period_date_col1 period(date)
@@ -69,7 +69,7 @@ namespace Teradata.Client.Provider
             IsNull = true;
 
          else
-            UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodDate")));
+            throw UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodDate")));
 
          // set isNull based on if period is empty.
          if (periodDate.IsNull)
