@@ -62,7 +62,7 @@ namespace Teradata.Client.Provider
             IsNull = true;
 
          else
-            UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodTimestamp")));
+            throw UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodTimestamp")));
 
          // If period is empty, set IsNull to true.
          if (periodTimestamp.IsNull)
