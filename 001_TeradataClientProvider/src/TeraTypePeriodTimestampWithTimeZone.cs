@@ -63,16 +63,16 @@ namespace Teradata.Client.Provider
             //  Passed a tdPeriodTimestampWTZ value back to the server.
             periodTimestampWTZ = (TdPeriodTimestampWithTimeZone)value;
          else if (type == typeof(TdPeriodTimestamp))
-            periodTimestampWTZ = (TdPeriodTimestampWithTimeZone)value;
+            periodTimestampWTZ = (TdPeriodTimestampWithTimeZone)(TdPeriodTimestamp)value;
          else if (type == typeof(TdPeriodDate))
-            periodTimestampWTZ = (TdPeriodTimestampWithTimeZone)value;
+            periodTimestampWTZ = (TdPeriodTimestampWithTimeZone)(TdPeriodDate)value;
          else if (type == typeof(String))
             //  Passed a tdPeriodTimestampWTZ value back to the server.
             periodTimestampWTZ = TdPeriodTimestampWithTimeZone.Parse((String)value);
          else if (type == typeof(DBNull))
             IsNull = true;
          else
-            UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodTimestampWithTimeZone")));
+            throw UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodTimestampWithTimeZone")));
 
          // If tdPeriodTimestampWTZ is empty, set IsNull to true.
          if (periodTimestampWTZ.IsNull)
