@@ -97,9 +97,10 @@ namespace Teradata.Client.Provider
         public override uint WriteDeferred(ParcelWriter writer)
         {     
             uint bytesWritten = 0;
-            // Only these source kinds are sent deferred; strings are rejected here.
+            // Only these source kinds are sent deferred.
             switch (TypeOfLobValueData)
             {
+                case TypeOfLobData.String:
                 case TypeOfLobData.Stream:
                 case TypeOfLobData.CharArray:
                 case TypeOfLobData.TextReader:
