@@ -174,7 +174,7 @@ namespace Teradata.Client.Provider
             base.Reset();
             
             // Start Xml Values off from the beginning.
-            _xmlBuffer.Reset();
+            _xmlBuffer?.Reset();
         }
 
 
