@@ -97,7 +97,7 @@ namespace Teradata.Client.Provider
             {
                 // Stopwatch ticks are not TimeSpan ticks unless Stopwatch.Frequency is 10,000,000,
                 // so this value is scaled by the ratio.
-                return new TimeSpan( this.ElapsedTicks );
+                return new TimeSpan( (long)( this.ElapsedTicks * ( (double)TimeSpan.TicksPerSecond / Stopwatch.Frequency ) ) );
             }
         }
 
