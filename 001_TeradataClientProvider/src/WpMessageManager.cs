@@ -574,9 +574,8 @@ namespace Teradata.Client.Provider
                 throw UtlTrace.TraceException(new TdException("InvalidRequestMsgSize"));
             }
 
-            // The size check is made against the shared _buffer, but the resize applies to the
-            // buffer that was passed in.
-            if (_buffer.Length < maxMessageSize)
+            // The size check and the resize both apply to the buffer that was passed in.
+            if (buffer.Length < maxMessageSize)
             {
                 
                 Logger.Instance?.LogDebug(LogComponent.Session, "WpMessageManager buffer resized to larger size={0}", maxMessageSize);
