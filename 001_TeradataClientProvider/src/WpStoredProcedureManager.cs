@@ -46,6 +46,9 @@ namespace Teradata.Client.Provider
             // Message sequence number (always starts at 1)
             ushort sequenceNo = 1;
             int byteCountToSend = 0;
+            // Offset and sequence number of the segment most recently built for sending
+            int segmentStart = 0;
+            ushort segmentSequenceNo = 1;
             bool bMessageIsFinalSegment = false;
             bool redelicitRequestChunk = false;
             ManagerActions managerActions = ManagerActions.Send | ManagerActions.Receive | ManagerActions.Reset;
@@ -95,6 +98,8 @@ namespace Teradata.Client.Provider
                     {
                         // before sending message, set the request number for the lan header
                         this.Request.RequestNumber = this.RequestNumber;
+                        segmentStart = startParcel;
+                        segmentSequenceNo = sequenceNo;
 
                         // build the request message - if buffer overflow
                         // sent, then start a new message with subsequent statements
@@ -111,9 +116,8 @@ namespace Teradata.Client.Provider
                         redelicitRequestChunk = false;
                         this.Request.State = RequestState.Active;
                         // The offset and sequence number advance only after a successful send. A
-                        // resubmit redrive skips Reset, so the next pass sends the advanced offset
-                        // and sequence number with the earlier byte count and final flag. Changing
-                        // that order changes which bytes a resubmit resends.
+                        // resubmit redrive skips Reset and restores the offset and sequence number
+                        // of the last segment, so the same bytes are sent again.
                         startParcel += byteCountToSend;
                         sequenceNo++;
                     }
@@ -147,6 +151,8 @@ namespace Teradata.Client.Provider
                     {
                         // reset the request
                         redelicitRequestChunk = true;
+                        startParcel = segmentStart;
+                        sequenceNo = segmentSequenceNo;
 
                         // Resubmit the prevously submitted start request message
                         managerActions = ManagerActions.Receive | ManagerActions.Send;
