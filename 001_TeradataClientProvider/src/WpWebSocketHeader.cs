@@ -97,7 +97,7 @@ namespace Teradata.Client.Provider
             byte second = (byte)(buffer[1] & 0x7f);
             // Only the low 7 bits of the second byte carry the length marker. The high bit is
             // masked off before the value is compared.
-            if (second >= 1 && second <= 125) // the second byte holds the payload length itself
+            if (second <= 125) // the second byte holds the payload length itself
             {
                 this.HeaderLength = 2;
                 this.PayloadLength = second;
@@ -163,8 +163,8 @@ namespace Teradata.Client.Provider
         /// <param name="writer">parcel send stream</param>
         public void Write(ParcelWriter writer)
         {
-            // This overload always writes all 10 buffer bytes, whatever HeaderLength is.
-            writer.WriteBytes(_header, 0, Constants.MaxLength);
+            // Only the HeaderLength bytes actually used are written, starting at HeaderOffset.
+            writer.WriteBytes(_header, this.HeaderOffset, this.HeaderLength);
         }
 
         /// <summary>
