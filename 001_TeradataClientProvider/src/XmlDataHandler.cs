@@ -367,7 +367,7 @@ namespace Teradata.Client.Provider
         public override uint GenerateXmlContent( out bool moreData, ParcelWriter writer, bool isInLine )
         {
             // No more data in XmlReader
-            if ( !this.MoreXmlReaderData )
+            if ( !this.MoreXmlReaderData && _needToReadMoreXmlData )
             {
                 moreData = false;
                 return 0;
@@ -381,9 +381,8 @@ namespace Teradata.Client.Provider
 
             // Read data to send to Host
             uint totalBytesWritten = GetXmlContentToSend( writer );
-            // The reader state alone decides this, so text still held in the buffer while the
-            // reader is at EOF is reported as no more data.
-            moreData = this.MoreXmlReaderData;
+            // Text still held in the buffer counts as more data even when the reader is at EOF.
+            moreData = this.MoreXmlReaderData || !_needToReadMoreXmlData;
 
             return totalBytesWritten;
         }
@@ -428,6 +427,25 @@ namespace Teradata.Client.Provider
             uint totalBytesWritten = 0;
             moreData = true;
 
+            int maxCharsPossible = (int)PossibleCharsToBuffer;
+            // A _size of 0 means read to EOF; otherwise reading stops exactly at _size chars.
+            if ( ( _size != 0 ) && ( _totalCharsWritten + maxCharsPossible > _size ) )
+            {
+                // It means there are last few characters to be read from text reader
+                maxCharsPossible = ( _size - _totalCharsWritten );
+            }
+
+            if ( isInLine )
+            {
+                // The check uses maxCharsPossible rather than the chars actually read, so it
+                // is conservative. Returning 0 leaves the writer untouched so the row can be
+                // retried.
+                if ( ParcelWriter.GetMaxByteCount( maxCharsPossible, UTF8Encoding.UTF8 ) > writer.AvailableBytes )
+                {
+                    return 0; // No room in the Parcel; It means this row can't be sent, so data is returned only by bytes we sent.
+                }
+            }
+
             // Skip the initial position to start reading from.
             if ( _firstParcel && ( _offset > 0 ) )
             {
@@ -436,27 +454,12 @@ namespace Teradata.Client.Provider
                 TeraTypeLobUtilities.SkipPositionInTextReader( _xTextReader, _offset );
             }
 
-            int maxCharsPossible = (int)PossibleCharsToBuffer;
-            // A _size of 0 means read to EOF; otherwise reading stops exactly at _size chars.
-            if ( ( _size != 0 ) && ( _totalCharsWritten + maxCharsPossible > _size ) )
-            {
-                // It means there are last few characters to be read from text reader
-                maxCharsPossible = ( _size - _totalCharsWritten );
-            }
             int charCountRead = _xTextReader.Read( _textReaderBuffer, 0, maxCharsPossible );
 
             if ( charCountRead > 0 )
             {
                 if ( isInLine )
                 {
-                    // The check uses maxCharsPossible rather than the chars actually read, so it
-                    // is conservative. Returning 0 leaves the writer untouched so the row can be
-                    // retried.
-                    if ( ParcelWriter.GetMaxByteCount( maxCharsPossible, UTF8Encoding.UTF8 ) > writer.AvailableBytes )
-                    {
-                        return 0; // No room in the Parcel; It means this row can't be sent, so data is returned only by bytes we sent.
-                    }
-
                     if ( _firstParcel )
                     {
                         // Remembers where the header goes so the real byte length can be patched
@@ -533,15 +536,15 @@ namespace Teradata.Client.Provider
             : base( offset, size )
         {
             _xCharArray = xCharArray;
-            // A size of 0, or one larger than the array, means the whole array is sent. The offset
-            // is not subtracted from this length.
+            // A size of 0, or one larger than the array, means the rest of the array from the
+            // offset is sent.
             if ( size == 0 )
             {
-                _sizeOfCharArray = xCharArray.Length;
+                _sizeOfCharArray = xCharArray.Length - offset;
             }
             else if ( size > xCharArray.Length )
             {
-                _sizeOfCharArray = xCharArray.Length;
+                _sizeOfCharArray = xCharArray.Length - offset;
             }
             else
             {
@@ -668,10 +671,10 @@ namespace Teradata.Client.Provider
             : base( offset, size )
         {
             _xString = xString;
-            // As with the char array, size 0 or an oversized size means the full string length.
+            // As with the char array, size 0 or an oversized size means the rest of the string from the offset.
             if ( size == 0 || size > xString.Length )
             {
-                _sizeOfString = _xString.Length;
+                _sizeOfString = _xString.Length - offset;
             }
             else
             {
