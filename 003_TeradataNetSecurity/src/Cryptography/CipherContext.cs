@@ -466,7 +466,7 @@ namespace Teradata.Net.Security.Cryptography
                     // appends the rest: on wrap the 16-byte tag, on unwrap the remaining plaintext
                     // after the tag is checked. The return value is the total of both.
                     int len = ProcessBytes(wrapContext,  input, inOff, length, output, outOff);
-                    return len + AuthenticatedWrapCipher.DoFinal(output, len);
+                    return len + AuthenticatedWrapCipher.DoFinal(output, outOff + len);
                 }
                 // For non-authenticated modes the padded cipher handles buffering and padding
                 // itself, and resets once the call completes.
@@ -477,7 +477,7 @@ namespace Teradata.Net.Security.Cryptography
                 if (AuthenticatedMode)
                 {
                     int len =  ProcessBytes(wrapContext, input, inOff, length, output, outOff);
-                    return  len + AuthenticatedUnWrapCipher.DoFinal(output, len);
+                    return  len + AuthenticatedUnWrapCipher.DoFinal(output, outOff + len);
                 }
                 return (UnWrapCipherPadding.DoFinal(input, inOff, length, output, outOff));
             }
