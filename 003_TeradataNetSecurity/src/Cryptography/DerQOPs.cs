@@ -125,9 +125,9 @@ namespace Teradata.Net.Security.Cryptography
         /// <returns></returns>
         public QualityOfProtection[] GetQOPs()
         {
-            // Each key is used as the array index, so Qops[2] is the Medium QOP. This needs the
-            // keys to run exactly from 0 to Count-1.
-            QualityOfProtection[] Qops = new QualityOfProtection[GlobalQOPs.Count];
+            // Each key is used as the array index, so Qops[2] is the Medium QOP. Levels absent
+            // from the set leave their slots null.
+            QualityOfProtection[] Qops = new QualityOfProtection[GlobalQOPs.Count == 0 ? 0 : GlobalQOPs.Keys.Max() + 1];
             foreach (var qop in GlobalQOPs)
             {
                 Qops[qop.Key] = qop.Value;

@@ -499,6 +499,9 @@ namespace Teradata.Net.Security.Mechanisms
             this.QopCtx = new QopContext[qops.Length];
             for (int level = 0; level < qops.Length; level++)
             {
+                // A level the peer left out of its QOP set gets no context.
+                if (qops[level] == null)
+                    continue;
                 byte[] key = new byte[qops[level].KeySize / 8];
                 Buffer.BlockCopy(sharedSecret, 0, key, 0, key.Length);
                 if (this.IsNegotiated(TdatTokenCapabilities.Asn1WrapToken))
@@ -561,7 +564,7 @@ namespace Teradata.Net.Security.Mechanisms
         {
             if (this.QopCtx == null)
                 throw new PridevikException(PridevikError.Instance.GetString("PridevikUnauthenticatedContext"), "PridevikUnauthenticatedContextNumber");
-            if (qualityOfProtection < 0 || qualityOfProtection >= this.QopCtx.Length)
+            if (qualityOfProtection < 0 || qualityOfProtection >= this.QopCtx.Length || this.QopCtx[qualityOfProtection] == null)
             {
                 throw new PridevikException(PridevikError.Instance.GetString("PridevikUnSupportedQop"), "PridevikUnSupportedQopNumber",
                                             qualityOfProtection.ToString(System.Globalization.CultureInfo.InvariantCulture));
