@@ -304,14 +304,12 @@ namespace Teradata.Net.Security.Cryptography
                 return false;
             }
 
+            int diff = 0;
             for (int i = 0; i < computedHmac.Length; i++)
             {
-                if (computedHmac[i] != hmacToVerify[i])
-                {
-                    return false;
-                }
+                diff |= computedHmac[i] ^ hmacToVerify[i];
             }
-            return true;
+            return diff == 0;
         }
         #endregion
     }
