@@ -43,7 +43,7 @@ namespace Teradata.Net.Security.Mechanisms
 			// skip or repeat numbers.
 			RecordNumber++;
 			Console.WriteLine();
-			Console.WriteLine(logEntry);
+			Console.WriteLine("{0}: {1}", RecordNumber, logEntry);
 
 		}
 		/// <summary>
