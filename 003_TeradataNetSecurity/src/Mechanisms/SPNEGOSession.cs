@@ -265,6 +265,7 @@ namespace Teradata.Net.Security.Mechanisms
 
             // The input is a run of chunks as produced by Wrap, each 16 bytes plus MessageLength.
             // For example, MessageLength 100 means a 116-byte chunk.
+            chunkList.Clear();
             int i = offset;
             int unwrappedLength = 0;
             int end = offset + count;
