@@ -143,11 +143,10 @@ namespace Teradata.Net.Security.Mechanisms
                         }
                         startPos++;
                     }
-                    // The search for a quote goes to the end of the whole string, not just this
-                    // field. A quote found later can make the field extend up to its closing
-                    // quote.
+                    // Only a quote directly after the key starts a quoted value, which then
+                    // extends up to its closing quote.
                     quoteStartPos = credential.IndexOfAny(quoteChars, (startPos + ignoredField.Length));
-                    if (quoteStartPos != -1)
+                    if (quoteStartPos != -1 && quoteStartPos == startPos + ignoredField.Length)
                     {
                         quote = credential[quoteStartPos];
                         IsQuoted = true;
@@ -488,14 +487,14 @@ namespace Teradata.Net.Security.Mechanisms
         private String GetProperty(string logdata, string property)
         {
             int propertyMarkerLen = property.Length;
-            int startposn = logdata.IndexOf(property, StringComparison.Ordinal);
+            int startposn = logdata.IndexOf(property, StringComparison.OrdinalIgnoreCase);
             if (-1 == startposn)
             {
                 return null;
             }
             if (0 != startposn)
             {
-                startposn = logdata.IndexOf(" " + property, StringComparison.Ordinal);
+                startposn = logdata.IndexOf(" " + property, StringComparison.OrdinalIgnoreCase);
                 if (-1 == startposn)
                 {
                     return null;
@@ -517,10 +516,10 @@ namespace Teradata.Net.Security.Mechanisms
 
             for (int scan = 0; scan < posn.Length; scan++)
             {
-                posn[scan] = logdata.IndexOf(posn_arr[scan], StringComparison.Ordinal);
+                posn[scan] = logdata.IndexOf(posn_arr[scan], StringComparison.OrdinalIgnoreCase);
                 if (posn[scan] != 0 && posn[scan] != -1)
                 {
-                    posn[scan] = logdata.IndexOf(" " + posn_arr[scan], StringComparison.Ordinal);
+                    posn[scan] = logdata.IndexOf(" " + posn_arr[scan], StringComparison.OrdinalIgnoreCase);
                 }
                 // Only provide the string up to the punctuation character (e.g. space)
                 if (posn[scan] > startposn && posn[scan] < endposn)
