@@ -112,7 +112,7 @@ namespace Teradata.Net.Security
         public const string SKEY_PridevikSpnegoLogDataCapabilityNotSupported = @"PridevikSpnegoLogDataCapabilityNotSupported";
         public const string SKEY_PridevikSpnegoLogDataCapabilityNotSupportedNumber = @"PridevikSpnegoLogDataCapabilityNotSupportedNumber";
         public const string SKEY_PridevikTdatAssemblyCouldNotCreateInstance = @"PridevikTdatAssemblyCouldNotCreateInstance";
-        public const string SKEY_PridevikTdatAssemblyCouldNotCreateInstanceNumber = @"@ PridevikTdatAssemblyCouldNotCreateInstanceNumber";
+        public const string SKEY_PridevikTdatAssemblyCouldNotCreateInstanceNumber = @"PridevikTdatAssemblyCouldNotCreateInstanceNumber";
         public const string SKEY_PridevikTdatAssemblyCreateInstanceFailed = @"PridevikTdatAssemblyCreateInstanceFailed";
         public const string SKEY_PridevikTdatAssemblyCreateInstanceFailedNumber = @"PridevikTdatAssemblyCreateInstanceFailedNumber";
         public const string SKEY_PridevikTdatAssemblyLoadfromFailed = @"PridevikTdatAssemblyLoadfromFailed";
@@ -142,7 +142,7 @@ namespace Teradata.Net.Security
         public const string SKEY_PridevikUnknownHmac = @"PridevikUnknownHmac";
         public const string SKEY_PridevikUnknownHmacNumber = @"PridevikUnknownHmacNumber";
         public const string SKEY_PridevikSpnegoIncompatibleServer = @"PridevikSpnegoIncompatibleServer";
-        public const string SKEY_PridevikSpnegoIncompatibleServerNumber = @"PridevikSpnegoIncompatibleServer";
+        public const string SKEY_PridevikSpnegoIncompatibleServerNumber = @"PridevikSpnegoIncompatibleServerNumber";
         public const string SKEY_PridevikCIBypassFail = @"PridevikCIBypassFail";
         public const string SKEY_PridevikCIBypassFailNumber = @"PridevikCIBypassFailNumber";
         public const string SKEY_PridevikConfIntegNotAvailable = @"PridevikConfIntegNotAvailable";
