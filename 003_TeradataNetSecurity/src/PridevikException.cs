@@ -125,7 +125,7 @@ namespace Teradata.Net.Security
         {
             get
             {
-                String message = String.Format(CultureInfo.CurrentCulture, "{0}ErrorCode: {1} Severity: {2} Facility: {3}", CompleteMessage + NewLine, HResult, Severity, Facility);
+                String message = String.Format(CultureInfo.CurrentCulture, "{0}ErrorCode: {1} Severity: {2} Facility: {3}", (CompleteMessage.Length > 0 ? CompleteMessage.ToString() : base.Message) + NewLine, HResult, Severity, Facility);
                 return message;
             }
         }
