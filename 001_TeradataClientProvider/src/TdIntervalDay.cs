@@ -1567,7 +1567,7 @@ namespace Teradata.Client.Provider
 
         /// <summary>
         /// A null reader leaves the instance unchanged. Otherwise, when xsi:nil is true, the value
-        /// is marked Null without reading the element content.
+        /// is marked Null and the element is skipped.
         /// </summary>
         void IXmlSerializable.ReadXml(XmlReader reader)
         {
@@ -1591,6 +1591,7 @@ namespace Teradata.Client.Provider
                     string.Format(CultureInfo.InvariantCulture, "isNull = {0}", isNil));
                 // Only the flag changes. Any existing span and precision stay in place.
                 _internalAccessor.IsNull = true;
+                reader.Skip();
             }
             else
             {

@@ -1139,6 +1139,7 @@ namespace Teradata.Client.Provider
 			{
 				Logger.Instance?.LogTraceMessage(LogComponent.TdTypes, TypeName, ObjectId, string.Format(CultureInfo.InvariantCulture, "isNull = {0}", attribute));
 				this._internalAccessor.IsNull = true;
+				reader.Skip();
 			}
 			else
 			{

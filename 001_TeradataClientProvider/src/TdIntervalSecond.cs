@@ -1806,13 +1806,14 @@ namespace Teradata.Client.Provider
                 return;
             }
 
-            // xsi:nil="true" marks a null element. Its content is then not read, and the current
+            // xsi:nil="true" marks a null element. The element is then skipped, and the current
             // span, precision and scale are kept apart from the null flag.
             string isNull = reader.GetAttribute("nil", "http://www.w3.org/2001/XMLSchema-instance");
             if (!string.IsNullOrEmpty(isNull) && XmlConvert.ToBoolean(isNull))
             {
                 Logger.Instance?.LogTraceMessage(LogComponent.TdTypes, TypeName, ObjectId, string.Format(CultureInfo.InvariantCulture, "isNull = {0}", isNull));
                 _internalAccessor.IsNull = true;
+                reader.Skip();
             }
             else
             {

@@ -1185,11 +1185,12 @@ namespace Teradata.Client.Provider
             // First check for null.
             string isNull = reader.GetAttribute("nil", XmlSchema.InstanceNamespace);
             // An xsi:nil attribute marks the value as null. The element content is then not read,
-            // so the reader is not advanced here.
+            // and the element is skipped.
             if (!string.IsNullOrEmpty(isNull) && XmlConvert.ToBoolean(isNull))
             {
                 Logger.Instance?.LogTraceMessage(LogComponent.TdTypes, TypeName, this.ObjectId, string.Format(CultureInfo.InvariantCulture, "isNull = {0}", isNull));
                 _internalAccessor.IsNull = true;
+                reader.Skip();
             }
             else
             {

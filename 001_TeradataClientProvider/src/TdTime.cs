@@ -2531,6 +2531,7 @@ namespace Teradata.Client.Provider
                     ObjectId, String.Format(CultureInfo.InvariantCulture,
                     "isNull = {0}", isNull));
                 _isNull = true;
+                reader.Skip();
             }
             else
             {

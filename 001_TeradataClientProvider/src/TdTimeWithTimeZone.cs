@@ -2072,6 +2072,7 @@ namespace Teradata.Client.Provider
 						string.Format(CultureInfo.InvariantCulture, "isNull = {0}", nilString));
 
 				this._isNull = true;
+				reader.Skip();
 			}
 			else
 			{

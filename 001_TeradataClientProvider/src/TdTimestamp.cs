@@ -1649,13 +1649,14 @@ namespace Teradata.Client.Provider
                 return;
             }
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, "TdTimestamp", "XmlSchema IXmlSerializable.ReadXml(XmlReader reader)", ObjectId, "reader={0}",reader.ToString());
-            // An xsi:nil attribute set to true marks Null; the element body is not read in that
+            // An xsi:nil attribute set to true marks Null; the element is skipped in that
             // case.
             string value = reader.GetAttribute("nil", "http://www.w3.org/2001/XMLSchema-instance");
             if (!String.IsNullOrEmpty(value) && (XmlConvert.ToBoolean(value)))
             {
                 Logger.Instance?.LogTraceMessage(LogComponent.TdTypes, "TdTimestamp", ObjectId, String.Format(CultureInfo.InvariantCulture, "isNull = {0}", value));
                 this._isNull = true;
+                reader.Skip();
             }
             else
             {

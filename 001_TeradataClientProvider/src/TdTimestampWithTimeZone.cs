@@ -2082,6 +2082,7 @@ namespace Teradata.Client.Provider
                     string.Format(CultureInfo.InvariantCulture, "isNull = {0}", isNull));
                 // Only the flag is set, and the other fields keep whatever they held.
                 _isNull = true;
+                reader.Skip();
             }
             else
             {
