@@ -689,7 +689,7 @@ namespace Teradata.Client.Provider
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, $"public override Int32 GetHashCode()", this.ObjectId);
             // The precision term takes the value's sign, so a value and its negation hash to
             // opposite numbers.
-            int sign = this.IsNegative ? -(Precision - 1) : Precision - 1;
+            int sign = this.IsNegative ? -(_precision - 1) : _precision - 1;
             // Shifting left by 2 leaves room for the precision term, which lies between -3 and 3.
             int result = (this.InternalAccessor.Months << 2) + sign;
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, $"public override Int32 GetHashCode()", this.ObjectId, "RETURN_VALUE = {0}", result);
