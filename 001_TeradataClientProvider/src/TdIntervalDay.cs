@@ -1270,7 +1270,7 @@ namespace Teradata.Client.Provider
                     0, "RETURN_VALUE = {0}, result = {1}", true, result);
                 return true;
             }
-            catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentNullException)
+            catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentNullException || e is ArgumentOutOfRangeException)
             {
                 Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName,
                     "public static boolean TryParse(String value, out TdIntervalDay result)",

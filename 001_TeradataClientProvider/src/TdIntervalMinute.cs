@@ -983,6 +983,7 @@ namespace Teradata.Client.Provider
       catch (Exception x) when (x is FormatException
                                 || x is OverflowException
                                 || x is ArgumentNullException
+                                || x is ArgumentOutOfRangeException
                                )
       {
         retValue = false;

@@ -1180,7 +1180,7 @@ namespace Teradata.Client.Provider
                 /*
                  * Capture the well known exceptions
                  */
-            catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is ArgumentNullException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is ArgumentNullException || ex is ArgumentOutOfRangeException)
             {
                 retValue = false;
             }

@@ -880,7 +880,7 @@ namespace Teradata.Client.Provider
                 result = TdIntervalYear.Parse(value);
                 success = true;
             }
-            catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentNullException)
+            catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentNullException || e is ArgumentOutOfRangeException)
             {
                 success = false;
             }
