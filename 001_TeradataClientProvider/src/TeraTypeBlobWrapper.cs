@@ -151,10 +151,11 @@ namespace Teradata.Client.Provider
 			//
 			LobOptimizationSetting = optimizeType;
 
-			// Only the inline options replace _lob; Deferred keeps the current instance.
+			// The inline options replace _lob; Deferred restores the deferred form kept as the backup.
 			switch (optimizeType)
 			{
 				case LobOptimization.Deferred : 
+					_lob = _backuplob;
 					break;
 
 				case LobOptimization.DirectInline:

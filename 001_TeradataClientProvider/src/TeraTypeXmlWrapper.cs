@@ -36,6 +36,7 @@ namespace Teradata.Client.Provider
             switch (optimizeType)
             {
                 case LobOptimization.Deferred:
+                    _lob = _backuplob;
                     break;
                 case LobOptimization.Inline:
                 case LobOptimization.Mixed:
