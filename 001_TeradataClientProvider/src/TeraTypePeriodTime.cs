@@ -45,7 +45,7 @@ namespace Teradata.Client.Provider
             }
             else
             {
-                UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodTime")));
+                throw UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodTime")));
             }
 
             if (output.IsNull)

@@ -36,7 +36,7 @@ namespace Teradata.Client.Provider
             }
             else if (typeof(TdPeriodTime) == t)
             {
-                output = (TdPeriodTimeWithTimeZone) value;
+                output = (TdPeriodTimeWithTimeZone)(TdPeriodTime) value;
             }
             else if (typeof(string) == t)
             {
@@ -48,7 +48,7 @@ namespace Teradata.Client.Provider
             }
             else
             {
-                UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodTimeWithTimeZone")));
+                throw UtlTrace.TraceException(new FormatException(StringTable.Instance.GetString("TdPeriodUnableToConvert", "TdPeriodTimeWithTimeZone")));
             }
 
             if (output.IsNull)

@@ -50,7 +50,7 @@ namespace Teradata.Client.Provider
             periodTimestamp = (TdPeriodTimestamp)value;
 
          else if (type == typeof(TdPeriodDate))
-            periodTimestamp = (TdPeriodTimestamp)value;
+            periodTimestamp = (TdPeriodTimestamp)(TdPeriodDate)value;
 
          else if (type == typeof(String))
          {
