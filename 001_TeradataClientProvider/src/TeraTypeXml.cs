@@ -166,9 +166,10 @@ namespace Teradata.Client.Provider
             {
                 switch (_typeOfXmlData)
                 {
+                    case TypeOfLobData.String:
                     case TypeOfLobData.Stream:
                     case TypeOfLobData.CharArray:
-                        // An empty stream or char array is sent as a length of 0 with no content.
+                        // An empty string, stream or char array is sent as a length of 0 with no content.
                         if (_xmlBuffer.SizeOfValue == 0)
                             bytesWritten = writer.WriteInLineLOBLength(0);
                         else
