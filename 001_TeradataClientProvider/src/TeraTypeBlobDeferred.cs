@@ -44,7 +44,7 @@ namespace Teradata.Client.Provider
 				_size = (UInt64)size; // Dont care what you send it will be ignored by the engine
 				return;
 			}
-			else if (valueType.BaseType == typeof(System.IO.Stream))
+			else if (typeof(System.IO.Stream).IsAssignableFrom(valueType))
 			{
 				// The stream is advanced past the offset once, so later writes start reading at
 				// position 0 relative to the data.
