@@ -137,6 +137,22 @@ namespace Security.Tests.Lobs
                         }
                     }
                 }
+
+                // A string value is sent too: inline when it fits in the request, deferred when not.
+                string large = "<o>" + new string('z', 1500000) + "</o>";
+                Execute(connection, "INSERT INTO lob_xml VALUES (?, ?)", new TdParameter("id", 2), new TdParameter("x", TdType.Xml) { Value = xml });
+                Execute(connection, "INSERT INTO lob_xml VALUES (?, ?)", new TdParameter("id", 3), new TdParameter("x", TdType.Xml) { Value = large });
+                using (TdCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = "SELECT x FROM lob_xml WHERE id > 1 ORDER BY id";
+                    using (TdDataReader reader = command.ExecuteReader())
+                    {
+                        Assert.True(reader.Read());
+                        Assert.Equal(xml, reader.GetString(0));
+                        Assert.True(reader.Read());
+                        Assert.Equal(large, reader.GetString(0));
+                    }
+                }
             }
         }
 

@@ -111,6 +111,17 @@ namespace Security.Tests.Security
         }
 
         [Fact]
+        public void CredentialUpnStaysBesideUserAndProfileFields()
+        {
+            // A quote further on does not stretch an unquoted user= field over the upn.
+            Assert.Equal("alice", new TdatCredential("user=bob alice@@'pw'").NetworkCred.UserName);
+            // The fields are found whatever the case of their keys, as they are taken out of the upn.
+            TdatCredential upper = new TdatCredential("alice@@pw USER=bob PROFILE=p");
+            Assert.Equal("pw", upper.NetworkCred.Password);
+            Assert.Equal(("bob", "p"), (upper.UserName, upper.ProfileName));
+        }
+
+        [Fact]
         public void DhKeyAgreementGivesBothPartiesTheSameSecret()
         {
             // RFC 3526 group 14 (2048-bit MODP), generator 2.

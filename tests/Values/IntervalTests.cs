@@ -1,5 +1,8 @@
 using System;
 using System.Globalization;
+using System.IO;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
 using Teradata.Client.Provider;
 using Xunit;
 
@@ -208,6 +211,29 @@ namespace Security.Tests.Values
             Assert.Throws<TdException>(() => TdIntervalSecond.Null.Value);
             Assert.Throws<TdException>(() => TdIntervalYear.Null.Years);
             Assert.Throws<TdException>(() => TdIntervalYearToMonth.Null.TotalMonths);
+            // Null still hashes, and TryParse refuses a width that leading blanks make too large.
+            Assert.Equal(TdIntervalYear.Null.GetHashCode(), TdIntervalYear.Null.GetHashCode());
+            Assert.False(TdIntervalMonth.TryParse("  1234", out _));
+            Assert.False(TdIntervalDay.TryParse("  1234", out _));
+        }
+
+        [Fact]
+        public void Xml_ArraysHoldingNullReadBack()
+        {
+            // ReadXml must move past a nil element, or the serializer reads it again for ever.
+            RoundTrip(new[] { TdIntervalYear.Null, new TdIntervalYear(3) });
+            RoundTrip(new[] { TdIntervalDayToSecond.Null, new TdIntervalDayToSecond(1, 2, 3, 4, 5) });
+            RoundTrip(new[] { TdTimestamp.Null, new TdTimestamp(2024, 1, 2, 3, 4, 5) });
+        }
+
+        private static void RoundTrip<T>(T[] values)
+        {
+            XmlSerializer serializer = new XmlSerializer(typeof(T[]));
+            StringWriter text = new StringWriter();
+            serializer.Serialize(text, values);
+            Task<T[]> read = Task.Run(() => (T[])serializer.Deserialize(new StringReader(text.ToString())));
+            Assert.True(read.Wait(10000), typeof(T).Name + " did not read past its nil element");
+            Assert.Equal(string.Join("|", values), string.Join("|", read.Result));
         }
     }
 }
