@@ -9,9 +9,9 @@ using Xunit;
 namespace Security.Tests.Values
 {
     /// <summary>
-    /// The interval types added in round 1 (Year, YearToMonth, Day, DayToHour, Second), checked
-    /// against the rules their first-commit siblings (Month, Hour, HourToMinute, MinuteToSecond)
-    /// follow: text forms, ordering, conversions, arithmetic and the error paths.
+    /// The interval types Year, YearToMonth, Day, DayToHour and Second, checked against the rules
+    /// their siblings (Month, Hour, HourToMinute, MinuteToSecond) follow: text forms, ordering,
+    /// conversions, arithmetic, XML serialization and the error paths.
     /// </summary>
     public class IntervalTests
     {

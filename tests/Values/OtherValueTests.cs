@@ -6,7 +6,7 @@ using Xunit;
 namespace Security.Tests.Values
 {
     /// <summary>
-    /// The first-commit families that are not date/time: NUMBER, periods and the query band.
+    /// The value families that are not date/time: NUMBER, periods and the query band.
     /// </summary>
     public class OtherValueTests
     {
