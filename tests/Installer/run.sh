@@ -5,9 +5,9 @@
 set -euo pipefail
 cd "$(dirname "$0")/../.."
 dotnet build stubs/InstallTool/InstallTool.csproj -clp:ErrorsOnly -v q >/dev/null
-dotnet build 002_TeradataClientProviderInstall/Teradata.Client.Provider.Install.csproj -clp:ErrorsOnly -v q >/dev/null
+dotnet build Teradata.Client.Provider.Install/Teradata.Client.Provider.Install.csproj -clp:ErrorsOnly -v q >/dev/null
 tool=stubs/InstallTool/bin/Debug/net48/InstallTool.exe
-assembly=002_TeradataClientProviderInstall/bin/Debug/net48/Teradata.Client.Provider.Install.dll
+assembly=Teradata.Client.Provider.Install/bin/Debug/net48/Teradata.Client.Provider.Install.dll
 work=$(mktemp -d)
 trap 'rm -rf "$work"' EXIT
 export MONO_REGISTRY_PATH="$work/registry"
