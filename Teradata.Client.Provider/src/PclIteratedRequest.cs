@@ -179,7 +179,6 @@ namespace Teradata.Client.Provider
         /// <returns></returns>
         public uint Write( ParcelWriter writer)
         {
-            uint bytesWritten = 0;
             uint bufferSize = _sessionContext[WpSessionContext.SessionLimits.MaxDataParcelSize];
             uint lengthOfRemainingTeraTypesRows = (uint)_teraTypes.Length;
             int remainingTeraTypesRows = (int)lengthOfRemainingTeraTypesRows - (int)_startingParameterRowIndex;
