@@ -217,8 +217,8 @@ namespace Teradata.Net.Security.Mechanisms
             }
             // credential object that will get returned.
             NetworkCredential rslt = new NetworkCredential();
-            // doubleAtSign is set to true after a backslash (\) is processed, and false otherwise.
-            bool doubleAtSign = false;
+            // afterBackslash is set to true after a backslash (\) is processed, and false otherwise.
+            bool afterBackslash = false;
             // The state variable indicating the type of data being collected.
             // TdatCredential.ParseState.InUserName - collecting user name
             // TdatCredential.ParseState.InDomain - collecting domain
@@ -234,21 +234,21 @@ namespace Teradata.Net.Security.Mechanisms
             {
                 // Set to true if the previous scan on the upn
                 // detected a backslash (\).
-                if (doubleAtSign)
+                if (afterBackslash)
                 {
                     builder.Append(upn[scan]);
-                    doubleAtSign = false;
+                    afterBackslash = false;
                 }
                 // Handle the processing of the backslash (\) and set
-                // doubleAtSign to true if the current char is.
+                // afterBackslash to true if the current char is one.
                 else if ('\\' == upn[scan])
                 {
                     // The form of \n is reserved as an end of line special
                     // processing character.
                     if ('n' == upn[scan + 1])
                     {
-                        // Musn't be treated as double at
-                        doubleAtSign = false;
+                        // The backslash escapes nothing further
+                        afterBackslash = false;
                         builder.Append('\n');
                         scan++;
                     }
@@ -256,8 +256,8 @@ namespace Teradata.Net.Security.Mechanisms
                     // processing character.
                     else if ('t' == upn[scan + 1])
                     {
-                        // Musn't be treated as double at
-                        doubleAtSign = false;
+                        // The backslash escapes nothing further
+                        afterBackslash = false;
                         builder.Append('\t');
                         scan++;
                     }
@@ -265,12 +265,12 @@ namespace Teradata.Net.Security.Mechanisms
                     // processing character.
                     else if ('b' == upn[scan + 1])
                     {
-                        // Musn't be treated as double at
-                        doubleAtSign = false;
+                        // The backslash escapes nothing further
+                        afterBackslash = false;
                         builder.Append('\b');
                         scan++;
                     }
-                    else doubleAtSign = true;
+                    else afterBackslash = true;
                 }
                 else
                 {
@@ -328,7 +328,7 @@ namespace Teradata.Net.Security.Mechanisms
             char lastChar = upn[upn.Length - 1];
             // A trailing @ is dropped unless escaped. A trailing backslash is kept as a literal
             // character. A last character the loop already took in an escape or @@ is not taken again.
-            if (scan < upn.Length && ('@' != lastChar || doubleAtSign))
+            if (scan < upn.Length && ('@' != lastChar || afterBackslash))
             {
                 builder.Append(lastChar);
             }
