@@ -91,7 +91,7 @@ namespace Teradata.Client.Provider
         /// <summary>
         /// wrapped Stopwatch.Elapsed.  Safer to use than <see cref="ElapsedMilliseconds"/>
         /// </summary>
-        public TimeSpan Elpased
+        public TimeSpan Elapsed
         {
             get
             {
