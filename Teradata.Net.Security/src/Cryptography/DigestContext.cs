@@ -304,12 +304,7 @@ namespace Teradata.Net.Security.Cryptography
                 return false;
             }
 
-            int diff = 0;
-            for (int i = 0; i < computedHmac.Length; i++)
-            {
-                diff |= computedHmac[i] ^ hmacToVerify[i];
-            }
-            return diff == 0;
+            return CryptographicOperations.FixedTimeEquals(computedHmac, hmacToVerify);
         }
         #endregion
     }
