@@ -409,32 +409,12 @@ namespace Teradata.Client.Provider
             for (int index = result.Length - 1; index >= 0; index--)
             {
                 // Long division by one 64-bit divisor, working from the most significant word
-                // down. Each step divides remain * 2^32 plus the next word.
-                if (divisor <= uint.MaxValue)
-                {
-                    ulong temp = (remain * baseValue) + result[index];
-                    ulong quotient = temp / divisor;
-                    result[index] = (uint)quotient;
-                    remain = temp % divisor;
-                }
-                else
-                {
-                    uint word = result[index];
-                    uint quotientWord = 0;
-                    for (int bit = 31; bit >= 0; bit--)
-                    {
-                        bool overflow = (remain >> 63) != 0;
-                        remain = (remain << 1) | ((word >> bit) & 1u);
-                        quotientWord <<= 1;
-                        if (overflow || remain >= divisor)
-                        {
-                            remain -= divisor;
-                            quotientWord |= 1u;
-                        }
-                    }
-
-                    result[index] = quotientWord;
-                }
+                // down. Each step divides remain * 2^32 plus the next word, in 128 bits so that a
+                // divisor above 2^32 cannot overflow it.
+                UInt128 temp = ((UInt128)remain * baseValue) + result[index];
+                UInt128 quotient = temp / divisor;
+                result[index] = (uint)quotient;
+                remain = (ulong)(temp % divisor);
             }
 
             TeraInt320 resultObj = new TeraInt320(result);
