@@ -96,10 +96,7 @@ namespace Teradata.Client.Provider
 					//
 					// Read the rest of the BLOB
 					//
-                    int actual  = 0;
-                    int read;
-                    while (actual < (int)_size && (read = stream.Read(buffer, actual, (int)_size - actual)) > 0)
-                        actual += read; // We have read whatever we need
+                    int actual  = stream.ReadAtLeast(buffer, (int)_size, false); // We have read whatever we need
 		            _valueBytes = buffer;
 		            // The buffer already starts at the offset, so the send offset is reset to 0.
 		            _offset     = 0;       // Offset to send from is 0

@@ -273,10 +273,7 @@ namespace Teradata.Client.Provider
 			
 			// Read may return fewer bytes than requested, so reading continues until the chunk is
 			// full or the stream ends.
-			int actual = 0;
-			int read;
-			while (actual < bytesToWrite && (read = reader.Read(_bufferForReader, actual, bytesToWrite - actual)) > 0)
-				actual += read;
+			int actual = reader.ReadAtLeast(_bufferForReader.AsSpan(0, bytesToWrite), bytesToWrite, false);
 
 			// Rowset and StatementInfo can possibly send zero bytes
 			if (0 < actual)
