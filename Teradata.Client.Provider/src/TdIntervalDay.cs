@@ -2386,9 +2386,8 @@ namespace Teradata.Client.Provider
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToHour(TdIntervalDay value)",
                 0, "value = {0}", value);
-            // Goes through InternalTimespan without a null check, so Null converts to a zero
-            // interval of the target type.
-            TdIntervalDayToHour retValue = new TdIntervalDayToHour(value.InternalTimespan);
+            // Null converts to the Null of the target type.
+            TdIntervalDayToHour retValue = value.IsNull ? TdIntervalDayToHour.Null : new TdIntervalDayToHour(value.InternalTimespan);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToHour(TdIntervalDay value)",
@@ -2411,7 +2410,7 @@ namespace Teradata.Client.Provider
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToMinute(TdIntervalDay value)",
                 0, "value = {0}", value);
-            TdIntervalDayToMinute retValue = new TdIntervalDayToMinute(value.InternalTimespan);
+            TdIntervalDayToMinute retValue = value.IsNull ? TdIntervalDayToMinute.Null : new TdIntervalDayToMinute(value.InternalTimespan);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToMinute(TdIntervalDay value)",
@@ -2434,7 +2433,7 @@ namespace Teradata.Client.Provider
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToSecond(TdIntervalDay value)",
                 0, "value = {0}", value);
-            TdIntervalDayToSecond retValue = new TdIntervalDayToSecond(value.InternalTimespan);
+            TdIntervalDayToSecond retValue = value.IsNull ? TdIntervalDayToSecond.Null : new TdIntervalDayToSecond(value.InternalTimespan);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToSecond(TdIntervalDay value)",

@@ -1444,14 +1444,14 @@ namespace Teradata.Client.Provider
 		}
 
 		/// <summary>
-		/// Widening conversions pass the span as-is. How a Null source converts depends on the
-		/// target constructor, because the accessor getter supplies a zero span.
+		/// Widening conversions pass the span as-is, and a Null source converts to the Null of the
+		/// target type.
 		/// </summary>
 		public static implicit operator TdIntervalDayToMinute(TdIntervalDayToHour value)
 		{
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToMinute(TdIntervalDayToHour value)", 0, "value = {0}", value);
 
-			var dayMinute = new TdIntervalDayToMinute(value.InternalAccessor.Timespan);
+			var dayMinute = value.IsNull ? TdIntervalDayToMinute.Null : new TdIntervalDayToMinute(value.InternalAccessor.Timespan);
 
 			Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToMinute(TdIntervalDayToHour value)", 0, "RETURN_VALUE = {0}", dayMinute);
 			return dayMinute;
@@ -1461,7 +1461,7 @@ namespace Teradata.Client.Provider
 		{
 			Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalDayToHour value)", 0, "value = {0}", value);
 
-			var dayToSecondVal = new TdIntervalDayToSecond(value.InternalAccessor.Timespan);
+			var dayToSecondVal = value.IsNull ? TdIntervalDayToSecond.Null : new TdIntervalDayToSecond(value.InternalAccessor.Timespan);
 
 			Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalDayToHour value)", 0, "RETURN_VALUE = {0}",  dayToSecondVal);
 			return dayToSecondVal;

@@ -1781,7 +1781,7 @@ namespace Teradata.Client.Provider
                         "value = {0}", value);
             // The day-to-second type receives the whole-minute span, so its seconds part is always
             // zero.
-            TdIntervalDayToSecond rtnVal = new TdIntervalDayToSecond(value._internalAccessor.Timespan);
+            TdIntervalDayToSecond rtnVal = value.IsNull ? TdIntervalDayToSecond.Null : new TdIntervalDayToSecond(value._internalAccessor.Timespan);
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalDayToMinute value)", 0,
                     "RETURN_VALUE = {0}", rtnVal);
             return rtnVal;

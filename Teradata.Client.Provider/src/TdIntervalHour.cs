@@ -2396,9 +2396,8 @@ namespace Teradata.Client.Provider
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalHourToSecond(TdIntervalHour value)",
                 0, "value = {0}", value);
-            // Goes through InternalTimespan without a null check, so Null converts to a zero
-            // interval of the target type.
-            TdIntervalHourToSecond retValue = new TdIntervalHourToSecond(value.InternalTimespan);
+            // Null converts to the Null of the target type.
+            TdIntervalHourToSecond retValue = value.IsNull ? TdIntervalHourToSecond.Null : new TdIntervalHourToSecond(value.InternalTimespan);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalHourToSecond(TdIntervalHour value)",
@@ -2422,8 +2421,8 @@ namespace Teradata.Client.Provider
                 "public static implicit operator TdIntervalDayToHour(TdIntervalHour value)",
                 0, "value = {0}", value);
             // Explicit because the target constructor may apply its own limits. Null again maps to
-            // zero.
-            TdIntervalDayToHour retValue = new TdIntervalDayToHour(value.InternalTimespan);
+            // Null.
+            TdIntervalDayToHour retValue = value.IsNull ? TdIntervalDayToHour.Null : new TdIntervalDayToHour(value.InternalTimespan);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToHour(TdIntervalHour value)",
@@ -2446,7 +2445,7 @@ namespace Teradata.Client.Provider
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalHourToMinute(TdIntervalHour value)",
                 0, "value = {0}", value);
-            TdIntervalHourToMinute retValue = new TdIntervalHourToMinute(value.InternalTimespan);
+            TdIntervalHourToMinute retValue = value.IsNull ? TdIntervalHourToMinute.Null : new TdIntervalHourToMinute(value.InternalTimespan);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalHourToMinute(TdIntervalHour value)",
@@ -2469,7 +2468,7 @@ namespace Teradata.Client.Provider
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToSecond(TdIntervalHour value)",
                 0, "value = {0}", value);
-            TdIntervalDayToSecond retValue = new TdIntervalDayToSecond(value.InternalTimespan);
+            TdIntervalDayToSecond retValue = value.IsNull ? TdIntervalDayToSecond.Null : new TdIntervalDayToSecond(value.InternalTimespan);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToSecond(TdIntervalHour value)",
@@ -2492,7 +2491,7 @@ namespace Teradata.Client.Provider
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToMinute(TdIntervalHour value)",
                 0, "value = {0}", value);
-            TdIntervalDayToMinute retValue = new TdIntervalDayToMinute(value.InternalTimespan);
+            TdIntervalDayToMinute retValue = value.IsNull ? TdIntervalDayToMinute.Null : new TdIntervalDayToMinute(value.InternalTimespan);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName,
                 "public static implicit operator TdIntervalDayToMinute(TdIntervalHour value)",

@@ -1447,14 +1447,14 @@ namespace Teradata.Client.Provider
 		}
 
 		/// <summary>
-		/// Widening conversions pass the span as-is. How a Null source converts depends on the
-		/// target constructor, because the accessor getter supplies a zero span.
+		/// Widening conversions pass the span as-is, and a Null source converts to the Null of the
+		/// target type.
 		/// </summary>
 		public static implicit operator TdIntervalHourToSecond(TdIntervalHourToMinute value)
 		{
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalHourToSecond(TdIntervalHourToMinute value)", 0, "value = {0}", value);
 
-			var hourSecond = new TdIntervalHourToSecond(value.InternalAccessor.Timespan);
+			var hourSecond = value.IsNull ? TdIntervalHourToSecond.Null : new TdIntervalHourToSecond(value.InternalAccessor.Timespan);
 
 			Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalHourToSecond(TdIntervalHourToMinute value)", 0, "RETURN_VALUE = {0}", hourSecond);
 			return hourSecond;
@@ -1464,7 +1464,7 @@ namespace Teradata.Client.Provider
 		{
 			Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalHourToMinute value)", 0, "value = {0}", value);
 
-			var dayToSecondVal = new TdIntervalDayToSecond(value.InternalAccessor.Timespan);
+			var dayToSecondVal = value.IsNull ? TdIntervalDayToSecond.Null : new TdIntervalDayToSecond(value.InternalAccessor.Timespan);
 
 			Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalHourToMinute value)", 0, "RETURN_VALUE = {0}",  dayToSecondVal);
 			return dayToSecondVal;

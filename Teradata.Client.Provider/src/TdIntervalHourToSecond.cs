@@ -2209,8 +2209,8 @@ namespace Teradata.Client.Provider
         public static implicit operator TdIntervalDayToSecond(TdIntervalHourToSecond value)
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalHourToSecond value)", 0, "value = {0}", value);
-            // The TimeSpan and, unless Null, the scale are passed on; the day-to-second value derives its own precision.
-            TdIntervalDayToSecond retVal = value.IsNull ? new TdIntervalDayToSecond(value.InternalAccessor.Timespan) : new TdIntervalDayToSecond(value.InternalAccessor.Timespan, value.Scale);
+            // The TimeSpan and the scale are passed on, and a Null gives Null; the day-to-second value derives its own precision.
+            TdIntervalDayToSecond retVal = value.IsNull ? TdIntervalDayToSecond.Null : new TdIntervalDayToSecond(value.InternalAccessor.Timespan, value.Scale);
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalHourToSecond value)", 0, "RETURN_VALUE = {0}", retVal);
             return retVal;
         }

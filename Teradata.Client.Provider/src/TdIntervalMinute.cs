@@ -1788,9 +1788,9 @@ namespace Teradata.Client.Provider
         LogComponent.TdTypes, TypeName,
         "public static implicit operator TdIntervalHourToSecond(TdIntervalMinute value)", 0, "value = {0}", value);
 
-      // The widening conversions pass the raw timespan and do not check IsNull. The target type
-      // receives the stored span, which is zero for a null instance.
-      var result = new TdIntervalHourToSecond(value.InternalTimespan);
+      // The widening conversions pass the raw timespan; a Null converts to the Null of the
+      // target type.
+      var result = value.IsNull ? TdIntervalHourToSecond.Null : new TdIntervalHourToSecond(value.InternalTimespan);
 
       Logger.Instance?.LogTraceExternalCallReturn(
         LogComponent.TdTypes, TypeName,
@@ -1810,7 +1810,7 @@ namespace Teradata.Client.Provider
         "public static implicit operator TdIntervalMinuteToSecond(TdIntervalMinute value)", 0, "value = {0}", value);
 
       var result =
-        new TdIntervalMinuteToSecond(value.InternalTimespan);
+        value.IsNull ? TdIntervalMinuteToSecond.Null : new TdIntervalMinuteToSecond(value.InternalTimespan);
 
       Logger.Instance?.LogTraceExternalCallReturn(
         LogComponent.TdTypes, TypeName,
@@ -1830,7 +1830,7 @@ namespace Teradata.Client.Provider
         "public static implicit operator TdIntervalHourToMinute(TdIntervalMinute value)", 0, "value = {0}", value);
 
       var result =
-        new TdIntervalHourToMinute(value.InternalTimespan);
+        value.IsNull ? TdIntervalHourToMinute.Null : new TdIntervalHourToMinute(value.InternalTimespan);
 
       Logger.Instance?.LogTraceExternalCallReturn(
         LogComponent.TdTypes, TypeName,
@@ -1849,7 +1849,7 @@ namespace Teradata.Client.Provider
         LogComponent.TdTypes, TypeName,
         "public static implicit operator TdIntervalDayToSecond(TdIntervalMinute value)", 0, "value = {0}", value);
 
-      var result = new TdIntervalDayToSecond(value.InternalTimespan);
+      var result = value.IsNull ? TdIntervalDayToSecond.Null : new TdIntervalDayToSecond(value.InternalTimespan);
 
       Logger.Instance?.LogTraceExternalCallReturn(
         LogComponent.TdTypes, TypeName,
@@ -1868,7 +1868,7 @@ namespace Teradata.Client.Provider
         LogComponent.TdTypes, TypeName,
         "public static implicit operator TdIntervalDayToMinute(TdIntervalMinute value)", 0, "value = {0}", value);
 
-      var result = new TdIntervalDayToMinute(value.InternalTimespan);
+      var result = value.IsNull ? TdIntervalDayToMinute.Null : new TdIntervalDayToMinute(value.InternalTimespan);
 
       Logger.Instance?.LogTraceExternalCallReturn(
         LogComponent.TdTypes, TypeName,

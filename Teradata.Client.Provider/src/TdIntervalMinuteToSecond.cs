@@ -1798,9 +1798,9 @@ namespace Teradata.Client.Provider
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalHourToSecond(TdIntervalMinuteToSecond value)", 0, "value = {0}", value);
 
-            // Passes the span and, unless Null, the scale. The wider type derives its own precision, and the
-            // null flag is not carried over.
-            TdIntervalHourToSecond retValue = value.IsNull ? new TdIntervalHourToSecond(value.InternalAccessor.Timespan) : new TdIntervalHourToSecond(value.InternalAccessor.Timespan, value.Scale);
+            // Passes the span and the scale; a Null gives the wider type's Null. The wider type derives its
+            // own precision.
+            TdIntervalHourToSecond retValue = value.IsNull ? TdIntervalHourToSecond.Null : new TdIntervalHourToSecond(value.InternalAccessor.Timespan, value.Scale);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalHourToSecond(TdIntervalMinuteToSecond value)", 0, "RETURN_VALUE = {0}", retValue);
 
@@ -1816,7 +1816,7 @@ namespace Teradata.Client.Provider
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalMinuteToSecond value)", 0, "value = {0}", value);
 
-            TdIntervalDayToSecond retValue = value.IsNull ? new TdIntervalDayToSecond(value.InternalAccessor.Timespan) : new TdIntervalDayToSecond(value.InternalAccessor.Timespan, value.Scale);
+            TdIntervalDayToSecond retValue = value.IsNull ? TdIntervalDayToSecond.Null : new TdIntervalDayToSecond(value.InternalAccessor.Timespan, value.Scale);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalMinuteToSecond value)", 0, "RETURN_VALUE = {0}", retValue);
 

@@ -1633,9 +1633,9 @@ namespace Teradata.Client.Provider
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalMinuteToSecond(TdIntervalSecond value)", 0, "value = {0}", value);
 
-            // Passes the span and, unless Null, the scale. The wider type derives its own precision, and the
-            // null flag is not carried over.
-            TdIntervalMinuteToSecond retValue = value.IsNull ? new TdIntervalMinuteToSecond(value.InternalAccessor.Timespan) : new TdIntervalMinuteToSecond(value.InternalAccessor.Timespan, value.Scale);
+            // Passes the span and the scale; a Null gives the wider type's Null. The wider type derives its
+            // own precision.
+            TdIntervalMinuteToSecond retValue = value.IsNull ? TdIntervalMinuteToSecond.Null : new TdIntervalMinuteToSecond(value.InternalAccessor.Timespan, value.Scale);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalMinuteToSecond(TdIntervalSecond value)", 0, "RETURN_VALUE = {0}", retValue);
 
@@ -1652,9 +1652,9 @@ namespace Teradata.Client.Provider
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalHourToSecond(TdIntervalSecond value)", 0, "value = {0}", value);
 
-            // Passes the span and, unless Null, the scale. The wider type derives its own precision, and the
-            // null flag is not carried over.
-            TdIntervalHourToSecond retValue = value.IsNull ? new TdIntervalHourToSecond(value.InternalAccessor.Timespan) : new TdIntervalHourToSecond(value.InternalAccessor.Timespan, value.Scale);
+            // Passes the span and the scale; a Null gives the wider type's Null. The wider type derives its
+            // own precision.
+            TdIntervalHourToSecond retValue = value.IsNull ? TdIntervalHourToSecond.Null : new TdIntervalHourToSecond(value.InternalAccessor.Timespan, value.Scale);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalHourToSecond(TdIntervalSecond value)", 0, "RETURN_VALUE = {0}", retValue);
 
@@ -1670,7 +1670,7 @@ namespace Teradata.Client.Provider
         {
             Logger.Instance?.LogTraceExternalCallEnter(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalSecond value)", 0, "value = {0}", value);
 
-            TdIntervalDayToSecond retValue = value.IsNull ? new TdIntervalDayToSecond(value.InternalAccessor.Timespan) : new TdIntervalDayToSecond(value.InternalAccessor.Timespan, value.Scale);
+            TdIntervalDayToSecond retValue = value.IsNull ? TdIntervalDayToSecond.Null : new TdIntervalDayToSecond(value.InternalAccessor.Timespan, value.Scale);
 
             Logger.Instance?.LogTraceExternalCallReturn(LogComponent.TdTypes, TypeName, "public static implicit operator TdIntervalDayToSecond(TdIntervalSecond value)", 0, "RETURN_VALUE = {0}", retValue);
 

@@ -132,13 +132,15 @@ namespace Security.Tests.Values
             Assert.Equal((2, 5), (ms.Minutes, ms.Seconds));
             Assert.Equal(1, ((TdIntervalMinuteToSecond)TdIntervalSecond.Parse("61.0")).Scale); // keeps the scale
             Assert.Equal(1, ((TdIntervalDayToSecond)(TdIntervalHourToSecond)TdIntervalMinuteToSecond.Parse("1:01.0")).Scale);
-            // A Null still widens to a zero, as the other widenings do: its Scale, which refuses a Null, is not read.
-            Assert.Equal(" 0:00", ((TdIntervalMinuteToSecond)TdIntervalSecond.Null).ToString());
-            Assert.Equal(" 0:00:00", ((TdIntervalHourToSecond)TdIntervalSecond.Null).ToString());
-            Assert.Equal(" 0 00:00:00", ((TdIntervalDayToSecond)TdIntervalSecond.Null).ToString());
-            Assert.Equal(" 0:00:00", ((TdIntervalHourToSecond)TdIntervalMinuteToSecond.Null).ToString());
-            Assert.Equal(" 0 00:00:00", ((TdIntervalDayToSecond)TdIntervalMinuteToSecond.Null).ToString());
-            Assert.Equal(" 0 00:00:00", ((TdIntervalDayToSecond)TdIntervalHourToSecond.Null).ToString());
+            // A Null widens to the wider type's Null, as the year-month types convert; its Scale, which refuses a Null, is not read.
+            Assert.True(((TdIntervalMinuteToSecond)TdIntervalSecond.Null).IsNull);
+            Assert.True(((TdIntervalHourToSecond)TdIntervalSecond.Null).IsNull);
+            Assert.True(((TdIntervalDayToSecond)TdIntervalSecond.Null).IsNull);
+            Assert.True(((TdIntervalHourToSecond)TdIntervalMinuteToSecond.Null).IsNull);
+            Assert.True(((TdIntervalDayToSecond)TdIntervalMinuteToSecond.Null).IsNull);
+            Assert.True(((TdIntervalDayToSecond)TdIntervalHourToSecond.Null).IsNull);
+            Assert.True(((TdIntervalDayToSecond)TdIntervalDayToMinute.Null).IsNull);
+            Assert.True(((TdIntervalHourToMinute)TdIntervalMinute.Null).IsNull);
 
             Assert.Equal(13, (new TdIntervalDay(3) + new TdIntervalDay(10)).Days);
             Assert.Equal(-7, (new TdIntervalDay(3) - 10).Days);
