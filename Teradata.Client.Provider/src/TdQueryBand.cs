@@ -139,7 +139,7 @@ namespace Teradata.Client.Provider
 
         /// <summary>
         /// T and Z are literal characters in this pattern, and six fractional digits are written.
-        /// The value is formatted in its own offset, not converted to UTC first.
+        /// The value is converted to UTC first, so the Z marker holds.
         /// </summary>
         internal const string DATETIME_FORMAT = "yyyy-MM-ddTHH:mm:ss.ffffffZ";
 
@@ -312,17 +312,16 @@ namespace Teradata.Client.Provider
 
 
         /// <summary>
-        /// The statement that applies the band to the current transaction. With no entries, NONE is
-        /// placed in the literal slot, giving SET QUERY_BAND = 'NONE' FOR TRANSACTION.
+        /// The statement that applies the band to the current transaction. With no entries it clears
+        /// the transaction band with SET QUERY_BAND = NONE FOR TRANSACTION.
         /// </summary>
         internal string QueryBandTransactionStmt
         {
             get
             {
-                // NONE goes through the same quoted template, unlike the session form, which uses
-                // the unquoted REMOVE_SESSION_QUERY_BAND constant.
+                // NONE is a keyword, sent unquoted as in REMOVE_SESSION_QUERY_BAND.
                 if (_queryBandObject.Count == 0)
-                    return string.Format(CultureInfo.InvariantCulture, QUERY_BAND_STMT, "NONE", "FOR TRANSACTION");
+                    return "SET QUERY_BAND = NONE FOR TRANSACTION;";
 
                 return string.Format(CultureInfo.InvariantCulture, QUERY_BAND_STMT, InternalQueryBandString.Replace("'", "''"), "FOR TRANSACTION");
             }
@@ -349,7 +348,7 @@ namespace Teradata.Client.Provider
                         DateTimeOffset value = (DateTimeOffset)entryValue;
                         queryBand.Append(string.Format(CultureInfo.InvariantCulture, "{0}={1};",
                                                                 entry.Key,
-                                                                value.ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture)));
+                                                                value.ToUniversalTime().ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture)));
                     }
                     else
                     {
@@ -372,7 +371,7 @@ namespace Teradata.Client.Provider
                 // others.
                 return string.Format(CultureInfo.InvariantCulture, "{0}{1}={2};", queryBand.ToString(), 
                                                    "QueryIssueTime",
-                                                   DateTimeOffset.Now.ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture));
+                                                   DateTimeOffset.UtcNow.ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture));
             }
         }
 
@@ -396,7 +395,7 @@ namespace Teradata.Client.Provider
                         DateTimeOffset value = (DateTimeOffset)entryValue;
                         queryBand.Append(string.Format(CultureInfo.InvariantCulture, "{0}={1};",
                                                                 entry.Key,
-                                                                value.ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture)));
+                                                                value.ToUniversalTime().ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture)));
                     }
                     else if (entryValue is string)
                     {

@@ -96,6 +96,11 @@ namespace Security.Tests.Values
             var copy = (TdQueryBand)qb.Clone();
             Assert.Equal(qb.QueryBandString, copy.QueryBandString, ignoreCase: true);
             Assert.Equal(qb.Deadline, copy.Deadline);
+            // A date in another offset is sent in UTC, so the copy names the same instant.
+            qb.Deadline = new DateTimeOffset(2024, 1, 2, 5, 4, 5, TimeSpan.FromHours(2));
+            Assert.Equal(qb.Deadline, ((TdQueryBand)qb.Clone()).Deadline);
+            // An empty band clears the transaction band with the NONE keyword.
+            Assert.Equal("SET QUERY_BAND = NONE FOR TRANSACTION;", new TdQueryBand().QueryBandTransactionStmt);
             qb.QueryBandString = "A=1;";
             Assert.Equal("A=1;", qb.ToString());
             Assert.Throws<ArgumentException>(() => new TdQueryBand("MaxQueryTime=soon;"));
