@@ -914,7 +914,6 @@ namespace Teradata.Client.Provider
             // The top word is recomputed directly from the incoming borrow. Any borrow out of it
             // is dropped, so the result is taken modulo 2 to the power 160.
             result[4] = NumericUtilities.SubtractComponents(left._data5, right._data5, borrowBit, out nextCarryBit);
-            borrowBit = nextCarryBit;
             result[4] = left._data5 - borrowBit;
             result[4] -= right._data5;
 

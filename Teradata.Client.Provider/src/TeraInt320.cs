@@ -808,7 +808,7 @@ namespace Teradata.Client.Provider
         /// <summary>
         /// Multiplies or divides by 10 exponent times on the magnitude, then restores the sign.
         /// Division truncates toward zero, and multiplication throws on overflow. When exponent is
-        /// 0 the result is 1, not target.
+        /// 0 the result is target.
         /// </summary>
         public static TeraInt320 PowerOf10(TeraInt320 target, Int32 exponent)
         {
@@ -823,7 +823,7 @@ namespace Teradata.Client.Provider
             // process exponent zero case
             if (exponent == 0)
             {
-                 var ResultExp0 = new TeraInt320(1, 0, 0, 0, 0, 0, 0, 0, 0, 0); 
+                 var ResultExp0 = target; 
                 return ResultExp0;
             }
 
