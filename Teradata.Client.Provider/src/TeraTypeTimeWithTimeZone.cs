@@ -166,8 +166,10 @@ namespace Teradata.Client.Provider
       /// <returns>A string representation of the type</returns>
       override protected string GenerateString(byte scale, object value)
       {
-         // Only TdTimeWithTimeZone values are formatted here; any other value type raises
-         // InvalidCastException.
+         // A DateTimeOffset reaches here as the TdTimestampWithTimeZone the base class made of it,
+         // and its time part is sent. Any other value type raises InvalidCastException.
+         if (value is TdTimestampWithTimeZone timestamp)
+            value = (TdTimeWithTimeZone)timestamp;
          if (value is TdTimeWithTimeZone)
          {
             return ((TdTimeWithTimeZone)value).ToStringInternal(scale);

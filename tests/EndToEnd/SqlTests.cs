@@ -76,6 +76,10 @@ namespace Security.Tests.EndToEnd
                         Assert.False(reader.Read());
                     }
                 }
+                // A DateTimeOffset sent as TIME WITH TIME ZONE goes as its time and offset.
+                Execute(connection, "INSERT INTO e2e_emp (id, name) VALUES (3, ?)", new TdParameter("at", TdType.TimeWithZone)
+                    { Value = new DateTimeOffset(2024, 1, 2, 3, 4, 5, TimeSpan.FromHours(1)) });
+                Assert.Equal(new object[] { "03:04:05+01:00" }, Column(connection, "SELECT name FROM e2e_emp WHERE id = 3"));
             }
         }
 
